@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Has no members; it works only as a tag component.
+/// </summary>
+public class HideChildrenInHierarquy : MonoBehaviour {
+
+}

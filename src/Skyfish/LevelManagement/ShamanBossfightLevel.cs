@@ -1,0 +1,13 @@
+namespace peldador.Skyfish.LevelManagement
+{
+    public class ShamanBossfightLevel : BossfightLevel
+    {
+        /// <summary>
+        /// Zooms the camera out wider than the default serialized size.
+        /// </summary>
+        protected override float GetCameraOrthoSize()
+        {
+            return 550f;
+        }
+    }
+}
