@@ -6,10 +6,10 @@ using peldador;
 using peldador.Utils;
 using peldador.Utils.Pause;
 using peldador.Utils.LayerSystem;
-using peldador.Cydevex.LevelManagement;
-using peldador.Cydevex.Views.Loading;
+using peldador.Skyfish.LevelManagement;
+using peldador.Skyfish.Views.Loading;
 
-namespace peldador.Cydevex
+namespace peldador.Skyfish
 {
     /// <summary>
     /// Static scene loader. It owns one hidden host object that survives scene loads and runs the
@@ -222,7 +222,7 @@ namespace peldador.Cydevex
             LayerManager.Instance.ClearAllLayers();
             
             // Guardamos los datos
-            peldador.Cydevex.Persistence.PersistenceBridge.PersistenceManager.Save();
+            peldador.Skyfish.Persistence.PersistenceBridge.PersistenceManager.Save();
 
             // Liberamos la memoria de los objetos usados en el nivel
             PoolManager.Instance.RechargePools();

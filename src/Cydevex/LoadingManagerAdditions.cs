@@ -1,9 +1,9 @@
 using UnityEngine;
 using System;
 using peldador.Utils;
-using peldador.Cydevex.LevelManagement;
+using peldador.Skyfish.LevelManagement;
 
-namespace peldador.Cydevex
+namespace peldador.Skyfish
 {
     /// <summary>
     /// Hooks pool handling and level-select shortcuts onto LoadingManager. Initialize must run once

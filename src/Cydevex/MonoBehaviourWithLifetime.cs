@@ -1,10 +1,10 @@
 using UnityEngine;
 
-using peldador.Cydevex.LevelManagement;
-using peldador.Cydevex.Snapshots;
+using peldador.Skyfish.LevelManagement;
+using peldador.Skyfish.Snapshots;
 using peldador.Utils.Pause;
 
-namespace peldador.Cydevex
+namespace peldador.Skyfish
 {
     /// <summary>
     /// Runs InternalUpdate only while the lifetime controller reports Activated and the object is

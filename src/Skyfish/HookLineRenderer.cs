@@ -1,4 +1,3 @@
-using peldador.Skyfish.VisualEffects.Lights;
 using System;
 using System.Linq;
 using UnityEngine;

@@ -1,6 +1,6 @@
 using System;
 using peldador.Skyfish.LevelManagement;
-using peldador.Skyfish.Persistence.PersistenceBridge;
+using static peldador.Skyfish.Persistence.PersistenceBridge;
 using UnityEngine;
 using System.Collections.Generic;
 using System.Linq;

@@ -2,7 +2,7 @@ using peldador.M2HLocalization;
 using peldador.Skyfish.Controllers;
 using peldador.Skyfish.GamingSocialNetwork;
 using peldador.Skyfish.Inventory;
-using peldador.Skyfish.Persistence.PersistenceBridge;
+using static peldador.Skyfish.Persistence.PersistenceBridge;
 using peldador.Skyfish.Views;
 using peldador.Skyfish.Views.Loading;
 using peldador.Utils;

@@ -43,7 +43,7 @@ namespace peldador.Skyfish
         /// <summary>
         /// Direction in the XZ plane with Y left at 0; angle 0 points along +X.
         /// </summary>
-        public static Vector3 Build3DDirection(float angleInRadians)
+        public static Vector3 Build3DDirection(this float angleInRadians)
         {
             var x = Mathf.Cos(angleInRadians);
             var z = Mathf.Sin(angleInRadians);
@@ -143,6 +143,37 @@ namespace peldador.Skyfish
         public static bool IsAxisEmpty(this Vector2 axis, float deadzone = 0.0225f)
         {
             return axis.sqrMagnitude <= deadzone;
+        }
+
+        /// <summary>
+        /// Angle of the vector in radians, counter-clockwise from +X, between -PI and PI.
+        /// </summary>
+        public static float GetAngle(this Vector2 vector)
+        {
+            return Mathf.Atan2(vector.y, vector.x);
+        }
+
+        public static bool IsEmpty(this Vector2 vector)
+        {
+            return vector == Vector2.zero;
+        }
+
+        public static bool IsEmpty(this Vector3 vector)
+        {
+            return vector == Vector3.zero;
+        }
+
+        public static bool Approximately(this Vector2 vector, Vector2 other)
+        {
+            return Mathf.Approximately(vector.x, other.x) && Mathf.Approximately(vector.y, other.y);
+        }
+
+        /// <summary>
+        /// East or West by the sign of X; see DirectionExtensions.GetDirectionFromOffset.
+        /// </summary>
+        public static Direction GetDirectionFromOffset(this Vector3 offset)
+        {
+            return DirectionExtensions.GetDirectionFromOffset(offset);
         }
     }
 }

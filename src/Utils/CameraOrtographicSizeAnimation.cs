@@ -9,7 +9,7 @@ namespace peldador.Utils
     {
         private Camera[] mCameras;
 
-        public CameraOrtographicSizeAnimation(float[] keyTimes, ValueType[] keyValues, ValueType initialValue, bool loop)
+        public CameraOrtographicSizeAnimation(float[] keyTimes, ValueType[] keyValues, ValueType initialValue, bool loop = false)
             : base(keyTimes, keyValues, initialValue, loop)
         {
         }

@@ -1,8 +1,8 @@
 using UnityEngine;
-using peldador.Cydevex.Characters;
-using peldador.Cydevex.Traps;
+using peldador.Skyfish.Characters;
+using peldador.Skyfish.Traps;
 
-namespace peldador.Cydevex.Objects
+namespace peldador.Skyfish.Objects
 {
     /// <summary>
     /// Tracks one character using the anchor. The collider is disabled while the character is on it

@@ -1,12 +1,12 @@
 using UnityEngine;
 
-namespace peldador.Cydevex.VelocityProviders
+namespace peldador.Skyfish.VelocityProviders
 {
     /// <summary>
     /// Speed comes from a curve evaluated on the fraction of the initial-to-destination distance
     /// covered so far, from 0 to 1, times a multiplier.
     /// </summary>
-    public class AnimationCurveDistanceBasedFollowerVelocityProvider : IMoveToProvider
+    public class AnimationCurveDistanceBasedFollowerVelocityProvider : IMoveToProvider, IVelocityProvider
     {
         #region Nested classes
         private enum Mode

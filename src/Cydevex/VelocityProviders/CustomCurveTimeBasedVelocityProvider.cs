@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using peldador.Utils;
 
-namespace peldador.Cydevex.VelocityProviders
+namespace peldador.Skyfish.VelocityProviders
 {
     /// <summary>
     /// Position is driven by time. The curve maps normalized time to normalized distance along the

@@ -1,13 +1,12 @@
 using UnityEngine;
-using peldador.Physics;
 
-namespace peldador.Cydevex.VelocityProviders
+namespace peldador.Skyfish.VelocityProviders
 {
     /// <summary>
     /// Es un IMoveToProvider que mantiene una velocidad fija y calcula el tiempo 
     /// necesario para llegar a la posición de destino con esa velocidad.
     /// </summary>
-    public class FixedFollowerVelocityProvider : IMoveToProvider, ITimeStoppableVelocityProvider
+    public class FixedFollowerVelocityProvider : IMoveToProvider, ITimeStoppableVelocityProvider, IVelocityProvider
     {
         #region Fields
         private float mVelocity;

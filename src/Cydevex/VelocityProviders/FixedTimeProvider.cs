@@ -1,13 +1,12 @@
 using UnityEngine;
-using peldador.Physics;
 
-namespace peldador.Cydevex.VelocityProviders
+namespace peldador.Skyfish.VelocityProviders
 {
     /// <summary>
     /// Es un IMoveToProvider que calcula una velocidad uniforme para recorrer la distancia 
     /// hasta la posición de destino en un tiempo establecido.
     /// </summary>
-    public class FixedTimeProvider : IMoveToProvider, ITimeStoppableVelocityProvider
+    public class FixedTimeProvider : IMoveToProvider, ITimeStoppableVelocityProvider, IVelocityProvider
     {
         #region Fields
         private Vector3 mDestinationPosition;

@@ -617,7 +617,7 @@ namespace  peldador.Skyfish.Characters{
 			});
 		}
 		
-		protected bool ReceiveDamage (int damage, bool applyHitEffect) {
+		protected bool ReceiveDamage (int damage, bool applyHitEffect = true) {
 			// Only the main character can skip life loss, and only while invulnerability is
 			// configured; the hit effect and DamageTook still fire either way.
 			if (!(this is MainCharacter) || !GameConfigurations.Instance.IsPlayerInvulnerable) {
@@ -737,7 +737,7 @@ namespace  peldador.Skyfish.Characters{
 			SetAbsoluteVelocity (mVelocityProvider.AbsoluteVelocity, normalizedDirection);
 		}
 		
-		public void MoveToPosition (IMoveToProvider moveToProvider, Action onReach, bool enforceDirection) {
+		public void MoveToPosition (IMoveToProvider moveToProvider, Action onReach, bool enforceDirection = false) {
 			IsMovingToPosition = true;
 			mMoveToPositionEnforceDirection = enforceDirection;
 			mMoveToProvider = moveToProvider;
@@ -823,7 +823,7 @@ namespace  peldador.Skyfish.Characters{
 			return OnHitTook (normalizedOffset, trap.Damage, null, true, null);
 		}
 		
-		public virtual bool OnCharacterHit (Transform referenceTransform, Collider referenceCollider, int damage, float? knockbackDistanceOverride, bool applyStun, Action<Character> afterKnockbackAction) {
+		public virtual bool OnCharacterHit (Transform referenceTransform, Collider referenceCollider, int damage, float? knockbackDistanceOverride = null, bool applyStun = true, Action<Character> afterKnockbackAction = null) {
 			var position = Position;
 			var referencePosition = referenceTransform.position;
 			
@@ -885,7 +885,7 @@ namespace  peldador.Skyfish.Characters{
 		/// Reapplying restarts the timer, so the last duration wins, while end actions accumulate
 		/// and all run once when the poison ends.
 		/// </summary>
-		public void ApplyTemporaryPoisonEffect (float duration, SingleChannelForceComponent singleChannelForceComponent, Action onEndEffect) {
+		public void ApplyTemporaryPoisonEffect (float duration, SingleChannelForceComponent singleChannelForceComponent, Action onEndEffect = null) {
 			ApplyPoisonEffect (singleChannelForceComponent);
 			
 			StopPoisonEndSchedule ();

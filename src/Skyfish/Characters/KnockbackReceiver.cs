@@ -1,11 +1,9 @@
 using peldador.Skyfish.AreaManagement;
-using peldador.Skyfish.Collisions;
 using peldador.Skyfish.Configurations;
 using peldador.Skyfish.Snapshots;
 using peldador.Skyfish.VelocityProviders;
 using peldador.Utils.Pause;
 using System;
-using peldador.Physics;
 using UnityEngine;
 
 namespace peldador.Skyfish.Characters

@@ -16,14 +16,12 @@ namespace peldador.Skyfish.Characters
     using peldador.Skyfish.Particles;
     using peldador.Skyfish.Projectiles;
     using peldador.Skyfish.Sorting;
-	using peldador.Skyfish.TinyFish;
     using peldador.Skyfish.Traps;
     using peldador.Skyfish.Views;
     using peldador.Skyfish.Weapons;
 
     using peldador.Utils;
     using peldador.Utils.Animations;
-    using peldador.Utils.Events;
     using peldador.Utils.Pause;
 
     [RequireComponent(typeof(Runner))]

@@ -77,7 +77,7 @@ namespace peldador.Skyfish.Controllers
         /// <summary>
         /// With ignoreMouse set, mouse button releases do not count as a command release.
         /// </summary>
-        public static bool TestAnyCommandUp(bool ignoreMouse)
+        public static bool TestAnyCommandUp(bool ignoreMouse = false)
         {
             bool isMakingCommand = false;
 

@@ -1,7 +1,6 @@
 using peldador.Skyfish.CameraManagement;
 using peldador.Skyfish.Characters;
 using peldador.Skyfish.Characters.Bosses;
-using peldador.Skyfish.Users;
 using peldador.Skyfish.Views;
 using peldador.Skyfish.Views.LayerSystemViews;
 using peldador.Utils;

@@ -3,7 +3,6 @@ using peldador.Skyfish.Characters;
 using peldador.Skyfish.Controllers;
 using peldador.Skyfish.GamingSocialNetwork;
 using peldador.Skyfish.Objects;
-using peldador.Skyfish.Users;
 using peldador.Skyfish.Views;
 using peldador.Skyfish.Views.LayerSystemViews;
 using peldador.Utils;

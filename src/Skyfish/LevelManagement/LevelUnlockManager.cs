@@ -1,4 +1,3 @@
-using peldador.Skyfish.Users;
 
 namespace peldador.Skyfish.LevelManagement
 {

@@ -1,5 +1,4 @@
 using peldador.Skyfish.Characters.Bosses;
-using peldador.Skyfish.Users;
 
 namespace peldador.Skyfish.LevelManagement
 {

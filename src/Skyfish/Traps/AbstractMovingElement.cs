@@ -1,6 +1,6 @@
 using peldador.Skyfish.Characters;
 using peldador.Skyfish.Objects;
-using peldador.Skyfish.Objects.Switch;
+using static peldador.Skyfish.Objects.Switch;
 using peldador.Utils;
 using System;
 using System.Collections.Generic;

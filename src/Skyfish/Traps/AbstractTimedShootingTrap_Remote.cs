@@ -1,4 +1,4 @@
-using peldador.Skyfish.Objects.Switch;
+using static peldador.Skyfish.Objects.Switch;
 using UnityEngine;
 using peldador.Skyfish.Snapshots;
 

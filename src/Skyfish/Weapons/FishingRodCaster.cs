@@ -345,9 +345,9 @@ namespace peldador.Skyfish.Weapons
 				return false;
 			}
 
-			Collider pullTestCollider;
+			Collider pullTestCollider = null;
 			Vector3 size;
-			if (elementToPull.TryGetPullTestCollider(out pullTestCollider))
+			if (elementToPull.TryGetPullTestCollider(ref pullTestCollider))
 			{
 				size = pullTestCollider.bounds.size;
 

@@ -11,7 +11,6 @@ using peldador.Skyfish.Inventory;
 using peldador.Utils;
 using peldador.Skyfish.Configurations;
 using peldador.Utils.Pause;
-using peldador.Utils.AssetManagement;
 
 namespace peldador.Skyfish.Weapons
 {

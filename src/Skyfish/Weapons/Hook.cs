@@ -354,7 +354,7 @@ namespace peldador.Skyfish.Weapons
 
                     // The speed is split into x and z steps; z stands for the screen's vertical
                     // axis.
-                    Vector3 spureVelocity = rawDirectionVector * rawDirectionVector.GetDistortionScale() * mMoveToProvider.AbsoluteVelocity;
+                    Vector3 spureVelocity = rawDirectionVector * rawDirectionVector.GetDistortionScale() * ((IVelocityProvider)mMoveToProvider).AbsoluteVelocity;
                     float xSpeed = spureVelocity.x * Time.fixedDeltaTime;
                     float ySpeed = spureVelocity.z * Time.fixedDeltaTime;
 

@@ -1,5 +1,5 @@
 using peldador.Skyfish.AreaManagement;
-using peldador.Skyfish.Collisions;
+using peldador.Utils;
 using peldador.Skyfish.Effects;
 using peldador.Utils.MaterialImprovements;
 using UnityEngine;

@@ -9,7 +9,7 @@ namespace peldador.Utils.Animations
     {
         private GameObject[] mGameobjects;
 
-        public GameobjectAbsoluteScaleAnimation(float[] keyTimes, ValueType[] keyValues, ValueType initialValue, bool loop)
+        public GameobjectAbsoluteScaleAnimation(float[] keyTimes, ValueType[] keyValues, ValueType initialValue, bool loop = false)
             : base(keyTimes, keyValues, initialValue, loop)
         {
         }

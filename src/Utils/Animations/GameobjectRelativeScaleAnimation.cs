@@ -12,7 +12,7 @@ namespace peldador.Utils.Animations
         private GameObject[] mGameobjects;
         private Vector3[] mBaseScales;
 
-        public GameobjectRelativeScaleAnimation(float[] keyTimes, ValueType[] keyValues, ValueType initialValue, bool loop) : base(keyTimes, keyValues, initialValue, loop)
+        public GameobjectRelativeScaleAnimation(float[] keyTimes, ValueType[] keyValues, ValueType initialValue, bool loop = false) : base(keyTimes, keyValues, initialValue, loop)
         {
         }
         

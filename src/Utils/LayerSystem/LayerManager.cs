@@ -144,7 +144,7 @@ namespace peldador.Utils.LayerSystem
             ScreenHeightNormalizer = NormalizedScreenHeight / ScreenHeight;
         }
 
-        public void RegisterInputReceivableOnTop(IInputReceivable receivable, bool inputShallNotPass, bool listenOnEffects = false)
+        public void RegisterInputReceivableOnTop(IInputReceivable receivable, bool inputShallNotPass = true, bool listenOnEffects = false)
         {
             mInputManager.RegisterInputReceivableOnTop(receivable, inputShallNotPass, listenOnEffects);
         }
@@ -212,7 +212,7 @@ namespace peldador.Utils.LayerSystem
         /// OnLayerPositionSet, because movement effects use that recorded position as their resting
         /// point. Camera and IInputReceivable components are required.
         /// </summary>
-        public GameObject AddLayerOnTop(GameObject newLayerObj, bool inputShallNotPass, System.Object dataPack = null, bool unstacking = false, bool listenOnEffects = false, float? forcedDepth = null)
+        public GameObject AddLayerOnTop(GameObject newLayerObj, bool inputShallNotPass = true, System.Object dataPack = null, bool unstacking = false, bool listenOnEffects = false, float? forcedDepth = null)
         {
             var newLayerCam = newLayerObj.GetComponent<Camera>();
             newLayerCam.enabled = true;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using peldador.Utils.Collections;
 using UnityEngine;
 
 namespace peldador.Utils.Probability

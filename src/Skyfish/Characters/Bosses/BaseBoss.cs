@@ -1,5 +1,4 @@
 using peldador.Skyfish.Configurations;
-using peldador.Skyfish.Generics;
 using peldador.Skyfish.GamingSocialNetwork;
 using peldador.Skyfish.Particles;
 using UnityEngine;
@@ -184,9 +183,9 @@ namespace peldador.Skyfish.Characters.Bosses
 			// character, rod and hook skins are all default.
 			SocialNetwork.ReportAchievement(BeatAchievement);
 			
-			if (InventoryManager.Datasource.SelectedMainCharacterSkin == MainCharacterSkinType.Default &&
-			    InventoryManager.Datasource.SelectedFishingRodSkin == FishingRodSkinType.Default &&
-			    InventoryManager.Datasource.SelectedHookSkin == HookSkinType.Default)
+			if (InventoryManager.Datasource.SelectedMainCharacterSkin == MainCharacterSkins.Default &&
+			    InventoryManager.Datasource.SelectedFishingRodSkin == FishingRodSkins.Default &&
+			    InventoryManager.Datasource.SelectedHookSkin == HookSkins.Default)
 			{
 				SocialNetwork.ReportAchievement(BeatPrimaryEquipmentAchievement);
 			}

@@ -5,24 +5,15 @@ using System.Collections.Generic;
 using System.Collections;
 using peldador.Utils;
 using peldador.Utils.Pause;
-using peldador.Utils.IO;
-using peldador.Physics;
 using peldador.Skyfish.Projectiles;
 using peldador.Skyfish.Weapons;
 using peldador.Skyfish.Objects;
-using peldador.Skyfish.Placeholders;
-using peldador.Skyfish.Achievements;
 using peldador.Skyfish.CameraManagement;
-using peldador.Skyfish.SplashArtH5;
 using peldador.Skyfish.Traps;
-using peldador.Skyfish.GUI;
-using peldador.Skyfish.Challenges;
 using peldador.Skyfish.Configurations;
 using peldador.Skyfish.Particles;
 using peldador.Skyfish.AreaManagement;
 using peldador.Skyfish.VelocityProviders;
-using peldador.Skyfish.BaseSimulationLogic;
-using peldador.Skyfish.GamingSocialNetwork.PlayFab;
 using peldador.Skyfish.GamingSocialNetwork;
 
 namespace peldador.Skyfish.Characters.Bosses

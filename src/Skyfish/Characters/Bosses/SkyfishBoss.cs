@@ -3,7 +3,6 @@ namespace peldador.Skyfish.Characters.Bosses
     using peldador.Skyfish.AreaManagement;
     using peldador.Skyfish.CameraManagement;
     using peldador.Skyfish.Configurations;
-    using peldador.Skyfish.Configurations.Player;
     using peldador.Skyfish.GamingSocialNetwork;
     using peldador.Skyfish.Particles;
     using peldador.Skyfish.Projectiles;

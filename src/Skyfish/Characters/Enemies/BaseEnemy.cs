@@ -72,7 +72,7 @@ namespace peldador.Skyfish.Characters.Enemies
         /// </summary>
         private void OnKnockbackReceived(KnockbackReceiver knockbackReceiver, Vector3 normalizedDirection, bool applyStun)
         {
-            var angle = peldador.Utils.VectorExtensions.GetAngle(new Vector2(normalizedDirection.x, normalizedDirection.z));
+            var angle = peldador.Skyfish.VectorExtensions.GetAngle(new Vector2(normalizedDirection.x, normalizedDirection.z));
             CurrentLookingDirection = DirectionExtensions.GetDirectionFromAngleFor2Directions(angle - Mathf.PI);
         }
 

@@ -7,7 +7,6 @@ using peldador.Skyfish.Traps;
 using peldador.Skyfish.VelocityProviders;
 using peldador.Skyfish.Weapons;
 using peldador.Utils;
-using peldador.Skyfish.Collisions;
 using UnityEngine;
 using peldador.Skyfish.AreaManagement;
 using peldador.Skyfish.GamingSocialNetwork;

@@ -4,7 +4,6 @@ using UnityEngine;
 
 using peldador.Skyfish.Configurations;
 using peldador.Skyfish.GamingSocialNetwork;
-using peldador.Skyfish.Npcs;
 using peldador.Skyfish.Particles;
 using peldador.Skyfish.Projectiles;
 using peldador.Skyfish.Snapshots;
@@ -401,7 +400,7 @@ namespace peldador.Skyfish.Characters.Enemies
 					var lReflectedDistance = lDifferenceVector.ReflectIgnoringY();
 					var lNormalizedReflectedDistance = lReflectedDistance.NormalizedIgnoringY();
 				
-					ReceiveKnockback(lNormalizedReflectedDistance);
+					ReceiveKnockback(lNormalizedReflectedDistance, null, false);
 				}
 			}
 			

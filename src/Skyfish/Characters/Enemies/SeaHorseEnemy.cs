@@ -109,35 +109,35 @@ namespace peldador.Skyfish.Characters.Enemies
         {
             switch (stateMachine.CurrentState.ToString())
             {
-                case IDLE:
+                case CharacterStates.IDLE_STATE:
                     this.Animator.SetTrigger(Animations.Idle.ToString());
                     break;
-                case PATROLLING:
+                case EnemyStates.PATROLLING_STATE:
                     // Patrol and aggressive states share the Run clip and differ only in the
                     // target time passed through mRunSpeed, 1 second against 0.7, so chasing plays
                     // the same clip faster.
                     this.Animator.SetTime(Animations.Run.ToString(), RUN_SPEED_PARAMETER_NAME, PATROL_TIME);
                     this.Animator.SetTrigger(Animations.Run.ToString());
                     break;
-                case AGGRESSIVE:
+                case EnemyStates.PURSUING_STATE:
                     this.Animator.SetTime(Animations.Run.ToString(), RUN_SPEED_PARAMETER_NAME, RUN_TIME);
                     this.Animator.SetTrigger(Animations.Run.ToString());
                     break;
-                case ATTACKING:
+                case EnemyStates.ATTACKING_STATE:
                     // The attack clip is stretched to the configured attack duration, which keeps
                     // the OnAttackMoment and OnEndAttack animation events in step with the attack
                     // timing.
                     this.Animator.SetTime(Animations.Attack.ToString(), ATTACK_SPEED_PARAMETER_NAME, this.Configuration.AttackDuration);
                     this.Animator.SetTrigger(Animations.Attack.ToString());
                     break;
-                case STUNNED:
+                case CharacterStates.STUNNED_STATE:
                     this.Animator.SetTrigger(Animations.Stunned.ToString());
                     break;
-                case DAMAGED:
-                    this.SoundManager.PlayRangedDamageTaken(this.transform.position);
+                case CharacterStates.DAMAGED_STATE:
+                    SoundManager.PlayRangedDamageTaken(this.transform.position);
                     this.Animator.SetTrigger(Animations.Damage.ToString());
                     break;
-                case DEAD:
+                case CharacterStates.DEAD_STATE:
                     // Dying is played directly instead of triggered, so it starts at once,
                     // whatever transition the animator is in.
                     this.Animator.Play(Animations.Dying.ToString());
@@ -176,7 +176,7 @@ namespace peldador.Skyfish.Characters.Enemies
         protected override void OnDeath()
         {
             base.OnDeath();
-            this.SoundManager.PlayRangedDeath(this.transform.position);
+            SoundManager.PlayRangedDeath(this.transform.position);
             ParticleSystem particle = ParticleRetriever.GetParticle(ParticleAlias.DeathSeaHorse);
             particle.transform.position = this.transform.position;
             particle.Restart();
@@ -194,7 +194,7 @@ namespace peldador.Skyfish.Characters.Enemies
             bool attached = base.OnHookAttach(hook);
             if (attached)
             {
-                this.SoundManager.PlayRangedSelfPull(this.transform.position);
+                SoundManager.PlayRangedSelfPull(this.transform.position);
             }
             return attached;
         }
@@ -206,7 +206,7 @@ namespace peldador.Skyfish.Characters.Enemies
             if (value)
             {
                 // Becoming aggressive reuses the self-pull sound; losing aggro plays nothing.
-                this.SoundManager.PlayRangedSelfPull(this.transform.position);
+                SoundManager.PlayRangedSelfPull(this.transform.position);
             }
         }
 
@@ -221,9 +221,9 @@ namespace peldador.Skyfish.Characters.Enemies
         {
             // A shot is skipped when the enemy has been stunned partway through the attack
             // animation, so the animation event fires no projectile after a stun.
-            if (!this.StateMachine.CurrentState.Equals(STUNNED))
+            if (!this.StateMachine.CurrentState.Equals(CharacterStates.STUNNED_STATE))
             {
-                this.SoundManager.PlayRangedShot(this.transform.position);
+                SoundManager.PlayRangedShot(this.transform.position);
                 this.FireProjectile();
             }
         }

@@ -160,7 +160,7 @@ namespace peldador.Skyfish.Characters.Enemies
         /// </summary>
         private void OnWalk()
         {
-            this.SoundManager.PlayArmoredFishWalk(this.transform.position);
+            SoundManager.PlayArmoredFishWalk(this.transform.position);
         }
 
         /// <summary>
@@ -219,27 +219,27 @@ namespace peldador.Skyfish.Characters.Enemies
         {
             switch (stateMachine.CurrentState.ToString())
             {
-                case IDLE:
+                case CharacterStates.IDLE_STATE:
                     this.Animator.SetTrigger(Animations.Idle.ToString());
                     break;
-                case PATROLLING:
+                case EnemyStates.PATROLLING_STATE:
                     this.Animator.SetTrigger(Animations.Walk.ToString());
                     break;
-                case AGGRESSIVE:
+                case EnemyStates.PURSUING_STATE:
                     this.Animator.SetTrigger(Animations.Run.ToString());
                     break;
-                case ATTACKING:
+                case EnemyStates.ATTACKING_STATE:
                     this.Animator.SetTime(Animations.Attack.ToString(), ANIMATION_SPEED_MULTIPLIER_PARAMETER, this.Configuration.AttackDuration);
                     this.Animator.SetTrigger(Animations.Attack.ToString());
                     break;
-                case STUNNED:
+                case CharacterStates.STUNNED_STATE:
                     this.Animator.SetTrigger(Animations.Stunned.ToString());
                     break;
-                case DAMAGED:
+                case CharacterStates.DAMAGED_STATE:
                     this.PlayDamageTaken(this.transform.position);
                     this.Animator.SetTrigger(Animations.Damage.ToString());
                     break;
-                case DEAD:
+                case CharacterStates.DEAD_STATE:
                     // Death removes the enemy instead of playing an animation, which is why the
                     // Death enum value has no case here.
                     this.Remove();
@@ -255,7 +255,7 @@ namespace peldador.Skyfish.Characters.Enemies
             object currentState = this.StateMachine.CurrentState;
             // Dust and footprints emit only while walking or running, and stop in every other
             // state.
-            bool emissionValue = currentState.Equals(AGGRESSIVE) || currentState.Equals(PATROLLING);
+            bool emissionValue = currentState.Equals(EnemyStates.PURSUING_STATE) || currentState.Equals(EnemyStates.PATROLLING_STATE);
             // Assumes PutWalkingEffects has run; before the awake snapshot executes both fields
             // are null.
             this.mWalkingEffect.SetEmissionEnabled(emissionValue);
@@ -340,7 +340,7 @@ namespace peldador.Skyfish.Characters.Enemies
         {
             // The position parameter is ignored; this and the other sound methods always use the
             // enemy's current position.
-            this.SoundManager.PlayArmoredFishAggroChanged(this.transform.position, isInAggressiveMode);
+            SoundManager.PlayArmoredFishAggroChanged(this.transform.position, isInAggressiveMode);
         }
 
         /// <summary>
@@ -349,7 +349,7 @@ namespace peldador.Skyfish.Characters.Enemies
         /// <param name="position">Position.</param>
         protected virtual void PlayAttackShout(Vector3 position)
         {
-            this.SoundManager.PlayArmoredFishAttackShout(this.transform.position);
+            SoundManager.PlayArmoredFishAttackShout(this.transform.position);
         }
 
         /// <summary>
@@ -358,7 +358,7 @@ namespace peldador.Skyfish.Characters.Enemies
         /// <param name="position">Position.</param>
         protected virtual void PlayAttackSwing(Vector3 position)
         {
-            this.SoundManager.PlayArmoredFishAttackSwing(this.transform.position);
+            SoundManager.PlayArmoredFishAttackSwing(this.transform.position);
         }
 
         /// <summary>
@@ -367,7 +367,7 @@ namespace peldador.Skyfish.Characters.Enemies
         /// <param name="position">Position.</param>
         protected virtual void PlayAttackHit(Vector3 position)
         {
-            this.SoundManager.PlayArmoredFishAttackHit(this.transform.position);
+            SoundManager.PlayArmoredFishAttackHit(this.transform.position);
         }
 
         /// <summary>
@@ -376,7 +376,7 @@ namespace peldador.Skyfish.Characters.Enemies
         /// <param name="position">Position.</param>
         protected virtual void PlayDamageTaken(Vector3 position)
         {
-            this.SoundManager.PlayArmoredFishDamageTaken(this.transform.position);
+            SoundManager.PlayArmoredFishDamageTaken(this.transform.position);
         }
 
         /// <summary>
@@ -385,7 +385,7 @@ namespace peldador.Skyfish.Characters.Enemies
         /// <param name="position">Position.</param>
         protected virtual void PlayPull(Vector3 position)
         {
-            this.SoundManager.PlayArmoredFishPull(this.transform.position);
+            SoundManager.PlayArmoredFishPull(this.transform.position);
         }
 
         /// <summary>
@@ -394,7 +394,7 @@ namespace peldador.Skyfish.Characters.Enemies
         /// <param name="position">Position.</param>
         protected virtual void PlayDeath(Vector3 position)
         {
-            this.SoundManager.PlayArmoredFishDeath(this.transform.position);
+            SoundManager.PlayArmoredFishDeath(this.transform.position);
         }
 
         #endregion

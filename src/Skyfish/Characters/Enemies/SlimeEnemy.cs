@@ -281,7 +281,7 @@ namespace peldador.Skyfish.Characters.Enemies
                 particle.transform.position = collisionPoint;
                 particle.Restart();
 
-                float angle = peldador.Utils.VectorExtensions.GetAngle(new UnityEngine.Vector2(normalizedDirection.x, normalizedDirection.z));
+                float angle = peldador.Skyfish.VectorExtensions.GetAngle(new UnityEngine.Vector2(normalizedDirection.x, normalizedDirection.z));
                 // The two copies leave at the hit angle plus and minus this spread, e.g. a 30
                 // degree setting sends them 60 degrees apart.
                 float angleInRadians = Configuration.DistanceBetweenCopiesInDegrees * UnityEngine.Mathf.Deg2Rad;

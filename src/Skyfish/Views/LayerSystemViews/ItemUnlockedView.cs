@@ -97,7 +97,7 @@ namespace peldador.Skyfish.Views.LayerSystemViews
 		private void Close()
 		{
 			// Removal waits for the closing animation to run.
-			LayerManager.Instance.RemoveLayer(gameObject, syncronizedWithAnimation: true);
+			LayerManager.Instance.RemoveLayer(gameObject, removeAndDestroy: true);
 		}
 
 		private void FillData<T>(CategoryItemDataRetriever<T> categoryItemDataRetriever)

@@ -96,7 +96,7 @@ namespace peldador.Skyfish.Views.LayerSystemViews
             string priceText = string.Empty;
             // If no price is returned, priceText keeps its empty value and the label shows the buy
             // text followed by a space.
-            PurchaseManager.Instance.TryGetProductPrice(PurchaseManager.FULL_VERSION_PRODUCT_ID, out priceText);
+            PurchaseManager.Instance.TryGetProductPrice(PurchaseManager.FULL_GAME_PURCHASE_ID, out priceText);
 
             string formattedBuyAndPriceText = TextMeshFormatter.FormatTextMeshFollowingTemplate(mBuyAndPriceContainer, buyText + " " + priceText, mBuyAndPriceTemplate);
             mBuyAndPriceTextMesh.text = formattedBuyAndPriceText;
@@ -191,7 +191,7 @@ namespace peldador.Skyfish.Views.LayerSystemViews
             TryClosePleaseWaitWindow();
 
             // Purchases of other products are ignored apart from dismissing the overlay.
-            if (success && item.definition.id == PurchaseManager.FULL_VERSION_PRODUCT_ID)
+            if (success && item.definition.id == PurchaseManager.FULL_GAME_PURCHASE_ID)
             {
                 mPurchasedFullGame = true;
                 Close();
@@ -231,12 +231,12 @@ namespace peldador.Skyfish.Views.LayerSystemViews
         {
             float videoIndicatorsWidth;
 
-            Vector3 videoIndicatorsSize = _videoIndicatorTemplate.GetSize();
+            Vector3 videoIndicatorsSize = _videoIndicatorTemplate.GetSize(true, true);
             videoIndicatorsWidth = videoIndicatorsSize.x;
 
             // One indicator per buffered slot, laid out left to right in slot order, so index i
             // matches slot i.
-            for (int i = 0; i < AdsMediator.MAX_VIDEOS_BUFFERED; ++i)
+            for (int i = 0; i < AdsMediator.VIDEO_LIMIT_QTT; ++i)
             {
                 GameObject videoCooldownIndicator = (GameObject)GameObject.Instantiate(_videoIndicatorTemplate);
                 videoCooldownIndicator.transform.parent = _videoIndicatorTemplate.transform.parent;
@@ -248,7 +248,7 @@ namespace peldador.Skyfish.Views.LayerSystemViews
 
             // Span from the first indicator's origin to the last one's. With 3 slots, width 2 and
             // spacing 1 this gives 6, and the parent moves left by 3 to centre the row.
-            float totalWidth = videoIndicatorsWidth * (AdsMediator.MAX_VIDEOS_BUFFERED - 1) + (VIDEO_INDICATORS_SPACING * (AdsMediator.MAX_VIDEOS_BUFFERED - 1));
+            float totalWidth = videoIndicatorsWidth * (AdsMediator.VIDEO_LIMIT_QTT - 1) + (VIDEO_INDICATORS_SPACING * (AdsMediator.VIDEO_LIMIT_QTT - 1));
             _videoIndicatorTemplate.transform.parent.position = new Vector3(_videoIndicatorTemplate.transform.parent.position.x - totalWidth / 2f, _videoIndicatorTemplate.transform.parent.position.y, _videoIndicatorTemplate.transform.parent.position.z);
 
             // The template is only a pattern; the clones already sit under its parent.
@@ -289,7 +289,7 @@ namespace peldador.Skyfish.Views.LayerSystemViews
         void OnPurchaseButtonClicked()
         {
             OpenPleaseWaitWindow();
-            PurchaseManager.Instance.PurchaseProduct(PurchaseManager.FULL_VERSION_PRODUCT_ID);
+            PurchaseManager.Instance.PurchaseProduct(PurchaseManager.FULL_GAME_PURCHASE_ID);
         }
 
         void OnShowVideoBtnClicked()
@@ -358,7 +358,7 @@ namespace peldador.Skyfish.Views.LayerSystemViews
 
                 // Starts one past the recharging slot, which UpdateCurrentRechargingIndicator
                 // already filled.
-                for (int i = AdsMediator.Instance.BufferedNumberOfAvailableVideos + 1; i < AdsMediator.MAX_VIDEOS_BUFFERED; ++i)
+                for (int i = AdsMediator.Instance.BufferedNumberOfAvailableVideos + 1; i < AdsMediator.VIDEO_LIMIT_QTT; ++i)
                 {
                     mVideoCooldownIndicators[i].UpdateProgress(0f);
                 }
@@ -369,11 +369,11 @@ namespace peldador.Skyfish.Views.LayerSystemViews
         {
             // When every slot is full nothing is recharging, and indexing at the count would run
             // past the list.
-            if (AdsMediator.Instance.BufferedNumberOfAvailableVideos != AdsMediator.MAX_VIDEOS_BUFFERED)
+            if (AdsMediator.Instance.BufferedNumberOfAvailableVideos != AdsMediator.VIDEO_LIMIT_QTT)
             {
                 // Fill fraction equals elapsed time over recharge time. With 3600 s total and 900
                 // s remaining this is 0.75.
-                mVideoCooldownIndicators[AdsMediator.Instance.BufferedNumberOfAvailableVideos].UpdateProgress((AdsMediator.VIDEO_RECHARGE_TIME_IN_SECONDS - (AdsMediator.Instance.VideoRechargeRemainingTimeInSeconds)) / AdsMediator.VIDEO_RECHARGE_TIME_IN_SECONDS);
+                mVideoCooldownIndicators[AdsMediator.Instance.BufferedNumberOfAvailableVideos].UpdateProgress((AdsMediator.VIDEO_RECHARGING_TIME_SECONDS - (AdsMediator.Instance.VideoRechargeRemainingTimeInSeconds)) / AdsMediator.VIDEO_RECHARGING_TIME_SECONDS);
 
                 string helperTextThereAreVideosAvailableText = LocalizationManager.GetText("UI", "NEXT_VIDEO_IN");
                 // Minutes round up, so 5430 s reads "1h31" and 60 s reads "0h01". Exactly 3600 s

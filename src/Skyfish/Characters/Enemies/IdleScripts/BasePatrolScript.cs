@@ -1,5 +1,4 @@
 using peldador.Skyfish.AreaManagement;
-using peldador.Skyfish.Collisions;
 using peldador.Utils;
 using UnityEngine;
 

@@ -1,0 +1,10 @@
+namespace peldador.Skyfish.Snapshots
+{
+    /// <summary>
+    /// One piece of saved state in a Snapshot; Recover puts it back.
+    /// </summary>
+    public interface ISnapshotModule
+    {
+        void Recover();
+    }
+}
