@@ -1,0 +1,56 @@
+using System;
+using peldador.Skyfish;
+using peldador.Utils;
+using peldador.Utils.Animations;
+using UnityEngine;
+using Xunit;
+using Assert = Xunit.Assert;
+
+namespace Tests
+{
+    /// <summary>The game's own timed code, driven by the engine's frame loop.</summary>
+    public class FrameLoopTests
+    {
+        public FrameLoopTests() => World.Boot();
+
+        [Fact]
+        public void CodeAnimationMovesAnObjectAcrossFrames()
+        {
+            var moved = new GameObject("Moved");
+            var animation = new GameobjectPositionAnimation(new[] { 1f }, new ValueType[] { new Vector3(10, 0, 0) }, Vector3.zero, false);
+            CodeAnimationManager.Instance.ActivateAnimation(animation, new object[] { moved });
+            Engine.Run(25);
+            Assert.InRange(moved.transform.position.x, 4f, 6f);
+            Engine.Run(30);
+            Assert.Equal(10f, moved.transform.position.x, 3);
+            Assert.False(CodeAnimationManager.Instance.IsPlaying(animation));
+            UnityEngine.Object.Destroy(moved);
+        }
+
+        [Fact]
+        public void ScheduleCallsItsActionEveryIntervalForItsCount()
+        {
+            int calls = 0;
+            GameTimeScheduler.Schedule(GameTimeScheduler.ScheduleType.Normal, () => calls++, 3, 0.1f);
+            Engine.Run(4);
+            Assert.Equal(0, calls);
+            Engine.Run(12);
+            Assert.Equal(3, calls);
+            Engine.Run(20);
+            Assert.Equal(3, calls);
+        }
+
+        [Fact]
+        public void ViewLoaderLoadsAViewAcrossFrames()
+        {
+            GameObject loaded = null;
+            ViewLoader.Instance.LoadViewAsync(ViewsNames.QuitView, view => loaded = view);
+            Assert.Null(loaded);
+            Engine.Run(3);
+            Assert.NotNull(loaded);
+            Assert.True(loaded.activeInHierarchy);
+            Assert.NotSame(Resources.Load<GameObject>("Prefabs/Views/QuitView"), loaded);
+            UnityEngine.Object.Destroy(loaded);
+        }
+    }
+}
