@@ -1,6 +1,7 @@
 // The program's start: does the host's part of starting the game and no more. It gives the engine
 // stand-in the first scene (one object holding StartScript and StartSceneScript), loads it, runs the
-// frame loop for the number of frames given on the command line, then prints the active scene.
+// frame loop for the number of frames given on the command line, printing each scene as it becomes
+// active, then prints the active scene.
 using System;
 using peldador.Skyfish;
 using UnityEngine;
@@ -28,7 +29,12 @@ namespace Player
             AddFirstScene();
             Assets.Add();
             SceneManager.LoadScene(FirstScene);
-            Engine.Run(frames);
+            string scene = null;
+            for (int frame = 0; frame < frames && !Application.quitRequested; frame++) {
+                Engine.Step();
+                if (SceneManager.GetActiveScene().name != scene)
+                    Console.WriteLine($"Frame {Time.frameCount}: scene {scene = SceneManager.GetActiveScene().name}");
+            }
             Console.WriteLine($"Frames run: {Time.frameCount}; active scene: {SceneManager.GetActiveScene().name}");
             Application.Quit();
             return Debug.Exceptions.Count == 0 ? 0 : 1;

@@ -1,5 +1,6 @@
 using System;
 using peldador.Skyfish;
+using peldador.Skyfish.Particles;
 using peldador.Utils;
 using peldador.Utils.Animations;
 using UnityEngine;
@@ -51,6 +52,17 @@ namespace Tests
             Assert.True(loaded.activeInHierarchy);
             Assert.NotSame(Resources.Load<GameObject>("Prefabs/Views/QuitView"), loaded);
             UnityEngine.Object.Destroy(loaded);
+        }
+    
+        [Fact]
+        public void EveryEffectThatTheGamePopsHasAPool()
+        {
+            CombatHitMaker.Create(new Vector3(3, 0, 1));
+            ParticleSystem hit = UnityEngine.Object.FindObjectOfType<ParticleSystem>();
+            Assert.Equal(new Vector3(3, 0, 1), hit.transform.position);
+            Assert.NotNull(hit.GetComponent<OneShotParticleDestroyer>());
+            Assert.NotNull(ParticleRetriever.GetParticle(ParticleAlias.FootprintsMainCharacter));
+            Assert.NotNull(ParticleRetriever.GetTrailPayload(TrailAlias.SpikeTrail));
         }
     }
 }

@@ -4,6 +4,7 @@ using peldador.Skyfish;
 using peldador.Skyfish.GamingSocialNetwork;
 using peldador.Skyfish.Inventory;
 using peldador.Skyfish.LevelManagement;
+using peldador.Skyfish.Views.Loading;
 using peldador.Utils;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -30,6 +31,7 @@ namespace Tests
             try {
                 LoadingManager.LoadAnotherScene("Credits", () => afterLoad = true, "parameter");
                 Assert.Equal("Credits", begun);
+                Assert.Equal(999f, UnityEngine.Object.FindObjectOfType<LoadingView>().GetComponent<Camera>().depth);
                 Engine.Run(95);
                 Assert.NotEqual("Credits", SceneManager.GetActiveScene().name);
                 Engine.Run(10);
@@ -37,6 +39,7 @@ namespace Tests
                 Assert.Equal("Credits", ended);
                 Assert.True(afterLoad);
                 Assert.Equal("parameter", LoadingManager.CustomParameter);
+                Assert.Null(UnityEngine.Object.FindObjectOfType<LoadingView>());
 
                 released = false;
                 LoadingManager.LoadAnotherScene("MainMenu");

@@ -82,7 +82,38 @@ namespace peldador.Skyfish.Particles
                     { ParticleAlias.WalkingDustMainCharacterSnow, new ParticleData { IsOneShot = false, NumberOfElements = 1 } },
                     { ParticleAlias.ItemAbsorption, new ParticleData { IsOneShot = false, NumberOfElements = 6 } },
                     { ParticleAlias.GroundDrop, new ParticleData { IsOneShot = true, NumberOfElements = 10 } },
-                    { ParticleAlias.TotemHit, new ParticleData { IsOneShot = true, NumberOfElements = 1 } }
+                    { ParticleAlias.TotemHit, new ParticleData { IsOneShot = true, NumberOfElements = 1 } },
+                    { ParticleAlias.BlowfishBossMorningStarHit, new ParticleData { IsOneShot = true, NumberOfElements = 2 } },
+                    { ParticleAlias.BlowfishBossSmoke, new ParticleData { IsOneShot = true, NumberOfElements = 2 } },
+                    { ParticleAlias.ChestOpening, new ParticleData { IsOneShot = true, NumberOfElements = 1 } },
+                    { ParticleAlias.CombatHit, new ParticleData { IsOneShot = true, NumberOfElements = 6 } },
+                    { ParticleAlias.DeathArmorFish, new ParticleData { IsOneShot = true, NumberOfElements = 2 } },
+                    { ParticleAlias.DeathBlowFish, new ParticleData { IsOneShot = true, NumberOfElements = 2 } },
+                    { ParticleAlias.DeathBlowfishBoss, new ParticleData { IsOneShot = true, NumberOfElements = 1 } },
+                    { ParticleAlias.DeathJellyfish, new ParticleData { IsOneShot = true, NumberOfElements = 2 } },
+                    { ParticleAlias.DeathPiranhaSoldier, new ParticleData { IsOneShot = true, NumberOfElements = 2 } },
+                    { ParticleAlias.DeathPowerBlowfish, new ParticleData { IsOneShot = true, NumberOfElements = 2 } },
+                    { ParticleAlias.DeathRangedShielded, new ParticleData { IsOneShot = true, NumberOfElements = 2 } },
+                    { ParticleAlias.DeathSeaHorse, new ParticleData { IsOneShot = true, NumberOfElements = 2 } },
+                    { ParticleAlias.DeathSlime, new ParticleData { IsOneShot = true, NumberOfElements = 4 } },
+                    { ParticleAlias.DeathZombieFish, new ParticleData { IsOneShot = true, NumberOfElements = 2 } },
+                    { ParticleAlias.HeadFallBlowfishBoss, new ParticleData { IsOneShot = true, NumberOfElements = 1 } },
+                    { ParticleAlias.HeartCollected, new ParticleData { IsOneShot = true, NumberOfElements = 2 } },
+                    { ParticleAlias.HookCorrectHit, new ParticleData { IsOneShot = true, NumberOfElements = 2 } },
+                    { ParticleAlias.PiecesExplodingBlowfishBoss, new ParticleData { IsOneShot = true, NumberOfElements = 1 } },
+                    { ParticleAlias.PreExplosionBlowfishBoss, new ParticleData { IsOneShot = true, NumberOfElements = 1 } },
+                    { ParticleAlias.ShamanBossDeathExplosion, new ParticleData { IsOneShot = true, NumberOfElements = 1 } },
+                    { ParticleAlias.ShamanBossProjectileHit, new ParticleData { IsOneShot = true, NumberOfElements = 4 } },
+                    { ParticleAlias.SkyfishBossFall, new ParticleData { IsOneShot = true, NumberOfElements = 1 } },
+                    { ParticleAlias.SkyfishBossProjectileExplosion, new ParticleData { IsOneShot = true, NumberOfElements = 3 } },
+                    { ParticleAlias.SkyfishBossRise, new ParticleData { IsOneShot = true, NumberOfElements = 1 } },
+                    { ParticleAlias.SlimeDamage, new ParticleData { IsOneShot = true, NumberOfElements = 4 } },
+                    { ParticleAlias.TurretShotSmoke, new ParticleData { IsOneShot = true, NumberOfElements = 4 } },
+                    { ParticleAlias.FootprintsBlowfishBoss, new ParticleData { IsOneShot = false, NumberOfElements = 1 } },
+                    { ParticleAlias.FootprintsMainCharacter, new ParticleData { IsOneShot = false, NumberOfElements = 10 } },
+                    { ParticleAlias.RunningDustBlowfishBoss, new ParticleData { IsOneShot = false, NumberOfElements = 1 } },
+                    { ParticleAlias.WalkingDustBlowfishBoss, new ParticleData { IsOneShot = false, NumberOfElements = 1 } },
+                    { ParticleAlias.WalkingSlimyGroundMainCharacter, new ParticleData { IsOneShot = false, NumberOfElements = 1 } }
 				};
 
 			sTrailsData = new Dictionary<TrailAlias, TrailData>
@@ -90,7 +121,10 @@ namespace peldador.Skyfish.Particles
 					{ TrailAlias.DashProjectile, new TrailData { NumberOfElements = 30 } },
 					{ TrailAlias.MeteorProjectile, new TrailData { NumberOfElements = 4 } },
 					{ TrailAlias.ExplosiveProjectile, new TrailData { NumberOfElements = 3 } },
-					{ TrailAlias.UI_PlayerDashes, new TrailData { NumberOfElements = 30 } }
+					{ TrailAlias.UI_PlayerDashes, new TrailData { NumberOfElements = 30 } },
+					{ TrailAlias.SpikeTrail, new TrailData { NumberOfElements = 20 } },
+					{ TrailAlias.BlowfishBossSpikeTrail, new TrailData { NumberOfElements = 3 } },
+					{ TrailAlias.PowerBlowfishSpikeTrail, new TrailData { NumberOfElements = 4 } }
 				};
 
 			// This is empty, so no improved-trail pools are created, and popping one of these

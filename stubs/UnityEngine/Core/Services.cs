@@ -12,7 +12,8 @@ namespace UnityEngine
 
     public static class Application
     {
-        internal static bool quitRequested;
+        /// <summary>Stand-in only: whether the game asked to quit.</summary>
+        public static bool quitRequested { get; internal set; }
         public static bool isPlaying => true;
         public static int targetFrameRate { get; set; } = -1;
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
