@@ -119,12 +119,8 @@ namespace Tests
         [Fact]
         public void StartUpCountsUnlockedSkinsSoTheLastUnlockReportsTheCollection()
         {
-            var platform = new RecordingPlatform();
-            Social.Active = platform;
-            try {
+            using (var platform = RecordingPlatform.SignIn()) {
                 World.UseFreshSave();
-                SocialNetwork.Initialize();
-                SocialNetwork.Authenticate();
                 SaveManager.SetIsHookSkinUnlocked(HookSkins.Area, true);
                 SaveManager.SetIsHookSkinUnlocked(HookSkins.Range, true);
                 ItemUnlockCentral.Initialize();
@@ -132,12 +128,8 @@ namespace Tests
                 Assert.True(ItemUnlockCentral.UnlockHookSkin(HookSkins.Speed));
                 Assert.Equal(new[] { "Achievement07", "Achievement10" }, platform.Reported);
                 Assert.False(SaveManager.IsHookSkinVisualized(HookSkins.Speed));
-            } finally {
-                Social.Active = DefaultPlatform;
             }
         }
-
-        private static readonly UnityEngine.SocialPlatforms.ISocialPlatform DefaultPlatform = Social.Active;
 
         [Fact]
         public void BanksGateLoadingAndVolumesAreSaved()
@@ -188,12 +180,8 @@ namespace Tests
         [Fact]
         public void KillsPerCampaignAndUnharmedLevelsAreCountedAndReported()
         {
-            var platform = new RecordingPlatform();
-            Social.Active = platform;
-            try {
+            using (var platform = RecordingPlatform.SignIn()) {
                 World.UseFreshSave();
-                SocialNetwork.Initialize();
-                SocialNetwork.Authenticate();
                 EnemiesKillsAccounter.Initialize();
                 for (int kill = 0; kill < 20; kill++) { EnemiesKillsAccounter.Account(1, 0); EnemiesKillsAccounter.Account(1, 1); }
                 Assert.Equal(15, SaveManager.GetNumberOfKilledEnemiesInCampaign(1, 0));
@@ -206,8 +194,6 @@ namespace Tests
                 UnharmedLevelFinishAccounter.TryRegisterLevel(new LevelIdentification(1, 2));
                 UnharmedLevelFinishAccounter.TryRegisterLevel(new LevelIdentification(1, 2));
                 Assert.Single(SaveManager.GetLevelsFinishedUnharmed());
-            } finally {
-                Social.Active = DefaultPlatform;
             }
         }
     }

@@ -69,8 +69,22 @@ namespace Tests
     }
 
     /// <summary>A test's own social platform (Unity's Social.Active): signed in, recording reports.</summary>
-    public sealed class RecordingPlatform : ISocialPlatform, ILocalUser
+    public sealed class RecordingPlatform : ISocialPlatform, ILocalUser, IDisposable
     {
+        private readonly ISocialPlatform mPrevious = Social.Active;
+
+        /// <summary>Makes this the active platform and signs the game's SocialNetwork in to it, until disposed.</summary>
+        public static RecordingPlatform SignIn()
+        {
+            var platform = new RecordingPlatform();
+            Social.Active = platform;
+            peldador.Skyfish.GamingSocialNetwork.SocialNetwork.Initialize();
+            peldador.Skyfish.GamingSocialNetwork.SocialNetwork.Authenticate();
+            return platform;
+        }
+
+        public void Dispose() => Social.Active = mPrevious;
+
         public readonly List<string> Reported = new List<string>();
         public ILocalUser localUser => this;
         public bool authenticated { get; private set; }
