@@ -55,7 +55,7 @@ namespace Tests
         }
     
         [Fact]
-        public void EveryEffectThatTheGamePopsHasAPool()
+        public void EveryEffectAndPooledPrefabThatTheGamePopsHasAPool()
         {
             CombatHitMaker.Create(new Vector3(3, 0, 1));
             ParticleSystem hit = UnityEngine.Object.FindObjectOfType<ParticleSystem>();
@@ -63,6 +63,7 @@ namespace Tests
             Assert.NotNull(hit.GetComponent<OneShotParticleDestroyer>());
             Assert.NotNull(ParticleRetriever.GetParticle(ParticleAlias.FootprintsMainCharacter));
             Assert.NotNull(ParticleRetriever.GetTrailPayload(TrailAlias.SpikeTrail));
+            Assert.NotNull(PoolManager.Instance.PopWithoutPoolElement<peldador.Skyfish.Weapons.SlashEffect>());
         }
     }
 }
