@@ -20,7 +20,7 @@ namespace peldador.Utils
 
             if(transforms != null && transforms.Count() > 0) 
             {
-                Bounds[] childrenBounds = transforms.Select(t => t.GetComponent<Renderer>()).Where(r => r != null).Select(r => r.bounds).ToArray();
+                Bounds[] childrenBounds = transforms.GetBounds().ToArray();
                 if(childrenBounds.Length > 0) 
                 {
                     Bounds bounds = childrenBounds[0];
