@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's player loop (the Unity engine is not on this machine). Stand-in only:
-// the host (player/) and the tests call Engine.Step/Run to advance frames and Engine.Reset between tests.
+// the host (player/) and the tests call Engine.Step/Run to advance frames.
 // Each frame: Start for new scripts, FixedUpdate and physics for each fixed step, Update, Invoke and
 // coroutines, scene loads, LateUpdate, end-of-frame coroutines, then the destroys of the frame.
 using System;
@@ -67,20 +67,6 @@ namespace UnityEngine
             RunCoroutines(Phase.EndOfFrame);
             foreach (var d in sDestroys.Where(d => d.at <= Time.time).ToList()) { sDestroys.Remove(d); DestroyNow(d.obj); }
             Input.EndFrame();
-        }
-
-        /// <summary>Destroys every object, clears every queue and resets time, for a fresh world.</summary>
-        public static void Reset()
-        {
-            foreach (GameObject go in World.ToList()) if (go.transform.parent == null) DestroyNow(go);
-            World.Clear(); Coroutines.Clear(); Invokes.Clear(); Pending.Clear(); sDestroys.Clear();
-            sBatch.Clear(); sBatchDepth = 0; sFixedAccumulator = 0;
-            Time.Reset();
-            Input.Reset();
-            Physics.Reset();
-            Application.quitRequested = false;
-            SceneManagement.SceneManager.Reset();
-            Resources.Reset();
         }
 
         private static IEnumerable<MonoBehaviour> LiveScripts() =>

@@ -41,6 +41,5 @@ namespace UnityEngine
         public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
 
         internal static void EndFrame() { sDown.Clear(); sUp.Clear(); }
-        internal static void Reset() { sHeld.Clear(); EndFrame(); touches = new Touch[0]; }
     }
 }

@@ -105,8 +105,6 @@ namespace UnityEngine
             return op;
         }
 
-        internal static void Reset() { sAssets.Clear(); sLoaded.Clear(); }
-
         /// <summary>Fills public and [SerializeField] fields, as Unity's serializer does.</summary>
         private static readonly JsonSerializerSettings Settings = new JsonSerializerSettings { ContractResolver = new FieldResolver(), Converters = { new Newtonsoft.Json.Converters.StringEnumConverter() } };
 

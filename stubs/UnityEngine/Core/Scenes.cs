@@ -60,6 +60,5 @@ namespace UnityEngine.SceneManagement
             load.isDone = true;
         }
 
-        internal static void Reset() { sBuilders.Clear(); sActive = new Scene { name = "" }; }
     }
 }

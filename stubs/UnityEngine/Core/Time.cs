@@ -19,10 +19,5 @@ namespace UnityEngine
         public static float timeSinceLevelLoad => time - levelLoadTime;
         public static int frameCount { get; internal set; }
 
-        internal static void Reset()
-        {
-            sDeltaTime = unscaledDeltaTime = time = unscaledTime = levelLoadTime = 0f;
-            fixedDeltaTime = 0.02f; timeScale = 1f; frameCount = 0; inFixedStep = false;
-        }
     }
 }

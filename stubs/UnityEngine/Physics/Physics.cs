@@ -52,14 +52,6 @@ namespace UnityEngine
             return Live().Where(c => Selected(c, layerMask, queryTriggerInteraction) && Overlap(c.bounds, box)).ToArray();
         }
 
-        /// <summary>Forgets ignored pairs and contacts, for a fresh world (the core's Engine.Reset).</summary>
-        internal static void Reset()
-        {
-            ignoredPairs.Clear();
-            touching.Clear();
-            Array.Clear(ignoredLayers, 0, ignoredLayers.Length);
-        }
-
         /// <summary>Called by the frame loop once per fixed step, after FixedUpdate.</summary>
         internal static void Step()
         {
