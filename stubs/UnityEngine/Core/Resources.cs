@@ -81,10 +81,20 @@ namespace UnityEngine
             return asset;
         }
 
-        private static Type ProjectComponent(string name) =>
-            AppDomain.CurrentDomain.GetAssemblies().Where(a => a != typeof(Object).Assembly && !a.IsDynamic)
-                .SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null).ToArray(); } })
-                .FirstOrDefault(t => t.Name == name && typeof(MonoBehaviour).IsAssignableFrom(t) && !t.IsAbstract && !t.IsGenericTypeDefinition);
+        private static Dictionary<string, Type> sProjectComponents;
+
+        /// <summary>The game's concrete script of a name; the loaded assemblies are read once.</summary>
+        private static Type ProjectComponent(string name)
+        {
+            if (sProjectComponents == null) {
+                sProjectComponents = new Dictionary<string, Type>();
+                foreach (Type t in AppDomain.CurrentDomain.GetAssemblies().Where(a => a != typeof(Object).Assembly && !a.IsDynamic)
+                    .SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null).ToArray(); } })
+                    .Where(t => typeof(MonoBehaviour).IsAssignableFrom(t) && !t.IsAbstract && !t.IsGenericTypeDefinition))
+                    if (!sProjectComponents.ContainsKey(t.Name)) sProjectComponents[t.Name] = t;
+            }
+            return sProjectComponents.TryGetValue(name, out Type type) ? type : null;
+        }
 
         public static T[] LoadAll<T>(string path) where T : Object =>
             sAssets.Where(a => a.Key.StartsWith(path)).Select(a => Pick(a.Value, typeof(T))).OfType<T>().ToArray();
