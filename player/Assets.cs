@@ -5,8 +5,10 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using peldador.Skyfish.Particles;
+using peldador.Skyfish.Views.LayerSystemViews;
 using peldador.Skyfish.Views.Loading;
 using peldador.Utils;
+using peldador.Utils.LayerSystem;
 using UnityEngine;
 
 namespace Player
@@ -27,6 +29,23 @@ namespace Player
                 p.AddComponent<Camera>();
                 p.AddComponent<WhiteLoadingView>();
             });
+            Prefab("Prefabs/Views/PleaseWaitView", p => {
+                p.AddComponent<Camera>();
+                Wire(p.AddComponent<PleaseWaitView>(), "_cancelButtonObj", Child(Child(p, "Slice", typeof(LayerSlice)), "CancelBtn"));
+            });
+            // The watch-video view: a layer slice holding the buttons, the texts and the template of a video indicator.
+            Prefab("Prefabs/Views/WatchVideoView", p => {
+                p.AddComponent<Camera>();
+                var view = p.AddComponent<WatchVideoView>();
+                GameObject slice = Child(p, "Slice", typeof(LayerSlice));
+                Wire(view, "_videoIndicatorTemplate", Child(Child(slice, "VideoIndicators"), "VideoIndicator", typeof(tk2dSlicedSprite), typeof(VideoCooldownSlicedIndicator)));
+                foreach (var (field, name) in new[] { ("_watchVideoBtn", "BtnWatch1"), ("_specialWatchVideoBtn", "BtnWatch2"), ("_buyBtn", "BtnBuy1"), ("_specialBuyBtn", "BtnBuy2"),
+                    ("_noVideosAvailableObj", "NoVideosAvailable"), ("_closeButton", "CloseButton"), ("_payWallBG", "PayWallBG"), ("orObj", "Or") })
+                    Wire(view, field, Child(slice, name));
+                slice.transform.Find("PayWallBG").gameObject.SetActive(false);
+                Wire(view, "mAnotherVideoTextMesh", Child(slice, "AnotherVideoText", typeof(tk2dTextMesh)).GetComponent<tk2dTextMesh>());
+                Wire(view, "mBuyAndPriceTextMesh", Child(slice, "BuyAndPriceText", typeof(tk2dTextMesh)).GetComponent<tk2dTextMesh>());
+            });
             // Every pooled prefab carries a PoolElement, beside the game's class that the pool's alias names.
             foreach (PoolReference pooled in Enumerable.Where(PoolDatabaseScriptableObject.Instance.PoolElementsReferences, r => !given.Contains(r.Path))) {
                 Type named = Enumerable.FirstOrDefault(typeof(PoolElement).Assembly.GetTypes(), t => t.Name == pooled.Alias && typeof(Component).IsAssignableFrom(t));
@@ -36,6 +55,13 @@ namespace Player
                 Prefab("Particles/" + alias, p => { p.AddComponent<ParticleSystem>(); p.AddComponent<PoolElement>(); });
             foreach (TrailAlias alias in Enum.GetValues(typeof(TrailAlias)))
                 Prefab("Particles/" + alias, p => { p.AddComponent<TrailRenderer>(); p.AddComponent<PoolElement>(); });
+        }
+
+        private static GameObject Child(GameObject parent, string name, params Type[] components)
+        {
+            var child = new GameObject(name, components);
+            child.transform.parent = parent.transform;
+            return child;
         }
 
         /// <summary>Sets a serialized field, as the engine does when it loads a prefab.</summary>

@@ -49,11 +49,30 @@ public class PurchaseManager {
   #endregion
   #region METODOS PUBLICOS
   public void Initialize(){
-
+    mCurrentState = ePurchaseStates.Initializing;
+    StandInStore.Initialize((controller, extensions) => {
+      mController = controller;
+      mExtensions = extensions;
+      mCurrentState = ePurchaseStates.Idle;
+      if(UnibillerReady != null){
+        UnibillerReady(this, System.EventArgs.Empty);
+      }
+    });
   }
 
+  /// <summary>
+  /// Each product the store gives back is handed on as a finished purchase.
+  /// </summary>
   public void RestorePurchases () {
-
+    if(mInitialized && mCurrentState == ePurchaseStates.Idle){
+      mCurrentState = ePurchaseStates.Restoring;
+      mExtensions.RestoreTransactions((success, products) => {
+        foreach(Product item in products){
+          FechaModalCompra(string.Empty, true, item);
+        }
+        OnTransactionsRestored(success);
+      });
+    }
   }
 
   private void OnTransactionsRestored(bool success) {
@@ -66,6 +85,10 @@ public class PurchaseManager {
 	public void PurchaseProduct(string productId)
 	{
 		Debug.Log("SOOMLA GAIA: purchase product, current state: " + mCurrentState.ToString());
+		if(mInitialized && mCurrentState == ePurchaseStates.Idle){
+			AbreModalCompra();
+			mController.InitiatePurchase(productId, (item, success) => FechaModalCompra(string.Empty, success, item));
+		}
 	}
 
   /// <summary>
@@ -78,7 +101,7 @@ public class PurchaseManager {
 	}
 
   private void AbreModalCompra(){
-
+    mCurrentState = ePurchaseStates.Purchasing;
   }
 
   /// <summary>

@@ -9,6 +9,7 @@ using peldador.Utils;
 using peldador.Utils.LayerSystem;
 using peldador.Utils.Pause;
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace peldador.Skyfish {
@@ -92,6 +93,12 @@ namespace peldador.Skyfish {
                 ItemUnlockCentral.Initialize();
                 EnemiesKillsAccounter.Initialize();
                 UnharmedLevelFinishAccounter.Initialize();
+
+                // Ads: the game's one provider; no banners once the full game is bought. The views
+                // hear the mediator's video events, so the boot's own video actions do nothing.
+                AdsMediator.Instance.Init(new List<IAdProvider> { new AppLovinAdProvider() }, !SaveManager.GetHasInappedFullGame());
+                AdsMediator.Instance.SetVideoActions(() => { }, () => { }, (success) => { });
+                PurchaseManager.Instance.Initialize();
 
                 string vLastVersionPlayed = SaveManager.GetLastVersionPlayed();
                 // On a version change, players who have not beaten level 1-3 get the fixed touch
