@@ -553,7 +553,7 @@ public class AdsMediator : MonoBehaviour
                 // When still below the cap, the countdown restarts for the next video.
                 if (BufferedNumberOfAvailableVideos < VIDEO_LIMIT_QTT)
                 {
-                    PlayerPrefs.SetString(PREFS_KEY_STRING_LAST_VIDEO_WATCHED_TIMESTAMP_IN_MINUTES, (TicksToMinutes(DateTime.Now.Ticks) - VIDEO_RECHARGING_TIME_MINUTES).ToString());
+                    PlayerPrefs.SetString(PREFS_KEY_STRING_LAST_VIDEO_WATCHED_TIMESTAMP_IN_MINUTES, TicksToMinutes(DateTime.Now.Ticks).ToString());
                     VideoRechargeRemainingTimeInSeconds = VIDEO_RECHARGING_TIME_SECONDS;
                 }
             }

@@ -80,6 +80,20 @@ namespace Tests
         }
 
         [Fact]
+        public void TheRunningCountdownGivesOneVideoAndTheNextPeriodStartsThen()
+        {
+            Recharge(AdsMediator.VIDEO_RECHARGING_TIME_MINUTES * AdsMediator.VIDEO_LIMIT_QTT);
+            AdsMediator.Instance.ShowVideo();
+            AdsMediator.Instance.ShowVideo();
+            Recharge(AdsMediator.VIDEO_RECHARGING_TIME_MINUTES - 1);
+            Assert.Equal(60f, AdsMediator.Instance.VideoRechargeRemainingTimeInSeconds, 3);
+            Engine.Run(3050);
+            Assert.Equal(4, AdsMediator.Instance.BufferedNumberOfAvailableVideos);
+            AdsMediator.Instance.RefreshVideoBuffersAndTimers();
+            Assert.Equal(4, AdsMediator.Instance.BufferedNumberOfAvailableVideos);
+        }
+
+        [Fact]
         public void AnInterstitialShowsOnlyAfterItsCooldown()
         {
             var results = new List<(bool, Type)>();
