@@ -158,6 +158,10 @@ namespace peldador.Skyfish
         public static void ShmUpdateMovePosition(Vector3 position) => Loop("ShmMoveLoop", null, position);
         public static void ShmSfxLoopPlay(Vector3 position) => Loop("ShmSfxLoop", true, position);
         public static void ShmSfxLoopStop() => Loop("ShmSfxLoop", false);
+        /// <summary>One loop per moving block, told apart by the block's id.</summary>
+        public static void MovingBlockLoopPlay(int id, Vector3 position) => Loop("MovingBlockLoop", true, position, id);
+        public static void MovingBlockLoopStop(int id) => Loop("MovingBlockLoop", false, null, id);
+        public static void MovingBlockUpdatePosition(int id, Vector3 position) => Loop("MovingBlockLoop", null, position, id);
         #endregion
 
         #region Main Character
@@ -367,15 +371,17 @@ namespace peldador.Skyfish
         }
 
         /// <summary>
-        /// Starts (true) or stops (false) the looping event of that name; null only moves it. Starting
-        /// a loop already playing moves it and does not restart it.
+        /// Starts (true) or stops (false) the looping event of that name (and id, where several play
+        /// at once); null only moves it. Starting a loop already playing moves it and does not
+        /// restart it.
         /// </summary>
-        private static void Loop(string name, bool? play, Vector3? position = null)
+        private static void Loop(string name, bool? play, Vector3? position = null, int? id = null)
         {
-            mLoops.TryGetValue(name, out EventInstance loop);
+            string key = id == null ? name : name + "#" + id;
+            mLoops.TryGetValue(key, out EventInstance loop);
             if (play == true && loop == null)
             {
-                mLoops[name] = loop = Create(name);
+                mLoops[key] = loop = Create(name);
                 loop.start();
             }
             if (loop != null && position.HasValue)
@@ -386,7 +392,7 @@ namespace peldador.Skyfish
             {
                 loop.stop(STOP_MODE.ALLOWFADEOUT);
                 loop.release();
-                mLoops.Remove(name);
+                mLoops.Remove(key);
             }
         }
 
