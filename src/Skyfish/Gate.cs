@@ -126,7 +126,7 @@ namespace peldador.Skyfish
 		protected virtual void HandleTriggerEnter(Collider collider)
 		{
 			ColliderContainer colliderContainer = collider.GetComponent<ColliderContainer>();
-			if (this.mIsOpened && (null != colliderContainer) && (colliderContainer.Owner is MainCharacter))
+			if (this.mIsOpened && (null != this.mWarnable) && (null != colliderContainer) && (colliderContainer.Owner is MainCharacter))
 			{
 				this.mWarnable.OnGateTrespassed();
 			}

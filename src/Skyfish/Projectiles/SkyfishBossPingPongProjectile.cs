@@ -1,4 +1,5 @@
 using peldador.Skyfish.AreaManagement;
+using peldador.Skyfish.Particles;
 using peldador.Skyfish.Weapons;
 using peldador.Utils;
 using peldador.Utils.Animations;
@@ -88,11 +89,11 @@ namespace peldador.Skyfish.Projectiles {
         }
 
         /// <summary>
-        /// The orb is sent along direction, no longer colliding with the collider that struck it;
-        /// returning says whether it now heads back to the boss.
+        /// The hero struck the orb with collider: it heads back along direction to the boss, with a
+        /// combat hit where the two met.
         /// </summary>
         public void Reflect(Vector3 direction, Collider collider, bool returning) {
-            Physics.IgnoreCollision(SceneCollider, collider);
+            CombatHitMaker.Create(SceneCollider.GetCollisionPoint(collider));
             Reflect(Velocity, direction, returning);
         }
 

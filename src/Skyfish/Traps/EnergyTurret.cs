@@ -17,7 +17,7 @@ namespace peldador.Skyfish.Traps
         private Warner mWarner;
         private int mRemainingEnergy;
 
-        public bool IsDestroyed
+        private bool IsDestroyed
         {
             get
             {

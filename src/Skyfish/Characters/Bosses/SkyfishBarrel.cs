@@ -52,6 +52,7 @@ namespace peldador.Skyfish.Characters.Bosses
             for (int i = 0; i < mConfiguration.NumberOfOrbs; i++)
             {
                 SkyfishBossExplosiveProjectile orb = SkyfishBossExplosiveProjectile.Create(transform.position, area, mOwner);
+                orb.Removed += OnOrbRemoved;
                 mOrbs.Add(new KeyValuePair<SkyfishBossExplosiveProjectile, float>(orb, 2f * Mathf.PI * i / mConfiguration.NumberOfOrbs));
 
                 if (ProjectileCreated != null)
@@ -70,6 +71,12 @@ namespace peldador.Skyfish.Characters.Bosses
         {
             if (!mIsConjuring || mPausableBehaviour.IsPaused)
             {
+                return;
+            }
+
+            if (mOrbs.Count == 0)
+            {
+                FinishShooting();
                 return;
             }
 
@@ -95,18 +102,33 @@ namespace peldador.Skyfish.Characters.Bosses
         {
             SkyfishBossExplosiveProjectile orb = mOrbs[0].Key;
             mOrbs.RemoveAt(0);
+            orb.Removed -= OnOrbRemoved;
 
             orb.ShootToDestination(mConfiguration.ProjectileVelocity, MainCharacter.Instance.Position, mConfiguration.Damage, mConfiguration.ExplosionRadius);
             mTimeToNextShot += mConfiguration.TimeToShootAfterShot;
 
             if (mOrbs.Count == 0)
             {
-                mIsConjuring = false;
+                FinishShooting();
+            }
+        }
 
-                if (FinishedShooting != null)
-                {
-                    FinishedShooting(this);
-                }
+        /// <summary>
+        /// An orb that explodes before it is shot (it ran into something) leaves the formation.
+        /// </summary>
+        private void OnOrbRemoved(BaseProjectile projectile)
+        {
+            projectile.Removed -= OnOrbRemoved;
+            mOrbs.RemoveAll(orb => orb.Key == projectile);
+        }
+
+        private void FinishShooting()
+        {
+            mIsConjuring = false;
+
+            if (FinishedShooting != null)
+            {
+                FinishedShooting(this);
             }
         }
     }
