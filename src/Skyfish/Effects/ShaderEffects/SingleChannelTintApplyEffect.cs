@@ -1,0 +1,79 @@
+using UnityEngine;
+
+namespace peldador.Skyfish.Effects.ShaderEffects
+{
+    /// <summary>
+    /// Tints a sprite by forcing one colour channel to full, keeping the sprite's other channels:
+    /// the green or blue cast of a poisoned character. It waits behind priority effects such as
+    /// the hit tint.
+    /// </summary>
+    public class SingleChannelTintApplyEffect : ShaderEffect
+    {
+        #region Static Declarations
+
+        /// <summary>
+        /// The same tintable sprite material as the hit tint, shared by every instance.
+        /// </summary>
+        private const string MATERIAL_PATH = "Materials/Sprites-Default-Optional";
+
+        private static Material _sMaterial;
+
+        private SingleChannelForceComponent mComponent;
+
+        #endregion
+
+        #region Constructors
+
+        public SingleChannelTintApplyEffect(SingleChannelForceComponent component)
+        {
+            mComponent = component;
+        }
+
+        #endregion
+
+        #region Properties
+
+        public static Material Material
+        {
+            get
+            {
+                if (_sMaterial == null)
+                {
+                    _sMaterial = Resources.Load<Material>(MATERIAL_PATH);
+                }
+
+                return _sMaterial;
+            }
+        }
+
+        public override bool IsPrioritary { get { return false; } }
+
+        public override Material MaterialToApply { get { return Material; } }
+
+        #endregion
+
+        #region Methods
+
+        public override void ApplyParametersToMaterial(SpriteRenderer spriteRenderer, Material material)
+        {
+            Color color = spriteRenderer.color;
+
+            switch (mComponent)
+            {
+                case SingleChannelForceComponent.R:
+                    color.r = 1f;
+                    break;
+                case SingleChannelForceComponent.G:
+                    color.g = 1f;
+                    break;
+                case SingleChannelForceComponent.B:
+                    color.b = 1f;
+                    break;
+            }
+
+            material.color = color;
+        }
+
+        #endregion
+    }
+}
