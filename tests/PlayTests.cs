@@ -1,0 +1,94 @@
+using System.Reflection;
+using peldador.Skyfish;
+using peldador.Skyfish.AreaManagement;
+using peldador.Skyfish.Effects;
+using peldador.Skyfish.Objects;
+using peldador.Skyfish.Weapons;
+using UnityEngine;
+using Xunit;
+using Assert = Xunit.Assert;
+
+namespace Tests
+{
+    /// <summary>Playing a level: the hero's weapon, what it hits, and the probes of the ground.</summary>
+    public class PlayTests
+    {
+        public PlayTests() => World.Boot();
+
+        /// <summary>Sets a serialized field, as a scene or prefab holds it.</summary>
+        private static void Serialize(object target, string field, object value)
+        {
+            for (System.Type type = target.GetType(); type != null; type = type.BaseType)
+            {
+                FieldInfo info = type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
+                if (info != null) { info.SetValue(target, value); return; }
+            }
+            throw new System.MissingFieldException(field);
+        }
+
+        private static Totem BuildTotem(Sprite[] states)
+        {
+            var gameObject = new GameObject("Totem");
+            gameObject.AddComponent<SlashReceiver>();
+            gameObject.AddComponent<HitTintApply>();
+            var body = new GameObject("Body").AddComponent<SpriteRenderer>();
+            body.gameObject.AddComponent<Animator>();
+            body.transform.parent = gameObject.transform;
+            Totem totem = gameObject.AddComponent<Totem>();
+            Serialize(totem, "_statesSprites", states);
+            Serialize(totem, "_bodySpriteRenderer", body);
+            return totem;
+        }
+
+        [Fact]
+        public void EachSlashBreaksATotemAStepAndTheLastBreaksIt()
+        {
+            var states = new[] { new Sprite(), new Sprite(), new Sprite() };
+            Totem totem = BuildTotem(states);
+            Engine.Step();
+            int destroyed = 0;
+            bool cleared = false;
+            totem.Destroyed += t => destroyed++;
+            totem.GetComponent<Warner>().ClearStateChanged += (s, e) => cleared = e.Value;
+            SlashReceiver receiver = totem.GetComponent<SlashReceiver>();
+            SpriteRenderer body = totem.GetComponentInChildren<SpriteRenderer>();
+
+            receiver.OnReceiveWithOnCollisionEnter(null, 1);
+            Assert.Same(states[1], body.sprite);
+            receiver.OnReceiveWithOnCollisionEnter(null, 1);
+            Assert.Same(states[2], body.sprite);
+            Assert.Equal(0, destroyed);
+            receiver.OnReceiveWithOnCollisionEnter(null, 1);
+            receiver.OnReceiveWithOnCollisionEnter(null, 1);
+            Assert.Equal(1, destroyed);
+            Assert.True(cleared);
+            Engine.Run(30);
+            Object.Destroy(totem.gameObject);
+        }
+
+        [Fact]
+        public void AWallOnTheSceneLayerOrTheAreaEdgeStopsAProbe()
+        {
+            var area = new Area(new AreaIdentification(1, 2, 1, 2), new Bounds(Vector3.zero, new Vector3(1000, 0, 1000)), new SpawnPoint[0], new AreaObjectLifetimeController[0]);
+            var wall = new GameObject("Wall") { layer = LayerMask.NameToLayer("Scene") };
+            BoxCollider wallCollider = wall.AddComponent<BoxCollider>();
+            wall.transform.position = new Vector3(200, 0, 0);
+            wallCollider.size = new Vector3(20, 100, 400);
+            var body = new Bounds(Vector3.zero, new Vector3(40, 40, 40));
+
+            CollisionTestResult toWall = CollisionTester.TestParallelCollisionWithLayer(Vector3.zero, Vector3.right, 450, 18, body, area);
+            Assert.True(toWall.Hit);
+            Assert.Same(wallCollider, toWall.Collider);
+            Assert.Equal(190f, toWall.Point.x, 3);
+
+            CollisionTestResult toEdge = CollisionTester.TestCollisionWithLayer(Vector3.zero, Vector3.forward, 800, 18, body, area);
+            Assert.True(toEdge.Hit);
+            Assert.Null(toEdge.Collider);
+            Assert.Equal(500f, toEdge.Distance, 3);
+
+            Assert.False(CollisionTester.TestCollisionWithLayer(Vector3.zero, Vector3.forward, 300, 18, body, area).Hit);
+            Object.Destroy(wall);
+            Engine.Step();
+        }
+    }
+}
