@@ -43,6 +43,7 @@ namespace peldador.Skyfish.Weapons
 		private AnimationCurve _hatchPullCurve;
 
 		private MainCharacter mOwner;
+		private Hook mHookAwaited;
 		private Vector3 mHookTarget;
 		private float mPointingAngleInRadians;
 
@@ -147,6 +148,14 @@ namespace peldador.Skyfish.Weapons
 			}
 			else if (IsFishing)
 			{
+				// A hook already back in the pool (the owner still travelling to an anchor) is
+				// no longer waited for.
+				if (mHookAwaited != null)
+				{
+					mHookAwaited.OnFinishTraveling -= OnHookFinishedTravelling;
+					mHookAwaited = null;
+				}
+
 				FinishFishing(true, false);
 			}
 		}
@@ -199,7 +208,8 @@ namespace peldador.Skyfish.Weapons
 
 			if (CurrentWorkingHook != null)
 			{
-				_lineRenderer.CurrentMode = CurrentWorkingHook.CurrentMode;
+				// The line draws a hook going out as flying.
+				_lineRenderer.CurrentMode = CurrentWorkingHook.CurrentMode == HookMode.Going ? HookMode.Flying : CurrentWorkingHook.CurrentMode;
 				_lineRenderer.TargetPosition = mHookTarget;
 				_lineRenderer.SetPositions(exitPosition, CurrentWorkingHook.transform.position);
 			}
@@ -225,6 +235,7 @@ namespace peldador.Skyfish.Weapons
 			hook.OnRemoved += OnHookRemoved;
 
 			CurrentWorkingHook = hook;
+			mHookAwaited = hook;
 
 			if (HookCreated != null)
 			{
@@ -288,6 +299,7 @@ namespace peldador.Skyfish.Weapons
 		private void OnHookFinishedTravelling(Hook hook, bool canceled, bool gotSomething)
 		{
 			hook.OnFinishTraveling -= OnHookFinishedTravelling;
+			mHookAwaited = null;
 			FinishFishing(canceled, gotSomething);
 		}
 
