@@ -1,4 +1,5 @@
 using UnityEngine;
+using peldador.Skyfish.Weapons;
 
 namespace peldador.Skyfish.Traps
 {

@@ -48,7 +48,7 @@ namespace UnityEngine
         {
             foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))
                 foreach (FieldInfo f in typeof(RequireComponent).GetFields().Where(f => f.FieldType == typeof(Type)))
-                    if (f.GetValue(req) is Type needed && GetComponent(needed) == null) AddComponent(needed);
+                    if (f.GetValue(req) is Type needed && !needed.IsAbstract && GetComponent(needed) == null) AddComponent(needed);
             Component c = AddComponentInternal(componentType);
             if (!isAsset) Engine.ComponentAdded(c);
             return c;
