@@ -7,9 +7,13 @@ namespace peldador.Skyfish
     {
         BossFightIntroView,
         ItemUnlockedView,
+        ItemsView,
         LevelIntroView,
+        LevelSelectHUDView,
         PleaseWaitView,
         QuitView,
-        SettingsView
+        SettingsView,
+        WatchVideoView,
+        WhaleDialogView
     }
 }

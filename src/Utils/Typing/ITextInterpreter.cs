@@ -5,5 +5,9 @@ namespace peldador.Utils.Typing
     /// </summary>
     public interface ITextInterpreter
     {
+        /// <summary>
+        /// The characters to type, in order, for the given text.
+        /// </summary>
+        string Interpret(string text);
     }
 }

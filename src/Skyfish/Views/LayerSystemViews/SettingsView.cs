@@ -81,8 +81,8 @@ namespace peldador.Skyfish.Views.LayerSystemViews
         private VolumeControl mVolumeControl;
         private RewiredController mRewiredController;
         /// <summary>
-        /// Indexed by the integer value of TouchMovementControllerTypes, so order and length must
-        /// match that enum's values or RefreshJoystickSprite goes out of range.
+        /// Indexed by the integer value of the touch schemes of TouchMovementControllerTypes;
+        /// Gamepad (saved by LastInputOrigin) has no sprite of its own and wraps to the first.
         /// </summary>
         private readonly string[] JOYSTICK_SPRITES =
             new string[3] { "SettingsControl012", "SettingsControl01", "SettingsControl03" };
@@ -232,17 +232,13 @@ namespace peldador.Skyfish.Views.LayerSystemViews
 
 
         /// <summary>
-        /// Advances to the next scheme, wrapping from the last enum value back to 0, and persists
-        /// it before refreshing the icon.
+        /// Advances to the next touch scheme, wrapping after the last sprite back to 0, and
+        /// persists it before refreshing the icon.
         /// </summary>
         private void ChangeJoystickType()
         {
-            // Cast and Last are LINQ extension methods, so this needs System.Linq in scope.
-            TouchMovementControllerTypes lastValue = System.Enum.GetValues(typeof(TouchMovementControllerTypes)).Cast<TouchMovementControllerTypes>().Last();
             TouchMovementControllerTypes currentValue = SaveManager.GetCurrentTouchMovementControllerType();
-            // Assumes enum values are contiguous from 0; with gaps the increment would produce an
-            // undefined value.
-            int nextIntValue = ((int)currentValue) == ((int)lastValue) ? 0 : (int)currentValue + 1;
+            int nextIntValue = ((int)currentValue + 1) % JOYSTICK_SPRITES.Length;
 
             SaveManager.SetCurrentTouchMovementControllerType((TouchMovementControllerTypes)nextIntValue);
             RefreshJoystickSprite();
@@ -251,7 +247,7 @@ namespace peldador.Skyfish.Views.LayerSystemViews
         private void RefreshJoystickSprite()
         {
             TouchMovementControllerTypes type = SaveManager.GetCurrentTouchMovementControllerType();
-            _controlSprite.SetSprite(JOYSTICK_SPRITES[(int)type]);
+            _controlSprite.SetSprite(JOYSTICK_SPRITES[(int)type % JOYSTICK_SPRITES.Length]);
         }
 
 
