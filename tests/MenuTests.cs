@@ -1,6 +1,7 @@
 using System;
 using System.Reflection;
 using peldador.Skyfish;
+using peldador.Skyfish.Views;
 using peldador.Skyfish.Views.LayerSystemViews;
 using peldador.Utils;
 using peldador.Utils.LayerSystem;
@@ -138,6 +139,75 @@ namespace Tests
                 typeof(Application).GetProperty("quitRequested").SetValue(null, false);
                 Leave();
             }
+        }
+        // ---- Settings ----
+
+        private static GameObject SliderObject(GameObject parent, string name, float x)
+        {
+            GameObject slider = Child(parent, name, x, -50f);
+            slider.AddComponent<BoxCollider>().size = new Vector3(80f, 8f, 1f);
+            peldador.tk2d.Slider component = slider.AddComponent<peldador.tk2d.Slider>();
+            Set(component, "_handle", Child(slider, "Handle").transform);
+            return slider;
+        }
+
+        private static void SettingsPrefab() =>
+            ViewPrefab<SettingsView>(ViewsNames.SettingsView, (view, slice) => {
+                GameObject otherGames = Button(slice, "OtherGamesButton", -100f, 100f);
+                otherGames.AddComponent<SelectableItem>();
+                GameObject positions = Child(slice, "Positions");
+                Child(positions, "WithoutJoystick").AddComponent<PositionSetterGroup>();
+                Set(view, "_closeButton", Button(slice, "CloseButton", -150f, 100f));
+                Set(view, "_lorriTecButtonBackground", Child(slice, "OtherGamesBackground"));
+                Set(view, "_lorriTecButton", otherGames);
+                Set(view, "_gameCenterButtonBackground", Child(slice, "GameCenterBackground"));
+                Set(view, "_gameCenterButton", Button(slice, "GameCenterButton", -50f, 100f));
+                Set(view, "_soundEffectSlider", SliderObject(slice, "SoundEffectSlider", -100f).GetComponent<peldador.tk2d.Slider>());
+                Set(view, "_musicSlider", SliderObject(slice, "MusicSlider", 100f).GetComponent<peldador.tk2d.Slider>());
+                Set(view, "_soundEffectSprite", Child(slice, "SoundEffectSprite").AddComponent<tk2dSprite>());
+                Set(view, "_musicSprite", Child(slice, "MusicSprite").AddComponent<tk2dSprite>());
+                Set(view, "_controlButtonBackground", Child(slice, "ControlBackground"));
+                Set(view, "_controlButton", Button(slice, "ControlButton", 0f, 100f));
+                Set(view, "_creditsButton", Button(slice, "CreditsButton", 50f, 100f));
+                Set(view, "_cinematicButton", Button(slice, "CinematicButton", 100f, 100f));
+                Set(view, "_controlSprite", Child(slice, "ControlSprite").AddComponent<tk2dSprite>());
+                Set(view, "_right", Child(slice, "Right"));
+                Set(view, "_multiplePositionsSetter", positions.AddComponent<MultiplePositionsSetter>());
+                Set(view, "_volumeControlsObj", Child(slice, "VolumeControls"));
+                Set(view, "_restorePurchasesObj", Button(slice, "RestoreBtn", 150f, 100f));
+            });
+
+        [Fact]
+        public void SettingsSaveTheVolumesCycleTheControlAndLoadCreditsAndIntro()
+        {
+            SettingsPrefab();
+            // A gamepad press saves Gamepad (LastInputOrigin): it shows as the first touch scheme.
+            SaveManager.SetCurrentTouchMovementControllerType(TouchMovementControllerTypes.Gamepad);
+            SettingsView settings = Open<SettingsView>(ViewsNames.SettingsView);
+            tk2dBaseSprite control = settings.transform.FindChild("ControlSprite", true).GetComponent<tk2dBaseSprite>();
+            Assert.Equal("SettingsControl012", control.spriteName);
+            Tap(settings, "ControlButton");
+            Assert.Equal(TouchMovementControllerTypes.Free, SaveManager.GetCurrentTouchMovementControllerType());
+            Tap(settings, "ControlButton");
+            Tap(settings, "ControlButton");
+            Assert.Equal(TouchMovementControllerTypes.Fixed, SaveManager.GetCurrentTouchMovementControllerType());
+            Assert.Equal("SettingsControl012", control.spriteName);
+
+            Tap(settings.transform.FindChild("MusicSlider", true).gameObject, -20f);
+            Assert.Equal(0.25f, SaveManager.GetMusicVolume(), 3);
+            Assert.Equal(0.25f, SoundManager.MusicVolume, 3);
+            Tap(settings.transform.FindChild("SoundEffectSlider", true).gameObject, -39.99f);
+            Assert.Equal(0f, SaveManager.GetSoundEffectVolume(), 3);
+            Assert.Equal(9, settings.transform.FindChild("SoundEffectSprite", true).GetComponent<tk2dBaseSprite>().spriteId);
+            Tap(settings, "RestoreBtn");
+
+            Tap(settings, "CreditsButton");
+            RunUntilScene("Credits");
+            settings = Open<SettingsView>(ViewsNames.SettingsView);
+            Tap(settings, "CinematicButton");
+            RunUntilScene("Cinematics");
+            Assert.Equal(CutsceneType.Intro, LoadingManager.CustomParameter);
+            SoundManager.SoundEffectVolume = SoundManager.MusicVolume = 1f;
         }
     }
 }
