@@ -1,7 +1,10 @@
 using System;
 using System.Reflection;
 using peldador.Skyfish;
+using peldador.Skyfish.Inventory;
+using peldador.Skyfish.LevelManagement;
 using peldador.Skyfish.Views;
+using peldador.Skyfish.Views.LevelSelect;
 using peldador.Skyfish.Views.LayerSystemViews;
 using peldador.Utils;
 using peldador.Utils.LayerSystem;
@@ -81,8 +84,10 @@ namespace Tests
             Input.touches = new UnityEngine.Touch[0];
         }
 
+        /// <summary>Where a target shows on the screen through its layer's camera (or the map's).</summary>
         private static Vector3 ScreenPoint(GameObject target, float dx = 0f) =>
-            target.GetComponentInParent<Camera>().WorldToScreenPoint(target.transform.position + new Vector3(dx, 0f, 0f));
+            (target.GetComponentInParent<Camera>() ?? UnityEngine.Object.FindObjectOfType<LevelSelectContainer>().GetComponent<Camera>())
+                .WorldToScreenPoint(target.transform.position + new Vector3(dx, 0f, 0f));
 
         private static void Tap(GameObject target, float dx = 0f)
         {
@@ -113,9 +118,12 @@ namespace Tests
         /// <summary>Leaves the test's objects and layers behind, as a scene change does.</summary>
         private static void Leave()
         {
-            LoadingManager.LoadAnotherScene("MenuTests");
-            RunUntilScene("MenuTests");
+            string scene = "MenuTests" + ++sLeft;
+            LoadingManager.LoadAnotherScene(scene);
+            RunUntilScene(scene);
         }
+
+        private static int sLeft;
 
         // ---- Quit ----
 
@@ -208,6 +216,177 @@ namespace Tests
             RunUntilScene("Cinematics");
             Assert.Equal(CutsceneType.Intro, LoadingManager.CustomParameter);
             SoundManager.SoundEffectVolume = SoundManager.MusicVolume = 1f;
+        }
+        // ---- The level-select scene ----
+
+        private sealed class Map
+        {
+            public LevelSelectContainer Container;
+            public Whale Whale;
+            public readonly LevelShortcut[] Shortcuts = new LevelShortcut[4];
+            public readonly TotemIcon[] Totems = new TotemIcon[4];
+            public readonly Sprite Finished = new Sprite(), Unfinished = new Sprite(), SelectedFinished = new Sprite(), SelectedUnfinished = new Sprite();
+            public int ArrivedOn;
+        }
+
+        /// <summary>
+        /// What a LevelSelect scene holds: the map's camera with its container and item buttons,
+        /// three level shortcuts, the paths between them with their dots, a totem icon per level and
+        /// the whale; the scene's objects wake together, then start.
+        /// </summary>
+        private static Map BuildMap(int campaign = 1)
+        {
+            var map = new Map();
+            var root = new GameObject("LevelSelectMap");
+            root.SetActive(false);
+            GameObject view = Child(root, "MapCamera");
+            view.transform.localPosition = Vector3.zero;
+            Camera camera = view.AddComponent<Camera>();
+            camera.orthographic = true;
+            camera.orthographicSize = 200f;
+            map.Container = view.AddComponent<LevelSelectContainer>();
+            Set(map.Container, "_campaignId", campaign);
+            Set(map.Container, "_outfitsButton", Button(root, "OutfitsButton", -60f, -100f));
+            Set(map.Container, "_fishingRodsButton", Button(root, "FishingRodsButton", 0f, -100f));
+            Set(map.Container, "_hooksButton", Button(root, "HooksButton", 60f, -100f));
+            GameObject whale = Child(root, "Whale");
+            map.Whale = whale.AddComponent<Whale>();
+            GameObject whaleSprite = Child(whale, "WhaleSprite");
+            whaleSprite.AddComponent<Animator>();
+            whaleSprite.AddComponent<WhaleAnimationBridge>();
+            Set(map.Container, "_whale", map.Whale);
+            for (int level = 1; level <= 3; level++) {
+                GameObject shortcut = Button(root, "LevelShortcut_" + level, (level - 2) * 60f, 0f);
+                LevelShortcut levelShortcut = map.Shortcuts[level] = shortcut.AddComponent<LevelShortcut>();
+                Child(shortcut, "Sprite").AddComponent<SpriteRenderer>();
+                Set(levelShortcut, "_levelIndex", level);
+                Set(levelShortcut, "_finishedSprite", map.Finished);
+                Set(levelShortcut, "_unfinishedSprite", map.Unfinished);
+                Set(levelShortcut, "_selectedFinishedSprite", map.SelectedFinished);
+                Set(levelShortcut, "_selectedUnfinishedSprite", map.SelectedUnfinished);
+                GameObject totem = Child(root, "TotemIcon_" + level, (level - 2) * 60f, 40f);
+                Set(map.Totems[level] = totem.AddComponent<TotemIcon>(), "_levelIndex", level);
+                GameObject totemSprite = Child(totem, "TotemSprite");
+                totemSprite.AddComponent<Animator>();
+                totemSprite.AddComponent<TotemIconAnimationBridge>();
+            }
+            for (int level = 1; level <= 2; level++) {
+                GameObject path = Child(root, level + "_" + (level + 1));
+                path.transform.localPosition = Vector3.zero;
+                Path component = path.AddComponent<Path>();
+                Set(component, "_originLevelIndex", level);
+                Set(component, "_destinationLevelIndex", level + 1);
+                Child(path, "Dot1", (level - 2) * 60f + 20f, 5f).AddComponent<PathDot>();
+                Child(path, "Dot2", (level - 2) * 60f + 40f, 5f).AddComponent<PathDot>();
+            }
+            root.SetActive(true);
+            map.Container.WhaleArrivedOnLevel += level => map.ArrivedOn = level;
+            Engine.Run(2);
+            return map;
+        }
+
+        private static void HudPrefab() =>
+            ViewPrefab<LevelSelectHUDView>(ViewsNames.LevelSelectHUDView, (view, slice) => {
+                Set(view, "_campaignNameTextMesh", Text(slice, "CampaignName"));
+                Set(view, "_settingsButton", Button(slice, "SettingsButton", -100f, 100f));
+                Set(view, "_quitButton", Button(slice, "QuitButton", -50f, 100f));
+                Set(view, "_backButton", Button(slice, "BackButton", -150f, 0f));
+                Set(view, "_advanceButton", Button(slice, "AdvanceButton", 150f, 0f));
+                Set(view, "_playButton", Button(slice, "PlayButton", 0f, -100f));
+                Set(view, "_pcPlayButton", Button(slice, "PcPlayButton", 50f, -100f));
+                Set(view, "_settingsHint", Text(slice, "SettingsHint"));
+                Set(view, "_quitHint", Text(slice, "QuitHint"));
+                Set(view, "_tabBackHint", Text(slice, "TabBackHint"));
+                Set(view, "_tabNextHint", Text(slice, "TabNextHint"));
+            });
+
+        /// <summary>A fresh save of a player who has played level 1_1 and seen the first world's dialog.</summary>
+        private static void FreshMapSave(bool dialogSeen = true)
+        {
+            World.UseFreshSave();
+            // As every launch does.
+            SaveManager.SetAlreadyWatchedLevelVideo(new LevelIdentification(1, 1));
+            SaveManager.SetLastPlayedLevel(new LevelIdentification(1, 1));
+            SaveManager.SetDisplayedDialogForLevelSelect(1, dialogSeen);
+            HudPrefab();
+        }
+
+        private static LevelSelectHUDView Hud() => UnityEngine.Object.FindObjectOfType<LevelSelectHUDView>();
+
+        [Fact]
+        public void LevelSelectHudShowsTheCampaignTheNextArrowOnceItsLastLevelIsBeatenAndOpensViews()
+        {
+            FreshMapSave();
+            SettingsPrefab();
+            ViewPrefab<QuitView>(ViewsNames.QuitView, (view, slice) => { });
+            SaveManager.SetIsLevelUnlocked(new LevelIdentification(1, 2), true);
+            Map map = BuildMap();
+            LevelSelectHUDView hud = Hud();
+            Assert.True(IsOpen(hud));
+            Assert.Equal("First Beach - Level 1", hud.transform.FindChild("CampaignName", true).GetComponent<tk2dTextMesh>().text);
+            GameObject advance = hud.transform.FindChild("AdvanceButton", true).gameObject;
+            Assert.False(advance.activeSelf);
+            Assert.False(hud.transform.FindChild("BackButton", true).gameObject.activeSelf);
+
+            SaveManager.SetIsLevelBeaten(new LevelIdentification(1, 3), true);
+            Command(RIGHT);
+            Assert.Equal(2, map.Container.SelectedLevelIndex);
+            Assert.Equal("First Beach - Level 2", hud.transform.FindChild("CampaignName", true).GetComponent<tk2dTextMesh>().text);
+            Assert.True(advance.activeSelf);
+
+            Tap(hud, "SettingsButton");
+            SettingsView settings = UnityEngine.Object.FindObjectOfType<SettingsView>();
+            Assert.True(IsOpen(settings));
+            Command(BACK);
+            Assert.False(IsOpen(settings));
+            Command(BACK);
+            QuitView quit = UnityEngine.Object.FindObjectOfType<QuitView>();
+            Assert.True(IsOpen(quit));
+            Command(BACK);
+            Assert.False(IsOpen(quit));
+
+            Command(LEFT);
+            Tap(hud, "PlayButton");
+            RunUntilScene("1_1");
+        }
+
+        [Fact]
+        public void LevelSelectMapShowsTheSavePlaysPendingAnimationsOnceAndMovesTheWhale()
+        {
+            FreshMapSave();
+            LevelUnlockManager.BeatLevel(new LevelIdentification(1, 1));
+            LevelUnlockManager.UnlockLevel(new LevelIdentification(1, 2));
+            Map map = BuildMap();
+            Assert.Equal(map.SelectedFinished, map.Shortcuts[1].GetComponentInChildren<SpriteRenderer>().sprite);
+            Assert.False(map.Shortcuts[2].Visible);
+            Assert.False(map.Shortcuts[3].Visible);
+            Assert.False(SaveManager.IsLevelBeatAnimationPending(new LevelIdentification(1, 1)));
+            Assert.False(SaveManager.IsLevelUnlockAnimationPending(new LevelIdentification(1, 2)));
+
+            // The totem's break ends with its animation's event; then the path and the shortcut appear.
+            Assert.False(map.Totems[1].Beaten);
+            map.Totems[1].GetComponentInChildren<TotemIconAnimationBridge>().OnBrokenAnimationFinished();
+            Assert.True(map.Totems[1].Beaten);
+            Engine.Run(60);
+            Assert.True(map.Shortcuts[2].Visible);
+            Assert.Equal(Vector3.one, map.Shortcuts[2].transform.localScale);
+            Assert.Equal(map.Unfinished, map.Shortcuts[2].GetComponentInChildren<SpriteRenderer>().sprite);
+
+            Tap(map.Shortcuts[3].gameObject);
+            Assert.Equal(1, map.Container.SelectedLevelIndex);
+            Tap(map.Shortcuts[2].gameObject);
+            Assert.Equal(2, map.Container.SelectedLevelIndex);
+            map.Whale.GetComponentInChildren<WhaleAnimationBridge>().OnShouldBeginMoving();
+            Engine.Run(50);
+            Assert.Equal(2, map.ArrivedOn);
+            Assert.Equal(map.Shortcuts[2].transform.position.x, map.Whale.transform.position.x, 3);
+
+            Leave();
+            map = BuildMap();
+            Assert.True(map.Totems[1].Beaten);
+            Assert.True(map.Shortcuts[2].Visible);
+            Assert.Equal(map.SelectedFinished, map.Shortcuts[1].GetComponentInChildren<SpriteRenderer>().sprite);
+            Leave();
         }
     }
 }

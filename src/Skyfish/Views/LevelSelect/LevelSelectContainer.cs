@@ -59,6 +59,14 @@ namespace peldador.Skyfish.Views.LevelSelect
             RegisterButtonAction(_hooksButton.name, (gameobject) => { }, (gameobject) => { OpenItems(typeof(HookSkins)); });
         }
 
+        /// <summary>
+        /// The map takes input only while its scene lives.
+        /// </summary>
+        private void OnDestroy()
+        {
+            LayerManager.Instance.UnregisterInputReceivable(this);
+        }
+
         public override void OnStart()
         {
             // Elements with a pending animation start in their state before it.
