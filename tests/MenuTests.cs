@@ -223,18 +223,18 @@ namespace Tests
         {
             public LevelSelectContainer Container;
             public Whale Whale;
-            public readonly LevelShortcut[] Shortcuts = new LevelShortcut[4];
-            public readonly TotemIcon[] Totems = new TotemIcon[4];
+            public readonly LevelShortcut[] Shortcuts = new LevelShortcut[5];
+            public readonly TotemIcon[] Totems = new TotemIcon[5];
             public readonly Sprite Finished = new Sprite(), Unfinished = new Sprite(), SelectedFinished = new Sprite(), SelectedUnfinished = new Sprite();
             public int ArrivedOn;
         }
 
         /// <summary>
         /// What a LevelSelect scene holds: the map's camera with its container and item buttons,
-        /// three level shortcuts, the paths between them with their dots, a totem icon per level and
+        /// its level shortcuts, the paths between them with their dots, a totem icon per level and
         /// the whale; the scene's objects wake together, then start.
         /// </summary>
-        private static Map BuildMap(int campaign = 1)
+        private static Map BuildMap(int campaign = 1, int levels = 3)
         {
             var map = new Map();
             var root = new GameObject("LevelSelectMap");
@@ -255,7 +255,7 @@ namespace Tests
             whaleSprite.AddComponent<Animator>();
             whaleSprite.AddComponent<WhaleAnimationBridge>();
             Set(map.Container, "_whale", map.Whale);
-            for (int level = 1; level <= 3; level++) {
+            for (int level = 1; level <= levels; level++) {
                 GameObject shortcut = Button(root, "LevelShortcut_" + level, (level - 2) * 60f, 0f);
                 LevelShortcut levelShortcut = map.Shortcuts[level] = shortcut.AddComponent<LevelShortcut>();
                 Child(shortcut, "Sprite").AddComponent<SpriteRenderer>();
@@ -270,7 +270,7 @@ namespace Tests
                 totemSprite.AddComponent<Animator>();
                 totemSprite.AddComponent<TotemIconAnimationBridge>();
             }
-            for (int level = 1; level <= 2; level++) {
+            for (int level = 1; level < levels; level++) {
                 GameObject path = Child(root, level + "_" + (level + 1));
                 path.transform.localPosition = Vector3.zero;
                 Path component = path.AddComponent<Path>();
@@ -386,6 +386,174 @@ namespace Tests
             Assert.True(map.Totems[1].Beaten);
             Assert.True(map.Shortcuts[2].Visible);
             Assert.Equal(map.SelectedFinished, map.Shortcuts[1].GetComponentInChildren<SpriteRenderer>().sprite);
+            Leave();
+        }
+        private static void WatchVideoPrefab() =>
+            ViewPrefab<WatchVideoView>(ViewsNames.WatchVideoView, (view, slice) => {
+                GameObject indicator = Child(Child(slice, "Indicators"), "Indicator");
+                indicator.AddComponent<tk2dSlicedSprite>();
+                indicator.AddComponent<VideoCooldownSlicedIndicator>();
+                Set(view, "_videoIndicatorTemplate", indicator);
+                Set(view, "_watchVideoBtn", Button(slice, "BtnWatch1", -60f, 0f));
+                Set(view, "_specialWatchVideoBtn", Button(slice, "BtnWatch2", -60f, -50f));
+                Set(view, "_buyBtn", Button(slice, "BtnBuy1", 60f, 0f));
+                Set(view, "_specialBuyBtn", Button(slice, "BtnBuy2", 60f, -50f));
+                Set(view, "_noVideosAvailableObj", Child(slice, "NoVideos"));
+                Set(view, "_closeButton", Button(slice, "CloseButton", 150f, 100f));
+                GameObject payWall = Child(slice, "PayWall");
+                payWall.SetActive(false);
+                Set(view, "_payWallBG", payWall);
+                Set(view, "orObj", Child(slice, "Or"));
+                Set(view, "mAnotherVideoTextMesh", Text(slice, "AnotherVideo"));
+                Set(view, "mBuyAndPriceTextMesh", Text(slice, "BuyAndPrice"));
+            });
+
+        [Fact]
+        public void LevelWithItsVideoUnwatchedOpensTheWatchVideoViewAndNothingWithoutVideoOrPurchase()
+        {
+            FreshMapSave();
+            WatchVideoPrefab();
+            SaveManager.SetIsLevelUnlocked(new LevelIdentification(1, 2), true);
+            SaveManager.SetIsLevelUnlocked(new LevelIdentification(1, 3), true);
+            Map map = BuildMap();
+            string scene = SceneManager.GetActiveScene().name;
+            Tap(map.Shortcuts[3].gameObject);
+            Tap(Hud(), "PlayButton");
+            WatchVideoView watch = UnityEngine.Object.FindObjectOfType<WatchVideoView>();
+            Assert.True(IsOpen(watch));
+            Assert.False(watch.transform.FindChild("PayWall", true).gameObject.activeSelf);
+            // Closed with neither a watched video nor a purchase, it opens nothing.
+            Command(BACK);
+            Assert.False(IsOpen(watch));
+            Engine.Run(150);
+            Assert.Equal(scene, SceneManager.GetActiveScene().name);
+            Assert.False(SaveManager.GetAlreadyWatchedLevelVideo(new LevelIdentification(1, 3)));
+            Assert.False(SaveManager.GetHasInappedFullGame());
+            Leave();
+
+            // Level 2_4 is the paywall: only the purchase is offered.
+            SaveManager.SetDisplayedDialogForLevelSelect(2, true);
+            SaveManager.SetLastPlayedLevel(new LevelIdentification(2, 4));
+            for (int level = 1; level <= 4; level++) SaveManager.SetIsLevelUnlocked(new LevelIdentification(2, level), true);
+            BuildMap(2, 4);
+            Command(COMMIT);
+            watch = UnityEngine.Object.FindObjectOfType<WatchVideoView>();
+            Assert.True(watch.transform.FindChild("PayWall", true).gameObject.activeSelf);
+            Assert.False(watch.transform.FindChild("BtnWatch1", true).gameObject.activeSelf);
+            Leave();
+        }
+
+        private static void ItemsPrefab() =>
+            ViewPrefab<ItemsView>(ViewsNames.ItemsView, (view, slice) => {
+                Set(view, "_closeButton", Button(slice, "CloseButton", 150f, 100f));
+                Set(view, "_selector", Child(slice, "Selector").AddComponent<tk2dSlicedSprite>());
+                Set(view, "_categoryTextMesh", Text(slice, "Category"));
+                for (int item = 1; item <= 4; item++) {
+                    GameObject card = Button(slice, "Item" + item, -150f + 60f * item, 0f);
+                    LockableItemCard itemCard = card.AddComponent<LockableItemCard>();
+                    Set(itemCard, "_iconSprite", Child(card, "Icon").AddComponent<tk2dSprite>());
+                    Set(itemCard, "_titleTextMesh", Text(card, "Title"));
+                    Set(itemCard, "_descriptionTextMesh", Text(card, "Description"));
+                    GameObject advise = Child(card, "New");
+                    advise.AddComponent<tk2dSprite>();
+                    Set(itemCard, "_newAdviseIcon", advise.AddComponent<NewAdviseIcon>());
+                    Set(view, "_item" + item, itemCard);
+                }
+                GameObject model = Child(slice, "Model");
+                MainCharacterModel characterModel = model.AddComponent<MainCharacterModel>();
+                foreach (string part in new[] { "_body", "_cape", "_head", "_line", "_lure", "_fishingRod" })
+                    Set(characterModel, part, Child(model, part).AddComponent<SpriteRenderer>());
+                Set(view, "_model", characterModel);
+                GameObject details = Child(slice, "Details");
+                for (int skin = 0; skin < 4; skin++) {
+                    Set(Child(details, "Outfit" + skin).AddComponent<SkinDetails>(), "_targetSkin", (MainCharacterSkins)skin);
+                    Set(Child(details, "Hook" + skin).AddComponent<HookDetails>(), "_targetSkin", (HookSkins)skin);
+                    Set(Child(details, "Rod" + skin).AddComponent<FishingRodDetails>(), "_targetSkin", (FishingRodSkins)skin);
+                }
+                Set(view, "_recipeContainer", details.AddComponent<DetailsContainer>());
+            });
+
+        [Fact]
+        public void ItemsChoosingAHookSelectsSavesAndMarksItSeenALockedOneCannotBeChosen()
+        {
+            FreshMapSave();
+            ItemsPrefab();
+            SaveManager.SetIsHookSkinUnlocked(HookSkins.Range, true);
+            SaveManager.SetIsHookSkinVisualized(HookSkins.Range, false);
+            BuildMap();
+            int equipChanged = 0;
+            Action onEquipChanged = () => equipChanged++;
+            InventoryManager.EquipChanged += onEquipChanged;
+            try {
+                Tap(GameObject.Find("HooksButton"));
+                ItemsView items = UnityEngine.Object.FindObjectOfType<ItemsView>();
+                Assert.Equal("Hooks", items.transform.FindChild("Category", true).GetComponent<tk2dTextMesh>().text);
+                Transform area = items.transform.FindChild("Item2", true), range = items.transform.FindChild("Item3", true);
+                Assert.Equal("ItemLocked", area.FindChild("Icon", true).GetComponent<tk2dBaseSprite>().spriteName);
+                Assert.False(area.FindChild("Title", true).gameObject.activeSelf);
+                Assert.Equal("Long hook", range.FindChild("Title", true).GetComponent<tk2dTextMesh>().text);
+                Assert.Equal("RangeHookIcon", range.FindChild("Icon", true).GetComponent<tk2dBaseSprite>().spriteName);
+                Assert.True(range.FindChild("New", true).gameObject.activeSelf);
+
+                Tap(area.gameObject);
+                Assert.Equal(HookSkins.Normal, SaveManager.GetSelectedHookSkin());
+                Tap(range.gameObject);
+                Assert.Equal(HookSkins.Range, SaveManager.GetSelectedHookSkin());
+                Assert.True(SaveManager.IsHookSkinVisualized(HookSkins.Range));
+                Assert.False(range.FindChild("New", true).gameObject.activeSelf);
+                Assert.Equal(0, equipChanged);
+                Tap(items, "CloseButton");
+                Assert.False(IsOpen(items));
+                Assert.Equal(1, equipChanged);
+            } finally {
+                InventoryManager.EquipChanged -= onEquipChanged;
+                SaveManager.SetSelectedHookSkin(HookSkins.Normal);
+                Leave();
+            }
+        }
+
+        private static void WhaleDialogPrefab() =>
+            ViewPrefab<WhaleDialogView>(ViewsNames.WhaleDialogView, (view, slice) => {
+                Set(view, "_text", Text(slice, "Text"));
+                Set(view, "_typingBehaviour", Child(slice, "Typing").AddComponent<peldador.Utils.Typing.TypingBehaviour>());
+                GameObject button = Button(slice, "Button", 150f, -100f);
+                Set(view, "_buttonText", Text(button, "ButtonText"));
+                Set(view, "_button", button);
+                Set(view, "_skipButton", Button(slice, "SkipButton", 0f, 0f));
+                Set(view, "_backgroundText", Child(slice, "Background").AddComponent<tk2dSlicedSprite>());
+            });
+
+        [Fact]
+        public void WhaleDialogTypesTheWorldsTalksATouchFinishesOrSkipsItAndItShowsOncePerWorld()
+        {
+            FreshMapSave(dialogSeen: false);
+            WhaleDialogPrefab();
+            BuildMap();
+            WhaleDialogView dialog = UnityEngine.Object.FindObjectOfType<WhaleDialogView>();
+            Assert.True(IsOpen(dialog));
+            Assert.True(SaveManager.DisplayedDialogForLevelSelect(1));
+            tk2dTextMesh text = dialog.transform.FindChild("Text", true).GetComponent<tk2dTextMesh>();
+            string first = LocalizationManager.GetText("WHALE_TALKS", "DIALOG_CHAPTER_1_1");
+            Engine.Run(5);
+            Assert.InRange(text.text.Length, 1, first.Length - 1);
+            Assert.StartsWith(text.text, first);
+
+            Tap(dialog, "SkipButton");
+            Assert.Equal(first, text.text);
+            Assert.Equal("Next", dialog.transform.FindChild("ButtonText", true).GetComponent<tk2dTextMesh>().text);
+            Tap(dialog, "Button");
+            Engine.Run(150);
+            Assert.Equal(LocalizationManager.GetText("WHALE_TALKS", "DIALOG_CHAPTER_1_2"), text.text);
+            Command(COMMIT);
+            Command(COMMIT);
+            Assert.Equal(LocalizationManager.GetText("WHALE_TALKS", "DIALOG_CHAPTER_1_3"), text.text);
+            Assert.Equal("OK", dialog.transform.FindChild("ButtonText", true).GetComponent<tk2dTextMesh>().text);
+            Command(COMMIT);
+            Assert.False(IsOpen(dialog));
+            Leave();
+
+            BuildMap();
+            Assert.Null(UnityEngine.Object.FindObjectOfType<WhaleDialogView>());
             Leave();
         }
     }
