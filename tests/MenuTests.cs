@@ -556,5 +556,145 @@ namespace Tests
             Assert.Null(UnityEngine.Object.FindObjectOfType<WhaleDialogView>());
             Leave();
         }
+        // ---- Title ----
+
+        [Fact]
+        public void TitleLoadsTheLevelSelectOfTheLastPlayedLevelOnATouch()
+        {
+            SaveManager.SetLastPlayedLevel(new LevelIdentification(2, 3));
+            var title = new GameObject("Title");
+            title.SetActive(false);
+            GameObject touchText = Child(title, "TouchToPlay"), pressText = Child(title, "PressAnyButtonToPlay");
+            touchText.AddComponent<tk2dTextMesh>();
+            pressText.AddComponent<tk2dTextMesh>();
+            TouchToPlay touchToPlay = title.AddComponent<TouchToPlay>();
+            Set(touchToPlay, "_touchToPlayObj", touchText);
+            Set(touchToPlay, "_pressAnyBtnToPlayObj", pressText);
+            title.SetActive(true);
+            Engine.Run(2);
+            string scene = SceneManager.GetActiveScene().name;
+            // No touch screen here: the any-button prompt shows.
+            Assert.False(touchText.activeSelf);
+            Touch(Vector3.zero, TouchPhase.Began);
+            Touch(Vector3.zero, TouchPhase.Ended);
+            Engine.Run(80);
+            Assert.Equal(scene, SceneManager.GetActiveScene().name);
+            RunUntilScene("LevelSelect_2");
+        }
+
+        // ---- Item unlocked ----
+
+        [Fact]
+        public void ItemUnlockedEquipSavesTheNewSkinSkipCloses()
+        {
+            ViewPrefab<ItemUnlockedView>(ViewsNames.ItemUnlockedView, (view, slice) => {
+                Set(view, "_itemIconSprite", Child(slice, "Icon").AddComponent<tk2dSprite>());
+                Set(view, "_itemNameTextMesh", Text(slice, "Name"));
+                Set(view, "_itemDescriptionTextMesh", Text(slice, "Description"));
+                Set(view, "_equipButton", Button(slice, "EquipButton", -30f, -50f));
+                Set(view, "_skipButton", Button(slice, "SkipButton", 30f, -50f));
+            });
+            SaveManager.SetIsFishingRodSkinUnlocked(FishingRodSkins.Ice, true);
+            SaveManager.SetIsFishingRodSkinVisualized(FishingRodSkins.Ice, false);
+            int closed = 0;
+            ItemUnlockedView unlocked = Open<ItemUnlockedView>(ViewsNames.ItemUnlockedView, new ItemUnlockedDatapack(FishingRodSkins.Ice));
+            unlocked.Closed += view => closed++;
+            Assert.Equal("Ice rod", unlocked.transform.FindChild("Name", true).GetComponent<tk2dTextMesh>().text);
+            Assert.Equal("IceFishingRodIcon", unlocked.transform.FindChild("Icon", true).GetComponent<tk2dBaseSprite>().spriteName);
+            Tap(unlocked, "EquipButton");
+            Assert.Equal(FishingRodSkins.Ice, SaveManager.GetSelectedFishingRodSkin());
+            Assert.True(SaveManager.IsFishingRodSkinVisualized(FishingRodSkins.Ice));
+            Assert.False(IsOpen(unlocked));
+            Assert.Equal(1, closed);
+
+            unlocked = Open<ItemUnlockedView>(ViewsNames.ItemUnlockedView, new ItemUnlockedDatapack(HookSkins.Area));
+            Tap(unlocked, "SkipButton");
+            Assert.False(IsOpen(unlocked));
+            Assert.Equal(HookSkins.Normal, SaveManager.GetSelectedHookSkin());
+            SaveManager.SetSelectedFishingRodSkin(FishingRodSkins.Common);
+        }
+
+        // ---- Level and boss intros ----
+
+        /// <summary>A boss of the game's, as the intro's datapack sees it.</summary>
+        private sealed class ShamanBoss : MonoBehaviour { }
+
+        [Fact]
+        public void LevelAndBossIntrosShowTheirNamesThenCloseAndTellTheirListeners()
+        {
+            ViewPrefab<LevelIntroView>(ViewsNames.LevelIntroView, (view, slice) => {
+                Set(view, "_levelNameTextMesh", Text(slice, "LevelName"));
+                Set(view, "_chapterNameTextMesh", Text(slice, "ChapterName"));
+            });
+            ViewPrefab<BossFightIntroView>(ViewsNames.BossFightIntroView, (view, slice) => Set(view, "_bossNameTextMesh", Text(slice, "BossName")));
+            string events = "";
+            LevelIntroView levelIntro = Open<LevelIntroView>(ViewsNames.LevelIntroView, new LevelIdentification(2, 3));
+            levelIntro.Closed += view => events += "closed ";
+            levelIntro.ClosedAnimationEnded += view => events += "ended ";
+            Assert.Equal("Level 3", levelIntro.transform.FindChild("LevelName", true).GetComponent<tk2dTextMesh>().text);
+            Assert.Equal("Chapter 2", levelIntro.transform.FindChild("ChapterName", true).GetComponent<tk2dTextMesh>().text);
+            Engine.Run(80);
+            Assert.False(IsOpen(levelIntro));
+            Assert.Equal("closed ended ", events);
+
+            // As BossfightLevel opens it once the boss has presented itself.
+            var boss = new GameObject("Boss").AddComponent<ShamanBoss>();
+            BossFightIntroView bossIntro = ViewLoader.Instance.LoadView(ViewsNames.BossFightIntroView).GetComponent<BossFightIntroView>();
+            bossIntro.Closed += view => events += "boss";
+            LayerManager.Instance.AddLayerOnTop(bossIntro.gameObject, false, BossFightIntroViewDatapack.Create(boss, 3f), false, false);
+            Assert.Equal("Shaman", bossIntro.transform.FindChild("BossName", true).GetComponent<tk2dTextMesh>().text);
+            Engine.Run(140);
+            Assert.True(IsOpen(bossIntro));
+            Engine.Run(20);
+            Assert.False(IsOpen(bossIntro));
+            Assert.Equal("closed ended boss", events);
+            Leave();
+        }
+
+        // ---- On-screen controller ----
+
+        [Fact]
+        public void OnScreenControllerShowsAndHidesWithVisibilityChangedAndTheSavedJoystickType()
+        {
+            Resources.AddPrefab("Controllers/Controller", root => {
+                OnScreenController controller = root.AddComponent<OnScreenController>();
+                Child(root, "AttackButton").AddComponent<AttackButton>();
+                Child(root, "CastButton").AddComponent<CastButton>();
+                foreach (string part in new[] { "_moveTutorialHand", "_moveTutorialText", "_hookGamepadTutorialObj", "_attackGamepadTutorialObj",
+                                                "_hookSiriRemoteTutorialObj", "_attackSiriRemoteTutorialObj", "_mouseHookTutorial", "_mouseAttackTutorial" }) {
+                    GameObject tutorial = Child(root, part);
+                    tutorial.SetActive(false);
+                    Set(controller, part, tutorial);
+                }
+            });
+            string visibility = "";
+            OnScreenController.VisibilityChangedHandler onVisibilityChanged = showing => visibility += showing ? "shown " : "hidden ";
+            OnScreenController.VisibilityChanged += onVisibilityChanged;
+            try {
+                // The free joystick is the one that teaches the move with a hand.
+                SaveManager.SetCurrentTouchMovementControllerType(TouchMovementControllerTypes.Free);
+                OnScreenController.SetMovementTutorialActivation(true);
+                OnScreenController.Create();
+                OnScreenController controller = UnityEngine.Object.FindObjectOfType<OnScreenController>();
+                Assert.True(controller.transform.FindChild("_moveTutorialHand", true).gameObject.activeSelf);
+                OnScreenController.Hide();
+                Assert.False(controller.gameObject.activeSelf);
+                OnScreenController.Show();
+                Assert.True(controller.gameObject.activeSelf);
+                Assert.Equal("hidden shown ", visibility);
+                OnScreenController.Remove();
+                Engine.Step();
+
+                SaveManager.SetCurrentTouchMovementControllerType(TouchMovementControllerTypes.DPad);
+                OnScreenController.Create();
+                controller = UnityEngine.Object.FindObjectOfType<OnScreenController>();
+                Assert.False(controller.transform.FindChild("_moveTutorialHand", true).gameObject.activeSelf);
+            } finally {
+                OnScreenController.VisibilityChanged -= onVisibilityChanged;
+                OnScreenController.SetMovementTutorialActivation(false);
+                OnScreenController.Remove();
+                Engine.Step();
+            }
+        }
     }
 }
