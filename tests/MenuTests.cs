@@ -348,6 +348,9 @@ namespace Tests
             Command(LEFT);
             Tap(hud, "PlayButton");
             RunUntilScene("1_1");
+            BuildMap();
+            Tap(Hud(), "AdvanceButton");
+            RunUntilScene("LevelSelect_2");
         }
 
         [Fact]
