@@ -17,6 +17,7 @@ namespace peldador.Skyfish.Views.LevelSelect
     /// the items views and the levels. Touches reach its buttons (the shortcuts and the item
     /// buttons) through its camera; commands and touches the HUD does not take pass to it.
     /// </summary>
+    [RequireComponent(typeof(Camera))]
     public class LevelSelectContainer : IInputReceivable, ILevelSelectContainer
     {
         private const float INTERVAL_BETWEEN_PATH_DOTS = 0.1f;
