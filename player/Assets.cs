@@ -3,13 +3,13 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using peldador.Skyfish.Particles;
 using peldador.Skyfish.Views.LayerSystemViews;
 using peldador.Skyfish.Views.Loading;
 using peldador.Utils;
 using peldador.Utils.LayerSystem;
 using UnityEngine;
+using static Player.Prefabs;
 
 namespace Player
 {
@@ -49,23 +49,12 @@ namespace Player
             // Every pooled prefab carries a PoolElement, beside the game's class that the pool's alias names.
             foreach (PoolReference pooled in Enumerable.Where(PoolDatabaseScriptableObject.Instance.PoolElementsReferences, r => !given.Contains(r.Path))) {
                 Type named = Enumerable.FirstOrDefault(typeof(PoolElement).Assembly.GetTypes(), t => t.Name == pooled.Alias && typeof(Component).IsAssignableFrom(t));
-                Prefab(pooled.Path, p => { if (named != null) p.AddComponent(named); p.AddComponent<PoolElement>(); });
+                Prefab(pooled.Path, Prefabs.ForPooled(named));
             }
             foreach (ParticleAlias alias in Enum.GetValues(typeof(ParticleAlias)))
                 Prefab("Particles/" + alias, p => { p.AddComponent<ParticleSystem>(); p.AddComponent<PoolElement>(); });
             foreach (TrailAlias alias in Enum.GetValues(typeof(TrailAlias)))
                 Prefab("Particles/" + alias, p => { p.AddComponent<TrailRenderer>(); p.AddComponent<PoolElement>(); });
         }
-
-        private static GameObject Child(GameObject parent, string name, params Type[] components)
-        {
-            var child = new GameObject(name, components);
-            child.transform.parent = parent.transform;
-            return child;
-        }
-
-        /// <summary>Sets a serialized field, as the engine does when it loads a prefab.</summary>
-        private static void Wire(object component, string field, object value) =>
-            component.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(component, value);
     }
 }

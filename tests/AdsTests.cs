@@ -16,7 +16,8 @@ namespace Tests
     {
         private (bool watched, bool purchased)? mClosed;
 
-        public AdsTests() => World.Boot();
+        /// <summary>Boots; a save folder another test put in place since holds no stamp yet, so one is set now.</summary>
+        public AdsTests() { World.Boot(); Recharge(0); }
 
         /// <summary>Opens the watch-video view for a level as its opener does, and lets it start; the closed view is destroyed.</summary>
         private WatchVideoView Open(int level, int world)
