@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using peldador.Skyfish.Particles;
+using peldador.Skyfish.Views;
 using peldador.Skyfish.Views.LayerSystemViews;
 using peldador.Skyfish.Views.Loading;
 using peldador.Utils;
@@ -46,6 +47,26 @@ namespace Player
                 Wire(view, "mAnotherVideoTextMesh", Child(slice, "AnotherVideoText", typeof(tk2dTextMesh)).GetComponent<tk2dTextMesh>());
                 Wire(view, "mBuyAndPriceTextMesh", Child(slice, "BuyAndPriceText", typeof(tk2dTextMesh)).GetComponent<tk2dTextMesh>());
             });
+            // The level's intro card: the level's and the chapter's names.
+            Prefab("Prefabs/Views/LevelIntroView", p => {
+                p.AddComponent<Camera>();
+                var view = p.AddComponent<LevelIntroView>();
+                GameObject slice = Child(p, "Slice", typeof(LayerSlice));
+                Wire(view, "_levelNameTextMesh", Child(slice, "LevelName", typeof(tk2dTextMesh)).GetComponent<tk2dTextMesh>());
+                Wire(view, "_chapterNameTextMesh", Child(slice, "ChapterName", typeof(tk2dTextMesh)).GetComponent<tk2dTextMesh>());
+            });
+            // The on-screen controller of a level: the attack and cast buttons (each with its tutorial animation) and the tutorial prompts.
+            Prefab("Controllers/Controller", p => {
+                foreach (Type button in new[] { typeof(AttackButton), typeof(CastButton) })
+                    Child(Child(p, button.Name, button), "Tutorial", typeof(Animator), typeof(SpriteRenderer)).SetActive(false);
+                var controller = p.AddComponent<OnScreenController>();
+                foreach (string field in new[] { "_moveTutorialHand", "_moveTutorialText", "_hookGamepadTutorialObj", "_attackGamepadTutorialObj", "_hookSiriRemoteTutorialObj", "_attackSiriRemoteTutorialObj", "_mouseHookTutorial", "_mouseAttackTutorial" }) {
+                    GameObject prompt = Child(p, field.Trim('_'));
+                    prompt.SetActive(false);
+                    Wire(controller, field, prompt);
+                }
+            });
+            Prefab("Prefabs/MainCharacter", Prefabs.BuildMainCharacter);
             // Every pooled prefab carries a PoolElement, beside the game's class that the pool's alias names.
             foreach (PoolReference pooled in Enumerable.Where(PoolDatabaseScriptableObject.Instance.PoolElementsReferences, r => !given.Contains(r.Path))) {
                 Type named = Enumerable.FirstOrDefault(typeof(PoolElement).Assembly.GetTypes(), t => t.Name == pooled.Alias && typeof(Component).IsAssignableFrom(t));

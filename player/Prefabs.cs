@@ -5,9 +5,12 @@ using System;
 using System.Reflection;
 using peldador.Skyfish;
 using peldador.Skyfish.Characters;
+using peldador.Skyfish.Inventory.Skins.FishingRod;
 using peldador.Skyfish.Inventory.Skins.Hook;
+using peldador.Skyfish.Inventory.Skins.MainCharacter;
 using peldador.Skyfish.Weapons;
 using peldador.Utils;
+using peldador.Utils.MaterialImprovements;
 using peldador.Utils.Pause;
 using UnityEngine;
 
@@ -18,35 +21,105 @@ namespace Player
         /// <summary>The pooled gameplay prefabs' builders, by the class their pool alias names.</summary>
         public static Action<GameObject> ForPooled(Type named)
         {
-            if (named == typeof(Hook)) return Hook;
-            if (named == typeof(SlashEffect)) return SlashEffect;
-            if (typeof(Character).IsAssignableFrom(named)) return p => { p.AddComponent<PoolElement>(); Character(p, named); };
+            if (named == typeof(Hook)) return BuildHook;
+            if (named == typeof(SlashEffect)) return BuildSlashEffect;
+            if (typeof(Character).IsAssignableFrom(named)) return p => { p.AddComponent<PoolElement>(); BuildCharacter(p, named); };
             if (typeof(peldador.Skyfish.Traps.AbstractProjectile).IsAssignableFrom(named)
-                || typeof(peldador.Skyfish.Projectiles.BaseProjectile).IsAssignableFrom(named)) return p => Projectile(p, named);
-            if (named == typeof(peldador.Skyfish.Characters.Bosses.ShamanBossAreaAttack)) return AreaAttack;
+                || typeof(peldador.Skyfish.Projectiles.BaseProjectile).IsAssignableFrom(named)) return p => BuildProjectile(p, named);
+            if (named == typeof(peldador.Skyfish.Characters.Bosses.ShamanBossAreaAttack)) return BuildAreaAttack;
             return p => { if (named != null) p.AddComponent(named); p.AddComponent<PoolElement>(); };
         }
 
         /// <summary>
-        /// The body every Character needs: the "SceneCollider" and "CombatCollider" children with their
-        /// ColliderContainer, the graphics child with its Animator and sprite, the pausable and, for a
-        /// character with a lifetime, the lifetime controller (an area's by default); then the class.
+        /// The body every Character needs, then the class and the given components after it (in that
+        /// order, as their Awake reads the class): the "SceneCollider" and "CombatCollider" children with
+        /// their ColliderContainer, the "Body" child with the Animator and a sprite, the pausable and, for
+        /// a character with a lifetime, the area's lifetime controller unless the caller added another.
         /// </summary>
-        public static T Character<T>(GameObject p, Type lifetime = null) where T : Character => (T)Character(p, typeof(T), lifetime);
+        public static T BuildCharacter<T>(GameObject p, params Type[] after) where T : Character => (T)BuildCharacter(p, typeof(T), after);
 
-        public static Character Character(GameObject p, Type type, Type lifetime = null)
+        public static Character BuildCharacter(GameObject p, Type type, params Type[] after)
         {
             p.AddComponent<PausableBehaviour>();
-            if (typeof(CharacterWithLifetime).IsAssignableFrom(type))
-                p.AddComponent(lifetime ?? typeof(AreaObjectLifetimeController));
+            if (typeof(CharacterWithLifetime).IsAssignableFrom(type) && p.GetComponent<BaseObjectLifetimeController>() == null)
+                p.AddComponent<AreaObjectLifetimeController>();
             Child(p, "SceneCollider", typeof(BoxCollider), typeof(ColliderContainer)).layer = LayerMask.NameToLayer("Scene");
             Child(p, "CombatCollider", typeof(BoxCollider), typeof(ColliderContainer)).GetComponent<BoxCollider>().isTrigger = true;
-            Child(p, "Graphics", typeof(Animator), typeof(SpriteRenderer));
-            return (Character)p.AddComponent(type);
+            Child(p, "Body", typeof(Animator), typeof(SpriteRenderer));
+            var character = (Character)p.AddComponent(type);
+            foreach (Type component in after) p.AddComponent(component);
+            return character;
         }
 
+        /// <summary>
+        /// The hero: the character's body with the skin's sprites, the fishing rod (caster, slasher,
+        /// indicator, aim and line renderers, curves) and the tiny flying fish that follows it.
+        /// </summary>
+        public static void BuildMainCharacter(GameObject p)
+        {
+            var skin = p.AddComponent<MainCharacterSkinReceiver>();
+            var hero = BuildCharacter<MainCharacter>(p, typeof(KnockbackReceiver));
+            Transform body = p.transform.Find("Body");
+            SpriteRenderer Sprite(string name) => Child(body.gameObject, name, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
+            foreach (string part in new[] { "BodyIdle", "BodyRoll", "BodyRun", "BodyRunBack", "BodyWalk", "CapeIdle", "CapeRoll", "CapeRun", "CapeWalk", "Head", "RunBack" })
+                Wire(skin, "_" + char.ToLower(part[0]) + part.Substring(1), Sprite(part));
+            foreach (var (field, name) in new[] { ("_disgustingSpriteRenderer", "Disgusting"), ("_normalSpriteRenderer", "Normal"), ("_bodySpriteRenderer", "BodySprite"), ("_capeSpriteRenderer", "CapeSprite") })
+                Wire(hero, field, Sprite(name));
+            Wire(hero, "_body", body);
+            Wire(hero, "_cameraTransitionCurve", Custom());
+            Wire(hero, "_fishingRod", BuildFishingRod(Child(p, "FishingRod")));
+            BuildTinyFlyingFish(Child(p, "TinyFlyingFish"));
+        }
+
+        public static FishingRod BuildFishingRod(GameObject p)
+        {
+            Wire(p.AddComponent<FishingRodSkinReceiver>(), "_indicatorSpriteRenderer", Child(p, "Indicator", typeof(SpriteRenderer), typeof(FishingRodIndicator)).GetComponent<SpriteRenderer>());
+            GameObject caster = Child(p, "Caster", typeof(PausableBehaviour), typeof(Rigidbody), typeof(FishingRodCaster));
+            Child(caster, "Sprite", typeof(SpriteRenderer));
+            Wire(caster.GetComponent<FishingRodCaster>(), "_exitPoint", Child(caster, "ExitPoint").transform);
+            Wire(caster.GetComponent<FishingRodCaster>(), "_sceneCollider", Child(caster, "SceneCollider", typeof(BoxCollider)).GetComponent<BoxCollider>());
+            GameObject slasher = Child(p, "Slasher", typeof(PausableBehaviour), typeof(BoxCollider), typeof(ColliderProjector), typeof(FishingRodSlasher));
+            Child(slasher, "Sprite", typeof(SpriteRenderer));
+            var slash = slasher.GetComponent<FishingRodSlasher>();
+            Wire(slash, "_sceneCollider", slasher.GetComponent<BoxCollider>());
+            Wire(slash, "_slashExitPoint", Child(slasher, "SlashExitPoint").transform);
+            Wire(slash, "_slashTrailExitPoint", Child(slasher, "SlashTrailExitPoint").transform);
+            Wire(slash, "_slashingCurve", Custom());
+            foreach (string field in new[] { "_slashingCurve", "_returningCurve" }) Wire(caster.GetComponent<FishingRodCaster>(), field, Curve());
+            GameObject aim = Child(p, "AimRenderer", typeof(LineRenderer), typeof(TextureCollectionMaterialAnimator));
+            aim.GetComponent<TextureCollectionMaterialAnimator>().Textures = new[] { new Texture() };
+            Child(aim, "Ending", typeof(SpriteRenderer));
+            var aimRenderer = aim.AddComponent<HookAimRenderer>();
+            Wire(aimRenderer, "_blankSprite", new Sprite());
+            Wire(aimRenderer, "_blockSprite", new Sprite());
+            var rod = p.AddComponent<FishingRod>();
+            Wire(rod, "_caster", caster.GetComponent<FishingRodCaster>());
+            Wire(rod, "_slasher", slash);
+            Wire(rod, "_indicator", p.GetComponentInChildren<FishingRodIndicator>());
+            Wire(rod, "_aimRenderer", aimRenderer);
+            Wire(rod, "_lineRenderer", Child(p, "LineRenderer", typeof(LineRenderer), typeof(HookLineRenderer)).GetComponent<HookLineRenderer>());
+            foreach (string field in new[] { "_castingCurve", "_returningEmptyCurve", "_returningWithSomethingCurve", "_hatchPullCurve" }) Wire(rod, field, Curve());
+            return rod;
+        }
+
+        /// <summary>The tiny flying fish: its animator, the balloon and its icon, the balloon's sprites.</summary>
+        public static void BuildTinyFlyingFish(GameObject p)
+        {
+            var fish = p.AddComponent<TinyFlyingFish>();
+            Wire(fish, "_fishAnimator", Child(p, "Fish", typeof(Animator), typeof(SpriteRenderer)).GetComponent<Animator>());
+            GameObject balloon = Child(p, "Balloon", typeof(SpriteRenderer));
+            Wire(fish, "_balloonObj", balloon);
+            Wire(fish, "_balloonIconObj", Child(balloon, "Icon", typeof(SpriteRenderer)));
+            foreach (string field in new[] { "_balloonAlertSprite", "_balloonSwordSprite", "_balloonHookSprite", "_balloonChestSprite", "_balloonBoxPushSprite" }) Wire(fish, field, new Sprite());
+        }
+
+        /// <summary>A blank linear curve from (0, 0) to (1, 1).</summary>
+        public static AnimationCurve Curve() => new AnimationCurve(new Keyframe(0f, 0f, 1f, 1f), new Keyframe(1f, 1f, 1f, 1f));
+
+        public static CustomCurve Custom() { var curve = new CustomCurve(); Wire(curve, "_curve", Curve()); return curve; }
+
         /// <summary>The hook: its sprite under the rotatable empty, the main collider with its projector, the scene collider.</summary>
-        public static void Hook(GameObject p)
+        public static void BuildHook(GameObject p)
         {
             p.AddComponent<PausableBehaviour>();
             p.AddComponent<PoolElement>();
@@ -63,7 +136,7 @@ namespace Player
         }
 
         /// <summary>The slash: its animated sprite under the rotatable empty, the scene collider and the curve it travels on.</summary>
-        public static void SlashEffect(GameObject p)
+        public static void BuildSlashEffect(GameObject p)
         {
             p.AddComponent<PausableBehaviour>();
             p.AddComponent<PoolElement>();
@@ -71,13 +144,11 @@ namespace Player
             var slash = p.AddComponent<SlashEffect>();
             Wire(slash, "_rotatableEmpty", rotatable.transform);
             Wire(slash, "_sceneCollider", Child(p, "SceneCollider", typeof(BoxCollider)).GetComponent<BoxCollider>());
-            var curve = new CustomCurve();
-            Wire(curve, "_curve", new AnimationCurve(new Keyframe(0f, 0f, 1f, 1f), new Keyframe(1f, 1f, 1f, 1f)));
-            Wire(slash, "_curve", curve);
+            Wire(slash, "_curve", Custom());
         }
 
         /// <summary>A trap's or an enemy's projectile: the sprite (animated) under the rotatable empty, the scene collider with its projector.</summary>
-        public static void Projectile(GameObject p, Type type)
+        public static void BuildProjectile(GameObject p, Type type)
         {
             p.AddComponent<PausableBehaviour>();
             p.AddComponent<Rigidbody>();
@@ -91,7 +162,7 @@ namespace Player
         }
 
         /// <summary>The shaman's area attack: the circle's collider and its animated sprite.</summary>
-        public static void AreaAttack(GameObject p)
+        public static void BuildAreaAttack(GameObject p)
         {
             p.AddComponent<PausableBehaviour>();
             p.AddComponent<PoolElement>();
