@@ -308,6 +308,9 @@ namespace Tests
             SaveManager.SetAlreadyWatchedLevelVideo(new LevelIdentification(1, 1));
             SaveManager.SetLastPlayedLevel(new LevelIdentification(1, 1));
             SaveManager.SetDisplayedDialogForLevelSelect(1, dialogSeen);
+            // As the ads' first launch does.
+            PlayerPrefs.SetInt("NumberOfAvailableVideos", AdsMediator.VIDEO_LIMIT_QTT);
+            PlayerPrefs.SetString("MinuteStampVideoWatched", "0");
             HudPrefab();
         }
 
@@ -391,31 +394,10 @@ namespace Tests
             Assert.Equal(map.SelectedFinished, map.Shortcuts[1].GetComponentInChildren<SpriteRenderer>().sprite);
             Leave();
         }
-        private static void WatchVideoPrefab() =>
-            ViewPrefab<WatchVideoView>(ViewsNames.WatchVideoView, (view, slice) => {
-                GameObject indicator = Child(Child(slice, "Indicators"), "Indicator");
-                indicator.AddComponent<tk2dSlicedSprite>();
-                indicator.AddComponent<VideoCooldownSlicedIndicator>();
-                Set(view, "_videoIndicatorTemplate", indicator);
-                Set(view, "_watchVideoBtn", Button(slice, "BtnWatch1", -60f, 0f));
-                Set(view, "_specialWatchVideoBtn", Button(slice, "BtnWatch2", -60f, -50f));
-                Set(view, "_buyBtn", Button(slice, "BtnBuy1", 60f, 0f));
-                Set(view, "_specialBuyBtn", Button(slice, "BtnBuy2", 60f, -50f));
-                Set(view, "_noVideosAvailableObj", Child(slice, "NoVideos"));
-                Set(view, "_closeButton", Button(slice, "CloseButton", 150f, 100f));
-                GameObject payWall = Child(slice, "PayWall");
-                payWall.SetActive(false);
-                Set(view, "_payWallBG", payWall);
-                Set(view, "orObj", Child(slice, "Or"));
-                Set(view, "mAnotherVideoTextMesh", Text(slice, "AnotherVideo"));
-                Set(view, "mBuyAndPriceTextMesh", Text(slice, "BuyAndPrice"));
-            });
-
         [Fact]
         public void LevelWithItsVideoUnwatchedOpensTheWatchVideoViewAndNothingWithoutVideoOrPurchase()
         {
             FreshMapSave();
-            WatchVideoPrefab();
             SaveManager.SetIsLevelUnlocked(new LevelIdentification(1, 2), true);
             SaveManager.SetIsLevelUnlocked(new LevelIdentification(1, 3), true);
             Map map = BuildMap();
@@ -424,7 +406,7 @@ namespace Tests
             Tap(Hud(), "PlayButton");
             WatchVideoView watch = UnityEngine.Object.FindObjectOfType<WatchVideoView>();
             Assert.True(IsOpen(watch));
-            Assert.False(watch.transform.FindChild("PayWall", true).gameObject.activeSelf);
+            Assert.False(watch.transform.FindChild("PayWallBG", true).gameObject.activeSelf);
             // Closed with neither a watched video nor a purchase, it opens nothing.
             Command(BACK);
             Assert.False(IsOpen(watch));
@@ -441,7 +423,7 @@ namespace Tests
             BuildMap(2, 4);
             Command(COMMIT);
             watch = UnityEngine.Object.FindObjectOfType<WatchVideoView>();
-            Assert.True(watch.transform.FindChild("PayWall", true).gameObject.activeSelf);
+            Assert.True(watch.transform.FindChild("PayWallBG", true).gameObject.activeSelf);
             Assert.False(watch.transform.FindChild("BtnWatch1", true).gameObject.activeSelf);
             Leave();
         }
