@@ -9,6 +9,7 @@ using peldador.Skyfish.Views.LayerSystemViews;
 using peldador.Utils;
 using peldador.Utils.LayerSystem;
 using UnityEngine;
+using UnityEngine.Purchasing;
 using UnityEngine.SceneManagement;
 using Xunit;
 using Assert = Xunit.Assert;
@@ -426,6 +427,28 @@ namespace Tests
             Assert.True(watch.transform.FindChild("PayWallBG", true).gameObject.activeSelf);
             Assert.False(watch.transform.FindChild("BtnWatch1", true).gameObject.activeSelf);
             Leave();
+        }
+
+        [Fact]
+        public void AWatchedVideoOrAPurchaseAtTheGateSavesItsFlagAndOpensTheLevel()
+        {
+            var level = new LevelIdentification(1, 3);
+            foreach (string button in new[] { "BtnWatch1", "BtnBuy1" }) {
+                FreshMapSave();
+                SaveManager.SetIsLevelUnlocked(new LevelIdentification(1, 2), true);
+                SaveManager.SetIsLevelUnlocked(level, true);
+                Map map = BuildMap();
+                Tap(map.Shortcuts[3].gameObject);
+                Tap(Hud(), "PlayButton");
+                Engine.Run(5);
+                StandInStore.MarkPaidForTest(PurchaseManager.FULL_GAME_PURCHASE_ID, button == "BtnBuy1");
+                UnityEngine.Object.FindObjectOfType<WatchVideoView>().InvokeButtonAction(button, InputManager.TouchPhases.Ended, null);
+                StandInStore.MarkPaidForTest(PurchaseManager.FULL_GAME_PURCHASE_ID, false);
+                RunUntilScene("1_3");
+                Assert.Equal(button == "BtnWatch1", SaveManager.GetAlreadyWatchedLevelVideo(level));
+                Assert.Equal(button == "BtnBuy1", SaveManager.GetHasInappedFullGame());
+                Leave();
+            }
         }
 
         private static void ItemsPrefab() =>

@@ -216,6 +216,8 @@ namespace peldador.Skyfish.Views.LevelSelect
             WatchVideoView watchVideoView = ViewLoader.Instance.LoadView(ViewsNames.WatchVideoView).GetComponent<WatchVideoView>();
             watchVideoView.ClosedAnimationEnded += (view, watchedVideo, purchasedFullGame) =>
             {
+                // Closing removes the view's layer only; a later video or purchase result must not reach it.
+                Destroy(view.gameObject);
                 if (watchedVideo)
                 {
                     SaveManager.SetAlreadyWatchedLevelVideo(level);
