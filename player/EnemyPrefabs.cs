@@ -1,0 +1,87 @@
+// The enemies' prefabs, in their blank form: a Character's body (Prefabs.BuildCharacter) with what each
+// kind's prefab holds beside it (knockback receiver, hook evaluator, the inflated pufferfish's colliders,
+// the mouth and the spikes' exits, the shield's rock, the jellyfish's poison) and its animation bridge on
+// the animated child, serialized fields wired as the prefab is, with no art. The pooled slimes are built
+// with it (Prefabs.ForPooled); a level scene holds the others.
+using System;
+using peldador.Skyfish;
+using peldador.Skyfish.Characters;
+using peldador.Skyfish.Characters.Enemies;
+using peldador.Skyfish.Weapons;
+using UnityEngine;
+using static Player.Prefabs;
+
+namespace Player
+{
+    public static class EnemyPrefabs
+    {
+        private static readonly Vector3 BODY = new Vector3(80f, 80f, 80f);
+        private static readonly string[] CLIPS = { "Idle", "Walk", "Run", "PreAttack", "Attack", "Damage", "Stunned", "Dying" };
+
+        public static T Enemy<T>(GameObject p) where T : BaseEnemy => (T)Enemy(p, typeof(T));
+
+        /// <summary>Built on an object that is not awake yet (an asset, or a scene's object before it is active).</summary>
+        public static BaseEnemy Enemy(GameObject p, Type type)
+        {
+            var enemy = (BaseEnemy)BuildCharacter(p, type, typeof(KnockbackReceiver));
+            p.transform.Find("SceneCollider").gameObject.layer = LayerMask.NameToLayer("EnemiesScene");
+            foreach (string body in new[] { "SceneCollider", "CombatCollider" })
+                p.transform.Find(body).GetComponent<BoxCollider>().size = BODY;
+            GameObject graphics = p.transform.Find("Body").gameObject;
+            graphics.AddComponent(Bridge(type));
+            // The animator's controller, with blank clips under the names the enemies time.
+            graphics.GetComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController {
+                animationClips = Array.ConvertAll(CLIPS, name => new AnimationClip { name = name, length = 1f }) };
+            if (typeof(PufferfishEnemy).IsAssignableFrom(type) || type == typeof(RangedShieldedEnemy)) p.AddComponent<HookEvaluator>();
+            if (typeof(PufferfishEnemy).IsAssignableFrom(type))
+                foreach (string fat in new[] { "SceneColliderFat", "CombatColliderFat" }) {
+                    GameObject collider = Child(p, fat, typeof(BoxCollider), typeof(ColliderContainer));
+                    collider.GetComponent<BoxCollider>().size = BODY * 1.5f;
+                    collider.GetComponent<BoxCollider>().isTrigger = fat.StartsWith("Combat");
+                    collider.SetActive(false);
+                }
+            if (type == typeof(JellyfishEnemy)) {
+                graphics.AddComponent<JellyfishAttack>();
+                // The poison's reach, which the attack's clip enables.
+                GameObject poison = Child(graphics, "Poison", typeof(SphereCollider), typeof(ColliderBroadcaster));
+                poison.GetComponent<SphereCollider>().radius = 160f;
+                poison.GetComponent<SphereCollider>().isTrigger = true;
+                poison.SetActive(false);
+            }
+            if (typeof(SimpleFishEnemy).IsAssignableFrom(type)) {
+                Wire(enemy, "_swordCollider", Child(p, "Sword", typeof(BoxCollider)).GetComponent<BoxCollider>());
+                Wire(enemy, "_slashParticlePivot", Child(p, "SlashParticlePivot").transform);
+            }
+            if (type == typeof(SeaHorseEnemy) || type == typeof(RangedShieldedEnemy))
+                Wire(enemy, "_mouth", At(Child(p, "Mouth"), new Vector3(0f, 20f, 0f)));
+            if (type == typeof(RangedShieldedEnemy)) {
+                var rock = Child(p, "Rock", typeof(BoxCollider)).GetComponent<BoxCollider>();
+                rock.size = BODY;
+                rock.enabled = false;
+                Wire(enemy, "_rockCollider", rock);
+            }
+            if (type == typeof(SpikerPufferfishEnemy))
+                foreach (var (field, direction) in new[] { ("_northProjectileExit", Vector3.forward), ("_southProjectileExit", Vector3.back),
+                    ("_westProjectileExit", Vector3.left), ("_eastProjectileExit", Vector3.right) })
+                    Wire(enemy, field, At(Child(p, field.Substring(1)), direction * 70f));
+            return enemy;
+        }
+
+        private static Type Bridge(Type type)
+        {
+            if (typeof(SimpleFishEnemy).IsAssignableFrom(type)) return typeof(SimpleFishAnimationBridge);
+            if (type == typeof(SpikerPufferfishEnemy)) return typeof(SpikerPufferfishAnimationBridge);
+            if (type == typeof(PufferfishEnemy)) return typeof(PufferfishAnimationBridge);
+            if (type == typeof(JellyfishEnemy)) return typeof(JellyfishAnimationBridge);
+            if (type == typeof(RangedShieldedEnemy)) return typeof(RangedShieldedAnimationBridge);
+            if (type == typeof(SeaHorseEnemy)) return typeof(SeaHorseAnimationBridge);
+            return typeof(SlimeAnimationBridge);
+        }
+
+        private static Transform At(GameObject child, Vector3 localPosition)
+        {
+            child.transform.localPosition = localPosition;
+            return child.transform;
+        }
+    }
+}
