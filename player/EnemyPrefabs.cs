@@ -2,12 +2,15 @@
 // kind's prefab holds beside it (knockback receiver, hook evaluator, the inflated pufferfish's colliders,
 // the mouth and the spikes' exits, the shield's rock, the jellyfish's poison) and its animation bridge on
 // the animated child, serialized fields wired as the prefab is, with no art. The pooled slimes are built
-// with it (Prefabs.ForPooled); a level scene holds the others.
+// and the enemies' shots (a body that their speed does not skip over) are built with it (Prefabs.ForPooled);
+// a level scene holds the others.
 using System;
 using peldador.Skyfish;
 using peldador.Skyfish.Characters;
 using peldador.Skyfish.Characters.Enemies;
+using peldador.Skyfish.Projectiles;
 using peldador.Skyfish.Weapons;
+using peldador.Utils;
 using UnityEngine;
 using static Player.Prefabs;
 
@@ -16,7 +19,15 @@ namespace Player
     public static class EnemyPrefabs
     {
         private static readonly Vector3 BODY = new Vector3(80f, 80f, 80f);
-        private static readonly string[] CLIPS = { "Idle", "Walk", "Run", "PreAttack", "Attack", "Damage", "Stunned", "Dying" };
+        private static readonly Type[] SHOTS = { typeof(SeaHorseProjectile), typeof(RangedShieldedProjectile), typeof(PowerBlowfishProjectile) };
+
+        /// <summary>The builder of an enemy's pooled prefab (a slime, a shot), or null for another's.</summary>
+        public static Action<GameObject> Pooled(Type named)
+        {
+            if (typeof(BaseEnemy).IsAssignableFrom(named)) return p => { p.AddComponent<PoolElement>(); Enemy(p, named); };
+            if (Array.IndexOf(SHOTS, named) < 0) return null;
+            return p => { BuildProjectile(p, named); p.transform.Find("SceneCollider").GetComponent<BoxCollider>().size = new Vector3(24f, 24f, 24f); };
+        }
 
         public static T Enemy<T>(GameObject p) where T : BaseEnemy => (T)Enemy(p, typeof(T));
 
@@ -29,9 +40,6 @@ namespace Player
                 p.transform.Find(body).GetComponent<BoxCollider>().size = BODY;
             GameObject graphics = p.transform.Find("Body").gameObject;
             graphics.AddComponent(Bridge(type));
-            // The animator's controller, with blank clips under the names the enemies time.
-            graphics.GetComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController {
-                animationClips = Array.ConvertAll(CLIPS, name => new AnimationClip { name = name, length = 1f }) };
             if (typeof(PufferfishEnemy).IsAssignableFrom(type) || type == typeof(RangedShieldedEnemy)) p.AddComponent<HookEvaluator>();
             if (typeof(PufferfishEnemy).IsAssignableFrom(type))
                 foreach (string fat in new[] { "SceneColliderFat", "CombatColliderFat" }) {
@@ -42,9 +50,9 @@ namespace Player
                 }
             if (type == typeof(JellyfishEnemy)) {
                 graphics.AddComponent<JellyfishAttack>();
-                // The poison's reach, which the attack's clip enables.
+                // The poison's reach, a little past the attack's range; the attack's clip enables it.
                 GameObject poison = Child(graphics, "Poison", typeof(SphereCollider), typeof(ColliderBroadcaster));
-                poison.GetComponent<SphereCollider>().radius = 160f;
+                poison.GetComponent<SphereCollider>().radius = 340f;
                 poison.GetComponent<SphereCollider>().isTrigger = true;
                 poison.SetActive(false);
             }

@@ -23,7 +23,7 @@ namespace Player
         {
             if (named == typeof(Hook)) return BuildHook;
             if (named == typeof(SlashEffect)) return BuildSlashEffect;
-            if (typeof(peldador.Skyfish.Characters.Enemies.BaseEnemy).IsAssignableFrom(named)) return p => { p.AddComponent<PoolElement>(); EnemyPrefabs.Enemy(p, named); };
+            if (EnemyPrefabs.Pooled(named) is Action<GameObject> enemy) return enemy;
             if (typeof(Character).IsAssignableFrom(named)) return p => { p.AddComponent<PoolElement>(); BuildCharacter(p, named); };
             if (typeof(peldador.Skyfish.Traps.AbstractProjectile).IsAssignableFrom(named)
                 || typeof(peldador.Skyfish.Projectiles.BaseProjectile).IsAssignableFrom(named)) return p => BuildProjectile(p, named);

@@ -239,8 +239,8 @@ namespace peldador.Skyfish.Characters.Enemies
 				}
 			}
 			
-			// The base AI, including movement and attacks, runs only while unshielded.
-			if (IsVulnerable)
+			// The base AI, including movement and attacks, runs only while unshielded and not changing.
+			if (IsVulnerable && mCurrentShieldChangeMode == null)
 			{
 				base.InternalUpdate();
 			}
