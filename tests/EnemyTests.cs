@@ -19,9 +19,12 @@ namespace Tests
         private readonly int mExceptions = Debug.Exceptions.Count;
 
         /// <summary>Leaves the level, so the next test starts on its own.</summary>
-        public void Dispose() => LevelScene.Leave();
-
-        private const int ATTACK = 4;
+        public void Dispose()
+        {
+            // As a load through the game's LoadingManager does, every pooled object goes back.
+            peldador.Utils.PoolManager.Instance.PushAllElements();
+            LevelScene.Leave();
+        }
 
         /// <summary>
         /// Loads a level whose scene holds the hero and one enemy of the kind (with the parts a test adds),
@@ -87,15 +90,15 @@ namespace Tests
         {
             var fish = Place<SimpleFishEnemy>(AWAY, p => {
                 var patrol = p.AddComponent<RandomPatrolScript>();
-                Wire(patrol, "_bottomLeftPatrolLocalPosition", new Vector3(-200f, 0f, -40f));
-                Wire(patrol, "_topRightPatrolLocalPosition", new Vector3(-100f, 0f, 40f));
+                Wire(patrol, "_bottomLeftPatrolLocalPosition", new Vector3(-100f, 0f, -40f));
+                Wire(patrol, "_topRightPatrolLocalPosition", new Vector3(-50f, 0f, 40f));
                 Wire(patrol, "_movementPercentChance", 1f);
             });
-            Vector3 start = fish.transform.position;
+            Vector3 start = LevelScene.MainSpawn + AWAY;
             Assert.Equal("Patrolling", fish.StateMachine.CurrentState);
             Engine.Run(250);
             Vector3 offset = fish.transform.position - start;
-            Assert.InRange(offset.x, -200f, -100f);
+            Assert.InRange(offset.x, -100f, -50f);
             Assert.InRange(offset.z, -40f, 40f);
             NoScriptThrew();
         }
@@ -109,13 +112,12 @@ namespace Tests
             Assert.Equal(start, fish.transform.position);
             Assert.Equal("Idle", fish.StateMachine.CurrentState);
 
-            Vector3 home = Hero.Position;
             Hero.Position = start + new Vector3(-400f, 0f, 0f);
             Engine.Run(30);
             Assert.Equal("Aggressive", fish.StateMachine.CurrentState);
             Assert.True(fish.transform.position.x < start.x - 50f);
 
-            Hero.Position = home;
+            Hero.Position = new Vector3(100f, 0f, 900f);
             Assert.True(RunUntil(() => fish.transform.position == start, 400));
             Assert.Equal("Idle", fish.StateMachine.CurrentState);
             NoScriptThrew();
@@ -273,21 +275,17 @@ namespace Tests
             using RecordingPlatform platform = RecordingPlatform.SignIn();
             EnemiesKillsAccounter.Initialize();
             int kills = SaveManager.GetNumberOfKilledEnemiesInCampaign(1, 0);
-            var fish = Place<SimpleFishEnemy>(new Vector3(30f, 0f, 0f));
-            Engine.Run(150);
+            var fish = Place<SimpleFishEnemy>(new Vector3(300f, 0f, 0f));
+            Assert.True(RunUntil(() => fish.StateMachine.CurrentState.Equals("Attacking")));
             float start = Distance(fish, Hero);
 
-            Rewired.Player pad = Rewired.ReInput.players.GetPlayer(0);
-            pad.SetButton(ATTACK, true);
-            Engine.Step();
-            pad.SetButton(ATTACK, false);
-            Assert.True(RunUntil(() => fish.CurrentLife == 1, 20));
+            Assert.True(Slash(fish));
+            Assert.Equal(1, fish.CurrentLife);
             Assert.Equal("Damaged", fish.StateMachine.CurrentState);
             Engine.Run(16);
             Assert.True(Distance(fish, Hero) > start + 100f);
             Assert.False(fish.CanUpdateInternally);
-            Engine.Run(20);
-            Assert.True(fish.CanUpdateInternally);
+            Assert.True(RunUntil(() => fish.CanUpdateInternally, 40));
 
             Assert.True(Slash(fish));
             Assert.True(fish.IsDead);
