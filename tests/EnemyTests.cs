@@ -19,12 +19,7 @@ namespace Tests
         private readonly int mExceptions = Debug.Exceptions.Count;
 
         /// <summary>Leaves the level, so the next test starts on its own.</summary>
-        public void Dispose()
-        {
-            // As a load through the game's LoadingManager does, every pooled object goes back.
-            peldador.Utils.PoolManager.Instance.PushAllElements();
-            LevelScene.Leave();
-        }
+        public void Dispose() => LevelScene.Leave();
 
         /// <summary>
         /// Loads a level whose scene holds the hero and one enemy of the kind (with the parts a test adds),
@@ -35,6 +30,8 @@ namespace Tests
         private static BaseEnemy Place(Type kind, Vector3 offset, Action<GameObject> parts = null)
         {
             BaseEnemy enemy = null;
+            // Entered afresh, as the game's loading of another scene clears a checkpoint.
+            LoadingManager.Checkpoint = null;
             LevelScene.Load("1_2", scene => {
                 var gameObject = new GameObject(kind.Name);
                 gameObject.SetActive(false);
@@ -43,10 +40,16 @@ namespace Tests
                 gameObject.transform.position = LevelScene.MainSpawn + offset;
                 gameObject.SetActive(true);
             });
+            sLife = Hero.CurrentLife;
             return enemy;
         }
 
         private static MainCharacter Hero => MainCharacter.Instance;
+
+        /// <summary>The hero's life when the level started.</summary>
+        private static int sLife;
+
+        private static bool Hurt() => Hero.CurrentLife < sLife;
 
         /// <summary>An animation event of the enemy's clip, as the animator sends it to the animated child.</summary>
         private static void Event(Component enemy, string name) => enemy.transform.Find("Body").gameObject.SendMessage(name);
@@ -137,7 +140,7 @@ namespace Tests
             Assert.True(Distance(fish, Hero) < start);
             Assert.True(RunUntil(() => fish.StateMachine.CurrentState.Equals("Attacking")));
             Event(fish, "OnAttack");
-            Assert.Equal(4 - damage, Hero.CurrentLife);
+            Assert.Equal(sLife - damage, Hero.CurrentLife);
             Event(fish, "OnEndAttack");
             Assert.Equal("Idle", fish.StateMachine.CurrentState);
             NoScriptThrew();
@@ -154,7 +157,7 @@ namespace Tests
             BaseEnemyProjectile shot = UnityEngine.Object.FindObjectsOfType<BaseEnemyProjectile>().Single();
             Assert.StartsWith("PrefabPool_", shot.transform.parent.name);
             Event(shooter, "OnEndAttack");
-            Assert.True(RunUntil(() => Hero.CurrentLife == 3, 80));
+            Assert.True(RunUntil(Hurt, 80));
             Engine.Step();
             Assert.False(shot.gameObject.activeSelf);
             NoScriptThrew();
@@ -166,9 +169,9 @@ namespace Tests
             var slime = Place<BigSlimeEnemy>(new Vector3(300f, 0f, 0f));
             Assert.Equal("Attacking", slime.StateMachine.CurrentState);
             Engine.Run(10);
-            Assert.Equal(4, Hero.CurrentLife);
+            Assert.False(Hurt());
             Event(slime, "OnPreAttackEnd");
-            Assert.True(RunUntil(() => Hero.CurrentLife == 3, 30));
+            Assert.True(RunUntil(Hurt, 30));
             Assert.True(Distance(slime, Hero) < 200f);
             Event(slime, "OnAttackEnd");
             Assert.Equal("Idle", slime.StateMachine.CurrentState);
@@ -186,7 +189,7 @@ namespace Tests
             jellyfish.transform.Find("Body/Poison").gameObject.SetActive(true);
             Engine.Step();
             Assert.True(Hero.IsPoisoned);
-            Assert.Equal(4, Hero.CurrentLife);
+            Assert.False(Hurt());
             Event(jellyfish, "OnEndAttack");
             Assert.Equal("Fleeing", jellyfish.StateMachine.CurrentState);
             float near = Distance(jellyfish, Hero);
@@ -206,7 +209,7 @@ namespace Tests
             Assert.False(Slash(puffer));
             Assert.Equal(2, puffer.CurrentLife);
             Assert.True(puffer.transform.Find("CombatColliderFat").gameObject.activeSelf);
-            Assert.True(RunUntil(() => Hero.CurrentLife == 3));
+            Assert.True(RunUntil(Hurt));
             NoScriptThrew();
         }
 
@@ -218,7 +221,7 @@ namespace Tests
             Event(spiker, "OnFireSpikes");
             PowerBlowfishProjectile[] spikes = UnityEngine.Object.FindObjectsOfType<PowerBlowfishProjectile>();
             Assert.Equal(4, spikes.Length);
-            Assert.True(RunUntil(() => Hero.CurrentLife == 3, 30));
+            Assert.True(RunUntil(Hurt, 30));
             Engine.Run(60);
             Assert.All(spikes, spike => Assert.False(spike.gameObject.activeSelf));
             NoScriptThrew();

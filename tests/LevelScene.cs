@@ -59,6 +59,8 @@ namespace Tests
         public static void Leave()
         {
             Engine.Run(150);
+            // As a load through the game's LoadingManager does, the pooled objects go back first (the hero holds some).
+            peldador.Utils.PoolManager.Instance.PushAllElements();
             SceneManager.LoadScene("Empty");
             Engine.Run(2);
         }
