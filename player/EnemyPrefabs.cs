@@ -1,9 +1,9 @@
 // The enemies' prefabs, in their blank form: a Character's body (Prefabs.BuildCharacter) with what each
 // kind's prefab holds beside it (knockback receiver, hook evaluator, the inflated pufferfish's colliders,
 // the mouth and the spikes' exits, the shield's rock, the jellyfish's poison) and its animation bridge on
-// the animated child, serialized fields wired as the prefab is, with no art. The pooled slimes are built
-// and the enemies' shots (a body that their speed does not skip over) are built with it (Prefabs.ForPooled);
-// a level scene holds the others.
+// the animated child, serialized fields wired as the prefab is, with no art. The pooled slimes, and the
+// enemies' shots (with a body that their speed does not skip over), are built here for Prefabs.ForPooled;
+// a level scene holds the other enemies.
 using System;
 using peldador.Skyfish;
 using peldador.Skyfish.Characters;

@@ -23,7 +23,8 @@ namespace Tests
 
         /// <summary>
         /// Loads a level whose scene holds the hero and one enemy of the kind (with the parts a test adds),
-        /// placed at an offset from the hero's spawn point.
+        /// placed at an offset from the hero's spawn point; its object is built inactive, as a scene's objects
+        /// all awake together when it loads.
         /// </summary>
         private static T Place<T>(Vector3 offset, Action<GameObject> parts = null) where T : BaseEnemy => (T)Place(typeof(T), offset, parts);
 
@@ -214,6 +215,27 @@ namespace Tests
         }
 
         [Fact]
+        public void WhenTheHeroDiesAnInflatedPufferfishEmptiesAndWalksBackToItsPost()
+        {
+            var puffer = Place<PufferfishEnemy>(new Vector3(400f, 0f, 0f));
+            Vector3 post = LevelScene.MainSpawn + new Vector3(400f, 0f, 0f);
+            Assert.True(RunUntil(() => puffer.StateMachine.CurrentState.Equals("Inflating")));
+            Event(puffer, "OnChangePoint");
+            Event(puffer, "OnEndInflatying");
+            Hero.OnCharacterHit(puffer.transform, puffer.CombatColliderContainer.Collider, sLife);
+            Assert.True(Hero.IsDead);
+            Engine.Step();
+            Assert.Equal("Emptying", puffer.StateMachine.CurrentState);
+            Event(puffer, "OnChangePoint");
+            Event(puffer, "OnStartInflatying");
+            Assert.True(puffer.transform.Find("CombatCollider").gameObject.activeSelf);
+            Engine.Step();
+            Assert.Equal("Patrolling", puffer.StateMachine.CurrentState);
+            Assert.True(RunUntil(() => puffer.transform.position == post));
+            NoScriptThrew();
+        }
+
+        [Fact]
         public void ASpikerShootsItsSpikesFromTheirPoolWhileInflating()
         {
             var spiker = Place<SpikerPufferfishEnemy>(new Vector3(400f, 0f, 0f));
@@ -221,6 +243,7 @@ namespace Tests
             Event(spiker, "OnFireSpikes");
             PowerBlowfishProjectile[] spikes = UnityEngine.Object.FindObjectsOfType<PowerBlowfishProjectile>();
             Assert.Equal(4, spikes.Length);
+            Assert.All(spikes, spike => Assert.Equal("PrefabPool_Prefabs/Enemies/SpikerPufferfishProjectile", spike.transform.parent.name));
             Assert.True(RunUntil(Hurt, 30));
             Engine.Run(60);
             Assert.All(spikes, spike => Assert.False(spike.gameObject.activeSelf));
