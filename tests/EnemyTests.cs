@@ -291,6 +291,9 @@ namespace Tests
             Engine.Run(30);
             Assert.True(Slash(smalls[0]));
             Assert.True(smalls[0].IsDead);
+            Assert.Contains(UnityEngine.Object.FindObjectsOfType<ParticleSystem>(), particle => particle.name.StartsWith("DeathSlime"));
+            Event(smalls[0], "OnEndDying");
+            Assert.False(smalls[0].gameObject.activeSelf);
             NoScriptThrew();
         }
 
