@@ -10,6 +10,7 @@ namespace peldador.Skyfish
         ItemsView,
         LevelIntroView,
         LevelSelectHUDView,
+        PauseView,
         PleaseWaitView,
         QuitView,
         SettingsView,

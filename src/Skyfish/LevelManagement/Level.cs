@@ -141,6 +141,15 @@ namespace peldador.Skyfish.LevelManagement
             }
         }
 
+        private void Update()
+        {
+            // PAUSE or Escape opens the pause view while no other view is up.
+            if ((mRewiredController.IsMakingCommandDown(CommandTags.PAUSE) || Input.GetKeyDown(KeyCode.Escape)) && LayerManager.Instance.GetCurrentTopLayer() == null)
+            {
+                LayerManager.Instance.AddLayerOnTop(ViewLoader.Instance.LoadView(ViewsNames.PauseView));
+            }
+        }
+
         protected virtual void Start()
         {
             AreaManager areaManager = FindObjectOfType<AreaManager>();
