@@ -3,6 +3,8 @@ using peldador.Skyfish;
 using peldador.Skyfish.AreaManagement;
 using peldador.Skyfish.Effects;
 using peldador.Skyfish.Objects;
+using peldador.Skyfish.Sorting;
+using peldador.Skyfish.Water;
 using peldador.Skyfish.Weapons;
 using UnityEngine;
 using Xunit;
@@ -88,6 +90,57 @@ namespace Tests
 
             Assert.False(CollisionTester.TestCollisionWithLayer(Vector3.zero, Vector3.forward, 300, 18, body, area).Hit);
             Object.Destroy(wall);
+            Engine.Step();
+        }
+        /// <summary>Job 12: drawing order, the hit tint, the waves and the very wide screen.</summary>
+        [Fact]
+        public void SortersOrderByDepthTheHitTintClearsWavesPlayAndAWideScreenScales()
+        {
+            var sorter = new GameObject("Sorter").AddComponent<OrderInLayerSorter>();
+            var near = new GameObject("Near").AddComponent<SpriteRenderer>();
+            var far = new GameObject("Far").AddComponent<SpriteRenderer>();
+            far.transform.position = new Vector3(0, 0, 50);
+            near.gameObject.AddComponent<DynamicLayerSorter>();
+            Engine.Step();
+            sorter.Sort();
+            Assert.True(near.sortingOrder > far.sortingOrder);
+            near.transform.position = new Vector3(0, 0, 80);
+            Engine.Step();
+            Assert.True(near.sortingOrder < far.sortingOrder);
+
+            Totem totem = BuildTotem(new[] { new Sprite(), new Sprite(), new Sprite() });
+            SpriteRenderer body = totem.GetComponentInChildren<SpriteRenderer>();
+            Engine.Step();
+            Material untinted = body.sharedMaterial;
+            totem.GetComponent<SlashReceiver>().OnReceiveWithOnCollisionEnter(null, 1);
+            Assert.NotSame(untinted, body.sharedMaterial);
+            Assert.Equal(0f, Time.timeScale);
+            Engine.Run(5);
+            Assert.Same(untinted, body.sharedMaterial);
+            Assert.Equal(1f, Time.timeScale);
+
+            var wave = new GameObject("Wave");
+            wave.AddComponent<DefaultObjectLifetimeController>();
+            Animator waveAnimator = new GameObject("Water").AddComponent<Animator>();
+            waveAnimator.transform.parent = wave.transform;
+            wave.AddComponent<CalmWaveMovementBehaviour>();
+            Engine.Step();
+            Assert.Equal("CalmWaveMovement", typeof(Animator).GetField("m_StateName", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(waveAnimator));
+            Object.Destroy(wave);
+            Engine.Step();
+            Assert.False(waveAnimator.enabled);
+
+            Screen.width = 2340;
+            var wide = new GameObject("Wide");
+            wide.SetActive(false);
+            wide.AddComponent<ScaleIfMegaWide>();
+            wide.AddComponent<IncPositionIfMegaWide>();
+            Serialize(wide.GetComponent<IncPositionIfMegaWide>(), "_positionIncrementBase", new Vector3(10, 0, 0));
+            wide.SetActive(true);
+            Screen.width = 1920;
+            Assert.True(wide.transform.localScale.x < 0.83f);
+            Assert.True(wide.transform.position.x > 9.9f);
+            foreach (Object done in new Object[] { sorter.gameObject, near.gameObject, far.gameObject, totem.gameObject, wide }) Object.Destroy(done);
             Engine.Step();
         }
     }
