@@ -66,6 +66,28 @@ namespace Player
                     Wire(controller, field, prompt);
                 }
             });
+            // The level's pause view: the quit, restart and resume buttons, the option groups, the volume sliders and their icons.
+            Prefab("Prefabs/Views/PauseView", p => {
+                p.AddComponent<Camera>().orthographic = true;
+                var view = p.AddComponent<PauseView>();
+                GameObject slice = Child(p, "Slice", typeof(LayerSlice));
+                foreach (var (field, x) in new[] { ("_quitLevel", -40f), ("_restart", 0f), ("_resume", 40f) }) {
+                    GameObject button = Child(slice, field.Trim('_'), typeof(BoxCollider), typeof(ITouchable));
+                    button.transform.localPosition = new Vector3(x, 40f, 10f);
+                    button.GetComponent<BoxCollider>().size = new Vector3(20f, 20f, 1f);
+                    Wire(view, field, button);
+                }
+                Wire(view, "_audioOptions", Child(slice, "AudioOptions"));
+                Wire(view, "_levelOptions", Child(slice, "LevelOptions"));
+                foreach (string name in new[] { "SoundEffect", "Music" }) {
+                    GameObject slider = Child(slice, name + "Slider", typeof(BoxCollider));
+                    slider.transform.localPosition = new Vector3(0f, name == "Music" ? -60f : -30f, 10f);
+                    slider.GetComponent<BoxCollider>().size = new Vector3(80f, 8f, 1f);
+                    Wire(slider.AddComponent<peldador.tk2d.Slider>(), "_handle", Child(slider, "Handle").transform);
+                    Wire(view, "_" + char.ToLower(name[0]) + name.Substring(1) + "Slider", slider.GetComponent<peldador.tk2d.Slider>());
+                    Wire(view, "_" + char.ToLower(name[0]) + name.Substring(1) + "Sprite", Child(slice, name + "Sprite", typeof(tk2dSprite)).GetComponent<tk2dSprite>());
+                }
+            });
             Prefab("Prefabs/MainCharacter", Prefabs.BuildMainCharacter);
             // Every pooled prefab carries a PoolElement, beside the game's class that the pool's alias names.
             foreach (PoolReference pooled in Enumerable.Where(PoolDatabaseScriptableObject.Instance.PoolElementsReferences, r => !given.Contains(r.Path))) {

@@ -1,6 +1,7 @@
 using System.Reflection;
 using peldador.Skyfish;
 using peldador.Skyfish.AreaManagement;
+using peldador.Skyfish.Characters;
 using peldador.Skyfish.Effects;
 using peldador.Skyfish.Objects;
 using peldador.Skyfish.Sorting;
@@ -40,6 +41,62 @@ namespace Tests
             Serialize(totem, "_statesSprites", states);
             Serialize(totem, "_bodySpriteRenderer", body);
             return totem;
+        }
+
+        private const int WALK_X = 0, WALK_Z = 1, FISH_X = 2, FISH_Z = 3, ATTACK = 4, PAUSE = 12;
+
+        private static Rewired.Player Pad => Rewired.ReInput.players.GetPlayer(0);
+
+        /// <summary>Loads the level scene (level 1_2: no tutorial) and lets its intro close, so the hero takes input.</summary>
+        private static LevelScene Play(System.Action<LevelScene> add = null)
+        {
+            LevelScene scene = LevelScene.Load("1_2", add);
+            Engine.Run(150);
+            return scene;
+        }
+
+        private static void Press(int action)
+        {
+            Pad.SetButton(action, true);
+            Engine.Step();
+            Pad.SetButton(action, false);
+            Engine.Step();
+        }
+
+        /// <summary>Holds the walk stick for a number of frames, then lets it go and lets the hero stop.</summary>
+        private static void Walk(float x, float z, int frames)
+        {
+            Pad.SetAxis(WALK_X, x);
+            Pad.SetAxis(WALK_Z, z);
+            Engine.Run(frames);
+            Pad.SetAxis(WALK_X, 0f);
+            Pad.SetAxis(WALK_Z, 0f);
+            Engine.Run(5);
+        }
+
+        /// <summary>Job 2: the walk stick moves the hero at the configured speeds; the camera follows.</summary>
+        [Fact]
+        public void TheWalkStickMovesTheHeroSlowerWhileAimingOrPoisonedAndTheCameraFollows()
+        {
+            LevelScene level = Play();
+            MainCharacter hero = level.Hero;
+            Vector3 start = hero.transform.position, camera = level.Camera.transform.position;
+            Walk(1f, 0f, 25);
+            Assert.Equal(150f, hero.transform.position.x - start.x, 1);
+            Assert.True(level.Camera.transform.position.x > camera.x + 100f);
+
+            start = hero.transform.position;
+            hero.ApplySlimyGroundPoisonEffect();
+            Walk(-1f, 0f, 25);
+            hero.RemoveSlimyGroundPoisonEffect();
+            Assert.Equal(-75f, hero.transform.position.x - start.x, 1);
+
+            start = hero.transform.position;
+            Pad.SetAxis(FISH_Z, -1f);
+            Walk(-1f, 0f, 25);
+            Assert.Equal(-75f, hero.transform.position.x - start.x, 1);
+            Pad.SetAxis(FISH_Z, 0f);
+            LevelScene.Leave();
         }
 
         [Fact]
