@@ -98,7 +98,7 @@ namespace Player
             Wire(rod, "_indicator", p.GetComponentInChildren<FishingRodIndicator>());
             Wire(rod, "_aimRenderer", aimRenderer);
             Wire(rod, "_lineRenderer", Child(p, "LineRenderer", typeof(LineRenderer), typeof(HookLineRenderer)).GetComponent<HookLineRenderer>());
-            foreach (string field in new[] { "_castingCurve", "_returningEmptyCurve", "_returningWithSomethingCurve", "_hatchPullCurve" }) Wire(rod, field, Curve());
+            foreach (string field in new[] { "_castingCurve", "_returningEmptyCurve", "_returningWithSomethingCurve", "_hatchPullCurve" }) Wire(rod, field, Flat());
             return rod;
         }
 
@@ -116,12 +116,16 @@ namespace Player
         /// <summary>A blank linear curve from (0, 0) to (1, 1).</summary>
         public static AnimationCurve Curve() => new AnimationCurve(new Keyframe(0f, 0f, 1f, 1f), new Keyframe(1f, 1f, 1f, 1f));
 
+        /// <summary>A blank flat curve at 1: the hook's speed over the share of its way, full all along.</summary>
+        public static AnimationCurve Flat() => new AnimationCurve(new Keyframe(0f, 1f), new Keyframe(1f, 1f));
+
         public static CustomCurve Custom() { var curve = new CustomCurve(); Wire(curve, "_curve", Curve()); return curve; }
 
-        /// <summary>The hook: its sprite under the rotatable empty, the main collider with its projector, the scene collider.</summary>
+        /// <summary>The hook: its body (for its collisions), its sprite under the rotatable empty, the main collider with its projector, the scene collider.</summary>
         public static void BuildHook(GameObject p)
         {
             p.AddComponent<PausableBehaviour>();
+            p.AddComponent<Rigidbody>();
             p.AddComponent<PoolElement>();
             GameObject rotatable = Child(p, "RotatableEmpty");
             var receiver = p.AddComponent<HookSkinReceiver>();

@@ -55,12 +55,15 @@ namespace Tests
             return scene;
         }
 
-        /// <summary>Lets the level's intro close, then loads an empty scene, so the next test does not reload this level.</summary>
+        /// <summary>
+        /// Lets the level's intro close, then leaves for an empty scene through the loading screen, as the game leaves
+        /// a scene (the pooled effects that the hero holds go back to their pools), so the next test does not reload this level.
+        /// </summary>
         public static void Leave()
         {
             Engine.Run(150);
-            SceneManager.LoadScene("Empty");
-            Engine.Run(2);
+            peldador.Skyfish.LoadingManager.LoadAnotherScene("Empty");
+            for (int i = 0; i < 300 && SceneManager.GetActiveScene().name != "Empty"; i++) Engine.Step();
         }
 
         private static SimpleSpawnPoint Spawn(string alias, Vector3 position)

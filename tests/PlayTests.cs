@@ -43,13 +43,14 @@ namespace Tests
             return totem;
         }
 
-        private const int WALK_X = 0, WALK_Z = 1, FISH_X = 2, FISH_Z = 3, ATTACK = 4, PAUSE = 12;
+        private const int WALK_X = 0, WALK_Z = 1, FISH_X = 2, FISH_Z = 3, ATTACK = 4, AIM = 6, PAUSE = 12, CANCEL_CAST = 23;
 
         private static Rewired.Player Pad => Rewired.ReInput.players.GetPlayer(0);
 
         /// <summary>Loads the level scene (level 1_2: no tutorial) and lets its intro close, so the hero takes input.</summary>
         private static LevelScene Play(System.Action<LevelScene> add = null)
         {
+            LoadingManager.Checkpoint = null;
             LevelScene scene = LevelScene.Load("1_2", add);
             Engine.Run(150);
             return scene;
@@ -96,6 +97,60 @@ namespace Tests
             Walk(-1f, 0f, 25);
             Assert.Equal(-75f, hero.transform.position.x - start.x, 1);
             Pad.SetAxis(FISH_Z, 0f);
+            LevelScene.Leave();
+        }
+
+        /// <summary>Casts with what is set up, and follows the hook until the rod is done: how far from the hero it went.</summary>
+        private static float FollowCast(FishingRod rod, System.Action onFlying = null)
+        {
+            Vector3 from = rod.transform.position;
+            float farthest = 0f;
+            for (int frame = 0; frame < 200 && rod.IsFishing; frame++)
+            {
+                Engine.Step();
+                if (rod.CurrentWorkingHook == null) continue;
+                farthest = Mathf.Max(farthest, (rod.CurrentWorkingHook.transform.position - from).RemoveY().magnitude);
+                if (farthest > 100f) { onFlying?.Invoke(); onFlying = null; }
+            }
+            Assert.False(rod.IsFishing);
+            Assert.Null(rod.CurrentWorkingHook);
+            return farthest;
+        }
+
+        /// <summary>Job 3: the fishing stick aims, its release casts the hook, which flies out and returns; CANCEL_CAST pulls it back; a Scene wall stops it.</summary>
+        [Fact]
+        public void TheFishingStickAimsItsReleaseCastsTheHookWhichReturnsAndCancelOrAWallStopsIt()
+        {
+            LevelScene level = Play(scene => {
+                var wall = new GameObject("Wall", typeof(BoxCollider)) { layer = LayerMask.NameToLayer("Scene") };
+                wall.transform.position = LevelScene.MainSpawn + new Vector3(0f, 0f, -250f);
+                wall.GetComponent<BoxCollider>().size = new Vector3(400f, 100f, 60f);
+            });
+            FishingRod rod = level.Hero.FishingRod;
+            Pad.SetAxis(FISH_Z, 1f);
+            Engine.Run(3);
+            Assert.True(rod.IsAiming);
+            Pad.SetAxis(FISH_Z, 0f);
+            Engine.Step();
+            Assert.False(rod.IsAiming);
+            Assert.Equal(450f, FollowCast(rod), 0);
+
+            Pad.SetAxis(FISH_Z, -1f);
+            Engine.Run(3);
+            Pad.SetAxis(FISH_Z, 0f);
+            Engine.Step();
+            Assert.InRange(FollowCast(rod), 200f, 230f);
+
+            // With a mouse: AIM held aims at the pointer, its release casts, CANCEL_CAST pulls the hook back.
+            Rewired.Mouse mouse = Rewired.ReInput.ConnectMouse();
+            Input.mousePosition = level.Camera.WorldToScreenPoint(level.Hero.transform.position + new Vector3(0f, 0f, 300f));
+            Pad.SetButton(AIM, true);
+            Engine.Run(2);
+            Assert.True(rod.IsAiming);
+            Pad.SetButton(AIM, false);
+            Engine.Step();
+            Assert.InRange(FollowCast(rod, () => Press(CANCEL_CAST)), 100f, 200f);
+            Rewired.ReInput.DisconnectController(mouse);
             LevelScene.Leave();
         }
 
