@@ -7,6 +7,9 @@ using peldador.Skyfish.Objects;
 using peldador.Skyfish.Sorting;
 using peldador.Skyfish.Water;
 using peldador.Skyfish.Weapons;
+using peldador.Skyfish.Views.LayerSystemViews;
+using peldador.Utils.LayerSystem;
+using UnityEngine.SceneManagement;
 using UnityEngine;
 using Xunit;
 using Assert = Xunit.Assert;
@@ -151,6 +154,60 @@ namespace Tests
             Engine.Step();
             Assert.InRange(FollowCast(rod, () => Press(CANCEL_CAST)), 100f, 200f);
             Rewired.ReInput.DisconnectController(mouse);
+            LevelScene.Leave();
+        }
+
+        /// <summary>Taps a view's button where its layer's camera shows it.</summary>
+        private static void Tap(GameObject button)
+        {
+            Vector3 at = button.GetComponentInParent<Camera>().WorldToScreenPoint(button.transform.position);
+            foreach (TouchPhase phase in new[] { TouchPhase.Began, TouchPhase.Ended })
+            {
+                Input.touches = new[] { new Touch { fingerId = 0, phase = phase, position = at } };
+                Engine.Step();
+            }
+            Input.touches = new Touch[0];
+        }
+
+        private static PauseView OpenPause(System.Action open)
+        {
+            open();
+            Engine.Run(30);
+            PauseView pause = Object.FindObjectOfType<PauseView>();
+            Assert.True(LayerManager.Instance.IsLayerAdded(pause.gameObject));
+            return pause;
+        }
+
+        /// <summary>Job 11: PAUSE or Escape opens the pause view and the world stops; resume, restart and quit.</summary>
+        [Fact]
+        public void PauseStopsTheWorldAndResumesRestartsOrQuitsToTheLevelSelect()
+        {
+            LevelScene level = Play();
+            MainCharacter hero = level.Hero;
+            PauseView pause = OpenPause(() => Press(PAUSE));
+            Vector3 start = hero.transform.position;
+            Walk(1f, 0f, 20);
+            Assert.Equal(start, hero.transform.position);
+            Assert.True(hero.PausableBehaviour.IsPaused);
+
+            Press(PAUSE);
+            Engine.Run(30);
+            Assert.False(LayerManager.Instance.IsLayerAdded(pause.gameObject));
+            Walk(1f, 0f, 20);
+            Assert.True(hero.transform.position.x > start.x + 50f);
+
+            LoadingManager.Checkpoint = 1;
+            pause = OpenPause(() => { Input.SetKey(KeyCode.Escape, true); Engine.Step(); Input.SetKey(KeyCode.Escape, false); });
+            Tap(pause.transform.Find("Slice/restart").gameObject);
+            Assert.Null(LoadingManager.Checkpoint);
+            Engine.Run(300);
+            Assert.Equal(LevelScene.MainSpawn, MainCharacter.Instance.transform.position);
+            Assert.False(MainCharacter.Instance.PausableBehaviour.IsPaused);
+
+            pause = OpenPause(() => Press(PAUSE));
+            Tap(pause.transform.Find("Slice/quitLevel").gameObject);
+            for (int i = 0; i < 300 && SceneManager.GetActiveScene().name != "LevelSelect_1"; i++) Engine.Step();
+            Assert.Equal("LevelSelect_1", SceneManager.GetActiveScene().name);
             LevelScene.Leave();
         }
 

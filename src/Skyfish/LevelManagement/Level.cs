@@ -143,10 +143,12 @@ namespace peldador.Skyfish.LevelManagement
 
         private void Update()
         {
-            // PAUSE or Escape opens the pause view while no other view is up.
+            // PAUSE or Escape opens the pause view while no other view is up; it goes once closed.
             if ((mRewiredController.IsMakingCommandDown(CommandTags.PAUSE) || Input.GetKeyDown(KeyCode.Escape)) && LayerManager.Instance.GetCurrentTopLayer() == null)
             {
-                LayerManager.Instance.AddLayerOnTop(ViewLoader.Instance.LoadView(ViewsNames.PauseView));
+                PauseView pauseView = ViewLoader.Instance.LoadView(ViewsNames.PauseView).GetComponent<PauseView>();
+                pauseView.RemovedTotally += view => Destroy(view.gameObject);
+                LayerManager.Instance.AddLayerOnTop(pauseView.gameObject);
             }
         }
 
