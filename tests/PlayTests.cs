@@ -53,10 +53,21 @@ namespace Tests
         /// <summary>Loads the level scene (level 1_2: no tutorial) and lets its intro close, so the hero takes input.</summary>
         private static LevelScene Play(System.Action<LevelScene> add = null)
         {
+            World.UseFreshSave();
             LoadingManager.Checkpoint = null;
+            sExceptions = Debug.Exceptions.Count;
             LevelScene scene = LevelScene.Load("1_2", add);
             Engine.Run(150);
             return scene;
+        }
+
+        private static int sExceptions;
+
+        /// <summary>Leaves the level, once sure that no script threw while it was played.</summary>
+        private static void Leave()
+        {
+            Assert.Equal(sExceptions, Debug.Exceptions.Count);
+            LevelScene.Leave();
         }
 
         private static void Press(int action)
@@ -100,7 +111,7 @@ namespace Tests
             Walk(-1f, 0f, 25);
             Assert.Equal(-75f, hero.transform.position.x - start.x, 1);
             Pad.SetAxis(FISH_Z, 0f);
-            LevelScene.Leave();
+            Leave();
         }
 
         /// <summary>Casts with what is set up, and follows the hook until the rod is done: how far from the hero it went.</summary>
@@ -154,7 +165,7 @@ namespace Tests
             Engine.Step();
             Assert.InRange(FollowCast(rod, () => Press(CANCEL_CAST)), 100f, 200f);
             Rewired.ReInput.DisconnectController(mouse);
-            LevelScene.Leave();
+            Leave();
         }
 
         /// <summary>Taps a view's button where its layer's camera shows it.</summary>
@@ -208,7 +219,44 @@ namespace Tests
             Tap(pause.transform.Find("Slice/quitLevel").gameObject);
             for (int i = 0; i < 300 && SceneManager.GetActiveScene().name != "LevelSelect_1"; i++) Engine.Step();
             Assert.Equal("LevelSelect_1", SceneManager.GetActiveScene().name);
-            LevelScene.Leave();
+            Leave();
+        }
+
+        /// <summary>Job 6: ATTACK slashes, and the slash damages what it hits once per slash: a totem a step, a chest a life.</summary>
+        [Fact]
+        public void AttackSlashesAndTheSlashDamagesWhatItHitsOncePerSlash()
+        {
+            var states = new[] { new Sprite(), new Sprite(), new Sprite(), new Sprite() };
+            Totem totem = null;
+            LevelScene level = Play(scene => {
+                totem = BuildTotem(states);
+                totem.gameObject.AddComponent<BoxCollider>().size = new Vector3(40f, 100f, 60f);
+                totem.transform.position = LevelScene.MainSpawn + new Vector3(40f, 0f, 0f);
+                var chest = new GameObject("Chest", typeof(BoxCollider));
+                chest.GetComponent<BoxCollider>().size = new Vector3(40f, 100f, 60f);
+                chest.transform.position = LevelScene.MainSpawn + new Vector3(-40f, 0f, 0f);
+                Player.Prefabs.Child(chest, "Body", typeof(Animator));
+                Chest component = chest.AddComponent<Chest>();
+                Serialize(component, "_fishingRodSkin", FishingRodSkins.Ice);
+                Serialize(component, "_itemSpriteRenderer", Player.Prefabs.Child(chest, "Item", typeof(SpriteRenderer)).GetComponent<SpriteRenderer>());
+                Serialize(component, "_chestOpeningExit", chest.transform);
+            });
+            SpriteRenderer body = totem.GetComponentInChildren<SpriteRenderer>();
+            for (int slash = 1; slash <= 2; slash++)
+            {
+                Press(ATTACK);
+                Engine.Run(30);
+                Assert.Same(states[slash], body.sprite);
+            }
+            Walk(-1f, 0f, 1);
+            for (int slash = 1; slash <= 3; slash++)
+            {
+                Assert.False(SaveManager.IsFishingRodSkinUnlocked(FishingRodSkins.Ice));
+                Press(ATTACK);
+                Engine.Run(30);
+            }
+            Assert.True(SaveManager.IsFishingRodSkinUnlocked(FishingRodSkins.Ice));
+            Leave();
         }
 
         [Fact]
