@@ -66,6 +66,11 @@ namespace Player
                     Wire(controller, field, prompt);
                 }
             });
+            // The white fade over everything at a level's end: its camera and the white background it fades.
+            Prefab("Prefabs/Views/WhiteFadeView", p => {
+                p.AddComponent<Camera>();
+                Wire(p.AddComponent<peldador.Skyfish.Views.WhiteFadeView>(), "_fadeBackground", Child(p, "Background", typeof(SpriteRenderer)).GetComponent<SpriteRenderer>());
+            });
             // The level's pause view: the quit, restart and resume buttons, the option groups, the volume sliders and their icons.
             Prefab("Prefabs/Views/PauseView", p => {
                 p.AddComponent<Camera>().orthographic = true;

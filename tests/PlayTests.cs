@@ -3,6 +3,7 @@ using peldador.Skyfish;
 using peldador.Skyfish.AreaManagement;
 using peldador.Skyfish.Characters;
 using peldador.Skyfish.Effects;
+using peldador.Skyfish.LevelManagement;
 using peldador.Skyfish.Objects;
 using peldador.Skyfish.Sorting;
 using peldador.Skyfish.Water;
@@ -39,6 +40,7 @@ namespace Tests
             gameObject.AddComponent<HitTintApply>();
             var body = new GameObject("Body").AddComponent<SpriteRenderer>();
             body.gameObject.AddComponent<Animator>();
+            body.gameObject.AddComponent<TotemAnimationBridge>();
             body.transform.parent = gameObject.transform;
             Totem totem = gameObject.AddComponent<Totem>();
             Serialize(totem, "_statesSprites", states);
@@ -256,6 +258,38 @@ namespace Tests
                 Engine.Run(30);
             }
             Assert.True(SaveManager.IsFishingRodSkinUnlocked(FishingRodSkins.Ice));
+            Leave();
+        }
+
+        /// <summary>Job 7: the last totem's break beats the level and unlocks the next; the scene goes through the white fade to the level select.</summary>
+        [Fact]
+        public void BreakingTheLastTotemBeatsTheLevelUnlocksTheNextAndGoesToTheLevelSelect()
+        {
+            Totem totem = null;
+            LevelScene level = Play(scene => {
+                totem = BuildTotem(new[] { new Sprite(), new Sprite() });
+                totem.gameObject.AddComponent<BoxCollider>().size = new Vector3(40f, 100f, 60f);
+                totem.transform.position = LevelScene.MainSpawn + new Vector3(40f, 0f, 0f);
+            });
+            var beaten = new LevelIdentification(1, 2);
+            var next = new LevelIdentification(1, 3);
+            Press(ATTACK);
+            Engine.Run(30);
+            Assert.Equal(0, level.Level.NumberOfDestroyedTotems);
+            Assert.False(SaveManager.IsLevelBeaten(beaten));
+            Press(ATTACK);
+            Engine.Run(30);
+            Assert.Equal(1, level.Level.NumberOfDestroyedTotems);
+            Assert.True(SaveManager.IsLevelBeaten(beaten) && SaveManager.IsLevelBeatAnimationPending(beaten));
+            Assert.True(SaveManager.IsLevelUnlocked(next) && SaveManager.IsLevelUnlockAnimationPending(next));
+
+            totem.GetComponentInChildren<Animator>().SendMessage("OnDestroyedAnimationEnded");
+            Engine.Run(195);
+            Assert.Null(Object.FindObjectOfType<peldador.Skyfish.Views.WhiteFadeView>());
+            Engine.Run(10);
+            Assert.NotNull(Object.FindObjectOfType<peldador.Skyfish.Views.WhiteFadeView>());
+            for (int i = 0; i < 300 && SceneManager.GetActiveScene().name != "LevelSelect_1"; i++) Engine.Step();
+            Assert.Equal("LevelSelect_1", SceneManager.GetActiveScene().name);
             Leave();
         }
 
