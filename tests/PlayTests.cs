@@ -293,6 +293,49 @@ namespace Tests
             Leave();
         }
 
+        /// <summary>
+        /// Job 8 (and the hit's shake and slow-down of job 11): a hit takes life, knocks the hero back, shakes the camera and
+        /// stops time a moment; invulnerability blinks for its time; at no life the end of the death animation reloads at the checkpoint.
+        /// </summary>
+        [Fact]
+        public void AHitTakesLifeAndKnocksBackInvulnerabilityBlinksAndDeathReloadsAtTheCheckpoint()
+        {
+            LevelScene level = Play();
+            MainCharacter hero = level.Hero;
+            var enemy = new GameObject("Enemy", typeof(BoxCollider));
+            enemy.transform.position = hero.transform.position + new Vector3(50f, 0f, 0f);
+            Vector3 start = hero.transform.position;
+            SpriteRenderer sprite = hero.transform.Find("Body/BodySprite").GetComponent<SpriteRenderer>();
+
+            Assert.True(hero.OnCharacterHit(enemy.transform, enemy.GetComponent<Collider>(), 1));
+            Assert.Equal(3, hero.CurrentLife);
+            Assert.Equal(0f, Time.timeScale);
+            Assert.NotNull(level.Camera.transform.parent);
+            bool blinked = false;
+            for (int frame = 0; frame < 30; frame++) { Engine.Step(); blinked |= !sprite.enabled; }
+            Assert.True(blinked);
+            Assert.Equal(1f, Time.timeScale);
+            Assert.Null(level.Camera.transform.parent);
+            Assert.InRange(start.x - hero.transform.position.x, 140f, 160f);
+            Assert.False(hero.OnCharacterHit(enemy.transform, enemy.GetComponent<Collider>(), 1));
+            Assert.Equal(3, hero.CurrentLife);
+
+            for (int life = 2; life >= 0; life--)
+            {
+                Engine.Run(80);
+                Assert.True(sprite.enabled);
+                Assert.True(hero.OnCharacterHit(enemy.transform, enemy.GetComponent<Collider>(), 1));
+                Assert.Equal(life, hero.CurrentLife);
+            }
+            Assert.True(hero.IsDead);
+            LoadingManager.Checkpoint = 1;
+            hero.SendMessage("OnDeathAnimationFinished");
+            Engine.Run(300);
+            Assert.Equal(LevelScene.CheckpointSpawn, MainCharacter.Instance.transform.position);
+            Assert.Equal(4, MainCharacter.Instance.CurrentLife);
+            Leave();
+        }
+
         [Fact]
         public void EachSlashBreaksATotemAStepAndTheLastBreaksIt()
         {
