@@ -3,6 +3,7 @@ using peldador.Skyfish;
 using peldador.Skyfish.AreaManagement;
 using peldador.Skyfish.Characters;
 using peldador.Skyfish.Effects;
+using peldador.Skyfish.HookPullable;
 using peldador.Skyfish.LevelManagement;
 using peldador.Skyfish.Objects;
 using peldador.Skyfish.Sorting;
@@ -333,6 +334,33 @@ namespace Tests
             Engine.Run(300);
             Assert.Equal(LevelScene.CheckpointSpawn, MainCharacter.Instance.transform.position);
             Assert.Equal(4, MainCharacter.Instance.CurrentLife);
+            Leave();
+        }
+
+        private static CollectableHeart BuildHeart(Vector3 position)
+        {
+            var heart = new GameObject("Heart", typeof(BoxCollider));
+            heart.GetComponent<BoxCollider>().isTrigger = true;
+            heart.GetComponent<BoxCollider>().size = new Vector3(30f, 30f, 30f);
+            heart.transform.position = position;
+            Player.Prefabs.Child(heart, "Graphics", typeof(Animator), typeof(SpriteRenderer));
+            return heart.AddComponent<CollectableHeart>();
+        }
+
+        /// <summary>Job 9: walking into a heart collects it and refills the hero's life.</summary>
+        [Fact]
+        public void CollectingAHeartRefillsLife()
+        {
+            CollectableHeart heart = null;
+            LevelScene level = Play(scene => heart = BuildHeart(LevelScene.MainSpawn + new Vector3(-250f, 0f, 0f)));
+            var enemy = new GameObject("Enemy", typeof(BoxCollider));
+            enemy.transform.position = level.Hero.transform.position + new Vector3(50f, 0f, 0f);
+            level.Hero.OnCharacterHit(enemy.transform, enemy.GetComponent<Collider>(), 2);
+            Engine.Run(30);
+            Assert.Equal(2, level.Hero.CurrentLife);
+            Walk(-1f, 0f, 20);
+            Assert.Equal(4, level.Hero.CurrentLife);
+            Assert.True(heart == null);
             Leave();
         }
 
