@@ -364,6 +364,25 @@ namespace Tests
             Leave();
         }
 
+        /// <summary>Job 10: walking out of an area moves hero and camera to its neighbour, sets its checkpoint and refills life.</summary>
+        [Fact]
+        public void WalkingOutOfAnAreaMovesHeroAndCameraToTheNextSetsTheCheckpointAndRefillsLife()
+        {
+            LevelScene level = Play();
+            var enemy = new GameObject("Enemy", typeof(BoxCollider));
+            enemy.transform.position = level.Hero.transform.position + new Vector3(0f, 0f, 50f);
+            level.Hero.OnCharacterHit(enemy.transform, enemy.GetComponent<Collider>(), 1);
+            Engine.Run(30);
+            Area first = level.AreaManager.CurrentArea;
+            Walk(1f, 0f, 150);
+            Engine.Run(100);
+            Assert.NotSame(first, level.AreaManager.CurrentArea);
+            Assert.True(level.Hero.transform.position.x > 1280f && level.Camera.transform.position.x > 1280f);
+            Assert.Equal(1, LoadingManager.Checkpoint);
+            Assert.Equal(4, level.Hero.CurrentLife);
+            Leave();
+        }
+
         [Fact]
         public void EachSlashBreaksATotemAStepAndTheLastBreaksIt()
         {
