@@ -383,6 +383,41 @@ namespace Tests
             Leave();
         }
 
+        /// <summary>Casts the hook where the fishing stick points (a direction on the ground) and lets it go.</summary>
+        private static void Cast(float x, float z)
+        {
+            Pad.SetAxis(FISH_X, x);
+            Pad.SetAxis(FISH_Z, z);
+            Engine.Run(3);
+            Pad.SetAxis(FISH_X, 0f);
+            Pad.SetAxis(FISH_Z, 0f);
+            Engine.Step();
+        }
+
+        /// <summary>Job 5: the hook on an anchor carries the hero to it, and the travel is counted.</summary>
+        [Fact]
+        public void TheHookOnAnAnchorCarriesTheHeroToItAndCountsTheTravel()
+        {
+            Anchor anchor = null;
+            LevelScene level = Play(scene => {
+                var hatch = new GameObject("Hatch", typeof(BoxCollider));
+                hatch.GetComponent<BoxCollider>().size = new Vector3(40f, 40f, 40f);
+                hatch.transform.parent = new GameObject("Hatches").transform;
+                hatch.transform.position = LevelScene.MainSpawn + new Vector3(300f, 0f, 0f);
+                anchor = hatch.AddComponent<Anchor>();
+            });
+            using (RecordingPlatform platform = RecordingPlatform.SignIn())
+            {
+                Cast(1f, 0f);
+                Engine.Run(100);
+                Assert.Equal(anchor.transform.position, level.Hero.transform.position);
+                Assert.False(level.Hero.FishingRod.IsFishing);
+                Assert.Equal(1, SaveManager.GetNumberOfHatchTravels());
+                Assert.Equal(new[] { "Achievement14" }, platform.Reported);
+            }
+            Leave();
+        }
+
         [Fact]
         public void EachSlashBreaksATotemAStepAndTheLastBreaksIt()
         {
