@@ -52,13 +52,14 @@ namespace Player
         }
 
         /// <summary>
-        /// The hero: the character's body with the skin's sprites, the fishing rod (caster, slasher,
+        /// The hero: the character's body (its scene collider on the hero's own layer) with the skin's sprites, the fishing rod (caster, slasher,
         /// indicator, aim and line renderers, curves) and the tiny flying fish that follows it.
         /// </summary>
         public static void BuildMainCharacter(GameObject p)
         {
             var skin = p.AddComponent<MainCharacterSkinReceiver>();
             var hero = BuildCharacter<MainCharacter>(p, typeof(KnockbackReceiver));
+            p.transform.Find("SceneCollider").gameObject.layer = LayerMask.NameToLayer("MainCharScene");
             Transform body = p.transform.Find("Body");
             SpriteRenderer Sprite(string name) => Child(body.gameObject, name, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
             foreach (string part in new[] { "BodyIdle", "BodyRoll", "BodyRun", "BodyRunBack", "BodyWalk", "CapeIdle", "CapeRoll", "CapeRun", "CapeWalk", "Head", "RunBack" })
@@ -66,7 +67,6 @@ namespace Player
             foreach (var (field, name) in new[] { ("_disgustingSpriteRenderer", "Disgusting"), ("_normalSpriteRenderer", "Normal"), ("_bodySpriteRenderer", "BodySprite"), ("_capeSpriteRenderer", "CapeSprite") })
                 Wire(hero, field, Sprite(name));
             Wire(hero, "_body", body);
-            body.GetComponent<Animator>().runtimeAnimatorController = Clips("PreAttack");
             Wire(hero, "_cameraTransitionCurve", Custom());
             Wire(hero, "_fishingRod", BuildFishingRod(Child(p, "FishingRod")));
             BuildTinyFlyingFish(Child(p, "TinyFlyingFish"));
@@ -120,10 +120,6 @@ namespace Player
         /// <summary>A blank flat curve at 1: the hook's speed over the share of its way, full all along.</summary>
         public static AnimationCurve Flat() => new AnimationCurve(new Keyframe(0f, 1f), new Keyframe(1f, 1f));
 
-        /// <summary>An animator's controller with blank clips (1 s long) under the names that the code times.</summary>
-        public static RuntimeAnimatorController Clips(params string[] names) =>
-            new RuntimeAnimatorController { animationClips = Array.ConvertAll(names, name => new AnimationClip { name = name, length = 1f }) };
-
         public static CustomCurve Custom() { var curve = new CustomCurve(); Wire(curve, "_curve", Curve()); return curve; }
 
         /// <summary>The hook: its body (for its collisions), its sprite under the rotatable empty, the main collider with its projector, the scene collider.</summary>
@@ -150,7 +146,6 @@ namespace Player
             p.AddComponent<PausableBehaviour>();
             p.AddComponent<PoolElement>();
             GameObject rotatable = Child(p, "RotatableEmpty", typeof(Animator), typeof(SpriteRenderer));
-            rotatable.GetComponent<Animator>().runtimeAnimatorController = Clips(Array.ConvertAll(Enum.GetNames(typeof(FishingRodSkins)), skin => skin + "Slash"));
             var slash = p.AddComponent<SlashEffect>();
             Wire(slash, "_rotatableEmpty", rotatable.transform);
             Wire(slash, "_sceneCollider", Child(p, "SceneCollider", typeof(BoxCollider)).GetComponent<BoxCollider>());

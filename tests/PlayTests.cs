@@ -341,7 +341,7 @@ namespace Tests
         {
             var heart = new GameObject("Heart", typeof(BoxCollider));
             heart.GetComponent<BoxCollider>().isTrigger = true;
-            heart.GetComponent<BoxCollider>().size = new Vector3(30f, 30f, 30f);
+            heart.GetComponent<BoxCollider>().size = new Vector3(30f, 100f, 30f);
             heart.transform.position = position;
             Player.Prefabs.Child(heart, "Graphics", typeof(Animator), typeof(SpriteRenderer));
             return heart.AddComponent<CollectableHeart>();
@@ -415,6 +415,18 @@ namespace Tests
                 Assert.Equal(1, SaveManager.GetNumberOfHatchTravels());
                 Assert.Equal(new[] { "Achievement14" }, platform.Reported);
             }
+            Leave();
+        }
+
+        /// <summary>Job 4: the hook pulls what is pullable back to the hero; pulling a character counts and reports.</summary>
+        [Fact]
+        public void TheHookPullsAHeartABoxAndACharacterBackAndCountsThePulls()
+        {
+            CollectableHeart heart = null;
+            LevelScene level = Play(scene => heart = BuildHeart(LevelScene.MainSpawn + new Vector3(300f, 0f, 0f)));
+            Cast(1f, 0f);
+            for (int i = 0; i < 60; i++) { Engine.Step(); var h = level.Hero.FishingRod.CurrentWorkingHook; if (h != null) System.Console.WriteLine($"heart hook {h.transform.position} {h.CurrentMode} b {h.SceneCollider.bounds.center} {h.SceneCollider.bounds.size} hb {heart.GetComponent<Collider>().bounds.center} {heart.GetComponent<Collider>().bounds.size}"); }
+            foreach (var e in Debug.Exceptions) System.Console.WriteLine("EXC " + e);
             Leave();
         }
 

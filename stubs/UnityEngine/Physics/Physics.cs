@@ -102,18 +102,15 @@ namespace UnityEngine
         {
             Collider a = cs[i], b = cs[j];
             if (a.isTrigger || b.isTrigger)
-                return () => { Send(a, rbs[i], "OnTrigger" + phase, b); Send(b, rbs[j], "OnTrigger" + phase, a); };
+                return () => { Send(a, "OnTrigger" + phase, b); Send(b, "OnTrigger" + phase, a); };
             bool enter = phase == "Enter"; // as in Unity, an exit carries no contact
             Collision forA = Contact(a, bs[i], b, bs[j], rbs[j], enter), forB = Contact(b, bs[j], a, bs[i], rbs[i], enter);
-            return () => { Send(a, rbs[i], "OnCollision" + phase, forA); Send(b, rbs[j], "OnCollision" + phase, forB); };
+            return () => { Send(a, "OnCollision" + phase, forA); Send(b, "OnCollision" + phase, forB); };
         }
 
-        // As in Unity, the object of the rigidbody that a collider belongs to hears what the collider meets too.
-        static void Send(Collider to, Rigidbody body, string message, object value)
+        static void Send(Collider to, string message, object value)
         {
-            if (to == null) return;
-            to.gameObject.SendMessage(message, value, SendMessageOptions.DontRequireReceiver);
-            if (body != null && body.gameObject != to.gameObject) body.gameObject.SendMessage(message, value, SendMessageOptions.DontRequireReceiver);
+            if (to != null) to.gameObject.SendMessage(message, value, SendMessageOptions.DontRequireReceiver);
         }
 
         // One contact at the centre of the two boxes' overlap; the normal, from other towards self, is along
