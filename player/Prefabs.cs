@@ -45,7 +45,9 @@ namespace Player
                 p.AddComponent<AreaObjectLifetimeController>();
             Child(p, "SceneCollider", typeof(BoxCollider), typeof(ColliderContainer)).layer = LayerMask.NameToLayer("Scene");
             Child(p, "CombatCollider", typeof(BoxCollider), typeof(ColliderContainer)).GetComponent<BoxCollider>().isTrigger = true;
-            Child(p, "Body", typeof(Animator), typeof(SpriteRenderer));
+            Animator animator = Child(p, "Body", typeof(Animator), typeof(SpriteRenderer)).GetComponent<Animator>();
+            for (Type t = type; t != typeof(Character); t = t.BaseType)
+                if (t.GetNestedType("Animations", BindingFlags.NonPublic | BindingFlags.Public) is Type animations) Clips(animator, Enum.GetNames(animations));
             var character = (Character)p.AddComponent(type);
             foreach (Type component in after) p.AddComponent(component);
             return character;
@@ -114,6 +116,15 @@ namespace Player
             foreach (string field in new[] { "_balloonAlertSprite", "_balloonSwordSprite", "_balloonHookSprite", "_balloonChestSprite", "_balloonBoxPushSprite" }) Wire(fish, field, new Sprite());
         }
 
+        /// <summary>Gives an animator a controller holding blank clips of these names (a second each), adding to those it holds.</summary>
+        public static void Clips(Animator animator, params string[] names)
+        {
+            animator.runtimeAnimatorController = animator.runtimeAnimatorController ?? new RuntimeAnimatorController();
+            var clips = new System.Collections.Generic.List<AnimationClip>(animator.runtimeAnimatorController.animationClips);
+            foreach (string name in names) clips.Add(new AnimationClip { name = name, length = 1f });
+            animator.runtimeAnimatorController.animationClips = clips.ToArray();
+        }
+
         /// <summary>A blank linear curve from (0, 0) to (1, 1).</summary>
         public static AnimationCurve Curve() => new AnimationCurve(new Keyframe(0f, 0f, 1f, 1f), new Keyframe(1f, 1f, 1f, 1f));
 
@@ -146,6 +157,7 @@ namespace Player
             p.AddComponent<PausableBehaviour>();
             p.AddComponent<PoolElement>();
             GameObject rotatable = Child(p, "RotatableEmpty", typeof(Animator), typeof(SpriteRenderer));
+            Clips(rotatable.GetComponent<Animator>(), Array.ConvertAll(Enum.GetNames(typeof(FishingRodSkins)), skin => skin + "Slash"));
             var slash = p.AddComponent<SlashEffect>();
             Wire(slash, "_rotatableEmpty", rotatable.transform);
             Wire(slash, "_sceneCollider", Child(p, "SceneCollider", typeof(BoxCollider)).GetComponent<BoxCollider>());
