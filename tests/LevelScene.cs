@@ -4,6 +4,7 @@ using peldador.Skyfish.CameraManagement;
 using peldador.Skyfish.Characters;
 using peldador.Skyfish.LevelManagement;
 using peldador.Skyfish.Sorting;
+using peldador.Utils;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using static Player.Prefabs;
@@ -50,20 +51,31 @@ namespace Tests
                 add?.Invoke(scene);
                 scene.Level = new GameObject("Level").AddComponent<Level>();
             });
+            ReleasePools();
+            sLoaded = name;
             SceneManager.LoadScene(name);
             Engine.Run(frames);
             return scene;
         }
 
-        /// <summary>
-        /// Lets the level's intro close, then leaves for an empty scene through the loading screen, as the game leaves
-        /// a scene (the pooled effects that the hero holds go back to their pools), so the next test does not reload this level.
-        /// </summary>
+        /// <summary>Lets the level's intro close, then loads an empty scene, so the next test does not reload this level.</summary>
         public static void Leave()
         {
             Engine.Run(150);
-            peldador.Skyfish.LoadingManager.LoadAnotherScene("Empty");
-            for (int i = 0; i < 300 && SceneManager.GetActiveScene().name != "Empty"; i++) Engine.Step();
+            ReleasePools();
+            SceneManager.LoadScene("Empty");
+            Engine.Run(2);
+            // The level's name gives the host's empty scene again, so a later test that plays it from a menu gets no level.
+            SceneManager.AddBuilder(sLoaded, () => { });
+        }
+
+        private static string sLoaded;
+
+        /// <summary>As the game's loading does before the scene goes: the pooled objects in use go back to their pools, which refill.</summary>
+        private static void ReleasePools()
+        {
+            PoolManager.Instance.PushAllElements();
+            PoolManager.Instance.RechargePools();
         }
 
         private static SimpleSpawnPoint Spawn(string alias, Vector3 position)

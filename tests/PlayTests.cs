@@ -56,7 +56,6 @@ namespace Tests
         /// <summary>Loads the level scene (level 1_2: no tutorial) and lets its intro close, so the hero takes input.</summary>
         private static LevelScene Play(System.Action<LevelScene> add = null)
         {
-            World.UseFreshSave();
             LoadingManager.Checkpoint = null;
             sExceptions = Debug.Exceptions.Count;
             LevelScene scene = LevelScene.Load("1_2", add);
@@ -71,6 +70,7 @@ namespace Tests
         {
             Assert.Equal(sExceptions, Debug.Exceptions.Count);
             LevelScene.Leave();
+            LoadingManager.Checkpoint = null;
         }
 
         private static void Press(int action)
@@ -307,9 +307,10 @@ namespace Tests
             enemy.transform.position = hero.transform.position + new Vector3(50f, 0f, 0f);
             Vector3 start = hero.transform.position;
             SpriteRenderer sprite = hero.transform.Find("Body/BodySprite").GetComponent<SpriteRenderer>();
+            int full = hero.Configuration.StartingLife;
 
             Assert.True(hero.OnCharacterHit(enemy.transform, enemy.GetComponent<Collider>(), 1));
-            Assert.Equal(3, hero.CurrentLife);
+            Assert.Equal(full - 1, hero.CurrentLife);
             Assert.Equal(0f, Time.timeScale);
             Assert.NotNull(level.Camera.transform.parent);
             bool blinked = false;
@@ -319,9 +320,9 @@ namespace Tests
             Assert.Null(level.Camera.transform.parent);
             Assert.InRange(start.x - hero.transform.position.x, 140f, 160f);
             Assert.False(hero.OnCharacterHit(enemy.transform, enemy.GetComponent<Collider>(), 1));
-            Assert.Equal(3, hero.CurrentLife);
+            Assert.Equal(full - 1, hero.CurrentLife);
 
-            for (int life = 2; life >= 0; life--)
+            for (int life = full - 2; life >= 0; life--)
             {
                 Engine.Run(80);
                 Assert.True(sprite.enabled);
@@ -333,7 +334,7 @@ namespace Tests
             hero.SendMessage("OnDeathAnimationFinished");
             Engine.Run(300);
             Assert.Equal(LevelScene.CheckpointSpawn, MainCharacter.Instance.transform.position);
-            Assert.Equal(4, MainCharacter.Instance.CurrentLife);
+            Assert.Equal(full, MainCharacter.Instance.CurrentLife);
             Leave();
         }
 
@@ -357,9 +358,9 @@ namespace Tests
             enemy.transform.position = level.Hero.transform.position + new Vector3(50f, 0f, 0f);
             level.Hero.OnCharacterHit(enemy.transform, enemy.GetComponent<Collider>(), 2);
             Engine.Run(30);
-            Assert.Equal(2, level.Hero.CurrentLife);
+            Assert.Equal(level.Hero.Configuration.StartingLife - 2, level.Hero.CurrentLife);
             Walk(-1f, 0f, 20);
-            Assert.Equal(4, level.Hero.CurrentLife);
+            Assert.Equal(level.Hero.Configuration.StartingLife, level.Hero.CurrentLife);
             Assert.True(heart == null);
             Leave();
         }
@@ -379,7 +380,7 @@ namespace Tests
             Assert.NotSame(first, level.AreaManager.CurrentArea);
             Assert.True(level.Hero.transform.position.x > 1280f && level.Camera.transform.position.x > 1280f);
             Assert.Equal(1, LoadingManager.Checkpoint);
-            Assert.Equal(4, level.Hero.CurrentLife);
+            Assert.Equal(level.Hero.Configuration.StartingLife, level.Hero.CurrentLife);
             Leave();
         }
 
