@@ -2,6 +2,7 @@ using System.Reflection;
 using peldador.Skyfish;
 using peldador.Skyfish.AreaManagement;
 using peldador.Skyfish.Characters;
+using peldador.Skyfish.Characters.Enemies;
 using peldador.Skyfish.Effects;
 using peldador.Skyfish.HookPullable;
 using peldador.Skyfish.LevelManagement;
@@ -419,15 +420,52 @@ namespace Tests
             Leave();
         }
 
-        /// <summary>Job 4: the hook pulls what is pullable back to the hero; pulling a character counts and reports.</summary>
+        /// <summary>Job 4 (and the hook highlight of job 12): the hook pulls a character, a heart and a box back to the hero; pulling a character counts and reports; aiming at the box highlights it.</summary>
         [Fact]
-        public void TheHookPullsAHeartABoxAndACharacterBackAndCountsThePulls()
+        public void TheHookPullsACharacterAHeartAndABoxBackAndCountsThePulls()
         {
+            SimpleFishEnemy fish = null;
             CollectableHeart heart = null;
-            LevelScene level = Play(scene => heart = BuildHeart(LevelScene.MainSpawn + new Vector3(300f, 0f, 0f)));
-            Cast(1f, 0f);
-            for (int i = 0; i < 60; i++) { Engine.Step(); var h = level.Hero.FishingRod.CurrentWorkingHook; if (h != null) System.Console.WriteLine($"heart hook {h.transform.position} {h.CurrentMode} b {h.SceneCollider.bounds.center} {h.SceneCollider.bounds.size} hb {heart.GetComponent<Collider>().bounds.center} {heart.GetComponent<Collider>().bounds.size}"); }
-            foreach (var e in Debug.Exceptions) System.Console.WriteLine("EXC " + e);
+            ScriptedBox box = null;
+            LevelScene level = Play(scene => {
+                var enemy = new GameObject("Fish");
+                enemy.SetActive(false);
+                fish = Player.EnemyPrefabs.Enemy<SimpleFishEnemy>(enemy);
+                enemy.transform.position = LevelScene.MainSpawn + new Vector3(-350f, 0f, 0f);
+                enemy.SetActive(true);
+                heart = BuildHeart(LevelScene.MainSpawn + new Vector3(0f, 0f, 250f));
+                var boxObject = new GameObject("Box", typeof(BoxCollider));
+                boxObject.GetComponent<BoxCollider>().size = new Vector3(40f, 100f, 40f);
+                boxObject.transform.position = LevelScene.MainSpawn + new Vector3(0f, 0f, -250f);
+                Player.Prefabs.Child(boxObject, "Sprite", typeof(SpriteRenderer));
+                boxObject.AddComponent<HookHighlighter>();
+                box = boxObject.AddComponent<ScriptedBox>();
+                Serialize(box, "_intermediatePosition", LevelScene.MainSpawn + new Vector3(0f, 0f, -100f));
+            });
+            SaveManager.SetNumberOfHookPulls(99);
+            using (RecordingPlatform platform = RecordingPlatform.SignIn())
+            {
+                Cast(-1f, 0f);
+                Engine.Run(40);
+                Assert.InRange((fish.transform.position - level.Hero.transform.position).magnitude, 0f, 150f);
+                Assert.Equal(100, SaveManager.GetNumberOfHookPulls());
+                Assert.Equal(new[] { "Achievement12", "Achievement13" }, platform.Reported);
+            }
+            Cast(0f, 1f);
+            Engine.Run(40);
+            Assert.InRange((heart.transform.position - level.Hero.transform.position).magnitude, 0f, 40f);
+            // Aiming at the box highlights it; the cast clears the highlight.
+            SpriteRenderer boxSprite = box.GetComponentInChildren<SpriteRenderer>();
+            Material plain = boxSprite.sharedMaterial;
+            Pad.SetAxis(FISH_Z, -1f);
+            Engine.Run(3);
+            Assert.NotSame(plain, boxSprite.sharedMaterial);
+            Pad.SetAxis(FISH_Z, 0f);
+            Engine.Step();
+            Assert.Same(plain, boxSprite.sharedMaterial);
+            Engine.Run(40);
+            Assert.Equal(LevelScene.MainSpawn.z - 100f, box.transform.position.z, 1);
+            Assert.Equal(100, SaveManager.GetNumberOfHookPulls());
             Leave();
         }
 
