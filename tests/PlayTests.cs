@@ -226,12 +226,13 @@ namespace Tests
             Leave();
         }
 
-        /// <summary>Job 6: ATTACK slashes, and the slash damages what it hits once per slash: a totem a step, a chest a life.</summary>
+        /// <summary>Job 6: ATTACK slashes, and the slash damages what it hits once per slash: a totem a step, a chest and a fish a life.</summary>
         [Fact]
         public void AttackSlashesAndTheSlashDamagesWhatItHitsOncePerSlash()
         {
             var states = new[] { new Sprite(), new Sprite(), new Sprite(), new Sprite() };
             Totem totem = null;
+            SimpleFishEnemy fish = null;
             LevelScene level = Play(scene => {
                 totem = BuildTotem(states);
                 totem.gameObject.AddComponent<BoxCollider>().size = new Vector3(40f, 100f, 60f);
@@ -244,6 +245,11 @@ namespace Tests
                 Serialize(component, "_fishingRodSkin", FishingRodSkins.Ice);
                 Serialize(component, "_itemSpriteRenderer", Player.Prefabs.Child(chest, "Item", typeof(SpriteRenderer)).GetComponent<SpriteRenderer>());
                 Serialize(component, "_chestOpeningExit", chest.transform);
+                var enemy = new GameObject("Fish");
+                enemy.SetActive(false);
+                fish = Player.EnemyPrefabs.Enemy<SimpleFishEnemy>(enemy);
+                enemy.transform.position = new Vector3(100f, 0f, 950f);
+                enemy.SetActive(true);
             });
             SpriteRenderer body = totem.GetComponentInChildren<SpriteRenderer>();
             for (int slash = 1; slash <= 2; slash++)
@@ -252,6 +258,14 @@ namespace Tests
                 Engine.Run(30);
                 Assert.Same(states[slash], body.sprite);
             }
+            Object.Destroy(totem.gameObject);
+            int life = fish.CurrentLife;
+            Press(ATTACK);
+            fish.transform.position = level.Hero.transform.position + new Vector3(40f, 0f, 0f);
+            Engine.Run(30);
+            Assert.Equal(life - level.Hero.FishingRod.Slasher.FishingRodConfiguration.Damage, fish.CurrentLife);
+            Object.Destroy(fish.gameObject);
+
             Walk(-1f, 0f, 1);
             for (int slash = 1; slash <= 3; slash++)
             {
