@@ -66,12 +66,11 @@ namespace Tests
 
         private static int sExceptions;
 
-        /// <summary>Leaves the level, once sure that no script threw while it was played.</summary>
+        /// <summary>Leaves the level, and checks that no script threw while it was played and left.</summary>
         private static void Leave()
         {
-            Assert.Equal(sExceptions, Debug.Exceptions.Count);
             LevelScene.Leave();
-            LoadingManager.Checkpoint = null;
+            Assert.Equal(sExceptions, Debug.Exceptions.Count);
         }
 
         private static void Press(int action)
@@ -264,7 +263,7 @@ namespace Tests
             fish.transform.position = level.Hero.transform.position + new Vector3(40f, 0f, 0f);
             Engine.Run(30);
             Assert.Equal(life - level.Hero.FishingRod.Slasher.FishingRodConfiguration.Damage, fish.CurrentLife);
-            Object.Destroy(fish.gameObject);
+            fish.gameObject.SetActive(false);
 
             Walk(-1f, 0f, 1);
             for (int slash = 1; slash <= 3; slash++)
