@@ -19,22 +19,20 @@ namespace Tests
         private readonly int mExceptions = Debug.Exceptions.Count;
 
         /// <summary>Leaves the level, so the next test starts on its own.</summary>
-        public void Dispose()
-        {
-            // As a load through the game's LoadingManager does, every pooled object goes back.
-            peldador.Utils.PoolManager.Instance.PushAllElements();
-            LevelScene.Leave();
-        }
+        public void Dispose() => LevelScene.Leave();
 
         /// <summary>
         /// Loads a level whose scene holds the hero and one enemy of the kind (with the parts a test adds),
-        /// placed at an offset from the hero's spawn point.
+        /// placed at an offset from the hero's spawn point; its object is built inactive, as a scene's objects
+        /// all awake together when it loads.
         /// </summary>
         private static T Place<T>(Vector3 offset, Action<GameObject> parts = null) where T : BaseEnemy => (T)Place(typeof(T), offset, parts);
 
         private static BaseEnemy Place(Type kind, Vector3 offset, Action<GameObject> parts = null)
         {
             BaseEnemy enemy = null;
+            // Entered afresh, as the game's loading of another scene clears a checkpoint.
+            LoadingManager.Checkpoint = null;
             LevelScene.Load("1_2", scene => {
                 var gameObject = new GameObject(kind.Name);
                 gameObject.SetActive(false);
@@ -43,10 +41,16 @@ namespace Tests
                 gameObject.transform.position = LevelScene.MainSpawn + offset;
                 gameObject.SetActive(true);
             });
+            sLife = Hero.CurrentLife;
             return enemy;
         }
 
         private static MainCharacter Hero => MainCharacter.Instance;
+
+        /// <summary>The hero's life when the level started.</summary>
+        private static int sLife;
+
+        private static bool Hurt() => Hero.CurrentLife < sLife;
 
         /// <summary>An animation event of the enemy's clip, as the animator sends it to the animated child.</summary>
         private static void Event(Component enemy, string name) => enemy.transform.Find("Body").gameObject.SendMessage(name);
@@ -137,7 +141,7 @@ namespace Tests
             Assert.True(Distance(fish, Hero) < start);
             Assert.True(RunUntil(() => fish.StateMachine.CurrentState.Equals("Attacking")));
             Event(fish, "OnAttack");
-            Assert.Equal(4 - damage, Hero.CurrentLife);
+            Assert.Equal(sLife - damage, Hero.CurrentLife);
             Event(fish, "OnEndAttack");
             Assert.Equal("Idle", fish.StateMachine.CurrentState);
             NoScriptThrew();
@@ -154,7 +158,7 @@ namespace Tests
             BaseEnemyProjectile shot = UnityEngine.Object.FindObjectsOfType<BaseEnemyProjectile>().Single();
             Assert.StartsWith("PrefabPool_", shot.transform.parent.name);
             Event(shooter, "OnEndAttack");
-            Assert.True(RunUntil(() => Hero.CurrentLife == 3, 80));
+            Assert.True(RunUntil(Hurt, 80));
             Engine.Step();
             Assert.False(shot.gameObject.activeSelf);
             NoScriptThrew();
@@ -166,9 +170,9 @@ namespace Tests
             var slime = Place<BigSlimeEnemy>(new Vector3(300f, 0f, 0f));
             Assert.Equal("Attacking", slime.StateMachine.CurrentState);
             Engine.Run(10);
-            Assert.Equal(4, Hero.CurrentLife);
+            Assert.False(Hurt());
             Event(slime, "OnPreAttackEnd");
-            Assert.True(RunUntil(() => Hero.CurrentLife == 3, 30));
+            Assert.True(RunUntil(Hurt, 30));
             Assert.True(Distance(slime, Hero) < 200f);
             Event(slime, "OnAttackEnd");
             Assert.Equal("Idle", slime.StateMachine.CurrentState);
@@ -186,7 +190,7 @@ namespace Tests
             jellyfish.transform.Find("Body/Poison").gameObject.SetActive(true);
             Engine.Step();
             Assert.True(Hero.IsPoisoned);
-            Assert.Equal(4, Hero.CurrentLife);
+            Assert.False(Hurt());
             Event(jellyfish, "OnEndAttack");
             Assert.Equal("Fleeing", jellyfish.StateMachine.CurrentState);
             float near = Distance(jellyfish, Hero);
@@ -206,7 +210,28 @@ namespace Tests
             Assert.False(Slash(puffer));
             Assert.Equal(2, puffer.CurrentLife);
             Assert.True(puffer.transform.Find("CombatColliderFat").gameObject.activeSelf);
-            Assert.True(RunUntil(() => Hero.CurrentLife == 3));
+            Assert.True(RunUntil(Hurt));
+            NoScriptThrew();
+        }
+
+        [Fact]
+        public void WhenTheHeroDiesAnInflatedPufferfishEmptiesAndWalksBackToItsPost()
+        {
+            var puffer = Place<PufferfishEnemy>(new Vector3(400f, 0f, 0f));
+            Vector3 post = LevelScene.MainSpawn + new Vector3(400f, 0f, 0f);
+            Assert.True(RunUntil(() => puffer.StateMachine.CurrentState.Equals("Inflating")));
+            Event(puffer, "OnChangePoint");
+            Event(puffer, "OnEndInflatying");
+            Hero.OnCharacterHit(puffer.transform, puffer.CombatColliderContainer.Collider, sLife);
+            Assert.True(Hero.IsDead);
+            Engine.Step();
+            Assert.Equal("Emptying", puffer.StateMachine.CurrentState);
+            Event(puffer, "OnChangePoint");
+            Event(puffer, "OnStartInflatying");
+            Assert.True(puffer.transform.Find("CombatCollider").gameObject.activeSelf);
+            Engine.Step();
+            Assert.Equal("Patrolling", puffer.StateMachine.CurrentState);
+            Assert.True(RunUntil(() => puffer.transform.position == post));
             NoScriptThrew();
         }
 
@@ -218,7 +243,8 @@ namespace Tests
             Event(spiker, "OnFireSpikes");
             PowerBlowfishProjectile[] spikes = UnityEngine.Object.FindObjectsOfType<PowerBlowfishProjectile>();
             Assert.Equal(4, spikes.Length);
-            Assert.True(RunUntil(() => Hero.CurrentLife == 3, 30));
+            Assert.All(spikes, spike => Assert.Equal("PrefabPool_Prefabs/Enemies/SpikerPufferfishProjectile", spike.transform.parent.name));
+            Assert.True(RunUntil(Hurt, 30));
             Engine.Run(60);
             Assert.All(spikes, spike => Assert.False(spike.gameObject.activeSelf));
             NoScriptThrew();
@@ -265,6 +291,9 @@ namespace Tests
             Engine.Run(30);
             Assert.True(Slash(smalls[0]));
             Assert.True(smalls[0].IsDead);
+            Assert.Contains(UnityEngine.Object.FindObjectsOfType<ParticleSystem>(), particle => particle.name.StartsWith("DeathSlime"));
+            Event(smalls[0], "OnEndDying");
+            Assert.False(smalls[0].gameObject.activeSelf);
             NoScriptThrew();
         }
 
