@@ -19,7 +19,7 @@ using Assert = Xunit.Assert;
 
 namespace Tests
 {
-    /// <summary>Playing a level: the hero's weapon, what it hits, and the probes of the ground.</summary>
+    /// <summary>Playing a level (issue 6), driven with the Rewired stand-in and the engine's frames: one test per job, then the rules they rest on.</summary>
     public class PlayTests
     {
         public PlayTests() => World.Boot();
@@ -98,21 +98,22 @@ namespace Tests
         {
             LevelScene level = Play();
             MainCharacter hero = level.Hero;
+            const float HELD = 25 * 0.02f;
             Vector3 start = hero.transform.position, camera = level.Camera.transform.position;
             Walk(1f, 0f, 25);
-            Assert.Equal(150f, hero.transform.position.x - start.x, 1);
+            Assert.Equal(hero.Configuration.MaximumVelocity * HELD, hero.transform.position.x - start.x, 1);
             Assert.True(level.Camera.transform.position.x > camera.x + 100f);
 
             start = hero.transform.position;
             hero.ApplySlimyGroundPoisonEffect();
             Walk(-1f, 0f, 25);
             hero.RemoveSlimyGroundPoisonEffect();
-            Assert.Equal(-75f, hero.transform.position.x - start.x, 1);
+            Assert.Equal(-hero.Configuration.PoisonedMaximumVelocity * HELD, hero.transform.position.x - start.x, 1);
 
             start = hero.transform.position;
             Pad.SetAxis(FISH_Z, -1f);
             Walk(-1f, 0f, 25);
-            Assert.Equal(-75f, hero.transform.position.x - start.x, 1);
+            Assert.Equal(-hero.Configuration.MaximumVelocityWhenFishing * HELD, hero.transform.position.x - start.x, 1);
             Pad.SetAxis(FISH_Z, 0f);
             Leave();
         }
