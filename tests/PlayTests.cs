@@ -215,6 +215,10 @@ namespace Tests
             pause = OpenPause(() => { Input.SetKey(KeyCode.Escape, true); Engine.Step(); Input.SetKey(KeyCode.Escape, false); });
             Tap(pause.transform.Find("Slice/restart").gameObject);
             Assert.Null(LoadingManager.Checkpoint);
+            // While the reloaded level's intro is up, PAUSE opens nothing.
+            for (int i = 0; i < 300 && Object.FindObjectOfType<LevelIntroView>() == null; i++) Engine.Step();
+            Press(PAUSE);
+            Assert.Null(Object.FindObjectOfType<PauseView>());
             Engine.Run(300);
             Assert.Equal(LevelScene.MainSpawn, MainCharacter.Instance.transform.position);
             Assert.False(MainCharacter.Instance.PausableBehaviour.IsPaused);
