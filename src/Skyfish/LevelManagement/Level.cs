@@ -141,6 +141,17 @@ namespace peldador.Skyfish.LevelManagement
             }
         }
 
+        private void Update()
+        {
+            // PAUSE or Escape opens the pause view while no other view is up; it goes once closed.
+            if ((mRewiredController.IsMakingCommandDown(CommandTags.PAUSE) || Input.GetKeyDown(KeyCode.Escape)) && LayerManager.Instance.GetCurrentTopLayer() == null)
+            {
+                PauseView pauseView = ViewLoader.Instance.LoadView(ViewsNames.PauseView).GetComponent<PauseView>();
+                pauseView.RemovedTotally += view => Destroy(view.gameObject);
+                LayerManager.Instance.AddLayerOnTop(pauseView.gameObject);
+            }
+        }
+
         protected virtual void Start()
         {
             AreaManager areaManager = FindObjectOfType<AreaManager>();
