@@ -29,8 +29,8 @@ namespace peldador.Skyfish {
 		}
 
 		public void InvokeOnAwake() {
-			// The ordering relies on the enum order, with NotInitializedYet lowest and Slept
-			// highest; a slept object cannot be re-awoken by this call.
+			// The ordering relies on the enum order, with NotInitializedYet lowest and Activated
+			// highest; a slept object is woken again by this call.
 			if (_mCurrentState <= ObjectLifetimeState.Awoken) {
 				foreach (Renderer lRenderer in mOriginalStateOfRenderers.Keys) {
 					lRenderer.enabled = mOriginalStateOfRenderers [lRenderer];
