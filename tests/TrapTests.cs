@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Reflection;
 using peldador.Skyfish;
 using peldador.Skyfish.Objects;
+using peldador.Skyfish.Traps;
 using UnityEngine;
 using Xunit;
 using Assert = Xunit.Assert;
@@ -79,6 +80,45 @@ namespace Tests
         }
 
         private static bool IsOpened(Gate gate) => !((Collider)typeof(Gate).GetField("_blockingCollider", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(gate)).enabled;
+
+        /// <summary>A floor spike trap: its box, its animated spikes, its lifetime (the given controller), then the class.</summary>
+        private T BuildSpikes<T>(GameObject parent, Vector3 position, Type lifetime = null) where T : SpikedTrap
+        {
+            GameObject trap = Child(parent, typeof(T).Name, typeof(BoxCollider), lifetime ?? typeof(DefaultObjectLifetimeController));
+            trap.transform.position = position;
+            trap.GetComponent<BoxCollider>().isTrigger = true;
+            trap.GetComponent<BoxCollider>().size = new Vector3(100, 20, 100);
+            Child(trap, "Spikes", typeof(SpriteRenderer), typeof(Animator));
+            return trap.AddComponent<T>();
+        }
+
+        private static bool IsSpiked(SpikedTrap trap) => (bool)typeof(SpikedTrap).GetProperty("IsSpiked", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(trap);
+
+        // Job 1: timed spikes rise and fall on their clock, and a chain of alternating spikes takes turns.
+        [Fact]
+        public void TimedSpikesRiseAndFallOnTheirClockAndAlternatingSpikesTakeTurns()
+        {
+            GameObject chain = Child(null, "AlternatingSpikes");
+            TimedSpikedTrap first = BuildSpikes<TimedSpikedTrap>(chain, new Vector3(0, 0, 0));
+            TimedSpikedTrap second = BuildSpikes<TimedSpikedTrap>(chain, new Vector3(30, 0, 0));
+            AlternatingSpikes alternating = chain.AddComponent<AlternatingSpikes>();
+            Serialize(alternating, "_activatedTime", 1f);
+            Serialize(alternating, "_deactivatedTime", 3f);
+            Serialize(alternating, "_trapSpacing", 100f);
+            // The editor lays the chain out and sets each trap's clock when the scene is edited.
+            chain.SendMessage("OnValidate");
+            Assert.Equal(100f, second.transform.position.x);
+            Load();
+            Engine.Run(25);
+            Assert.True(IsSpiked(first));
+            Assert.False(IsSpiked(second));
+            Engine.Run(100);
+            Assert.False(IsSpiked(first));
+            Assert.True(IsSpiked(second));
+            Engine.Run(100);
+            Assert.True(IsSpiked(first));
+            Assert.False(IsSpiked(second));
+        }
 
         // Job 4: a floor switch and a timed lever open their gates through Warner and Warnable; the red/yellow switch colours its gates.
         [Fact]
