@@ -92,6 +92,29 @@ namespace Tests
             return trap.AddComponent<T>();
         }
 
+        private static CustomCurve LinearCurve()
+        {
+            var curve = new CustomCurve();
+            Serialize(curve, "_curve", new AnimationCurve(new Keyframe(0f, 0f, 1f, 1f), new Keyframe(1f, 1f, 1f, 1f)));
+            return curve;
+        }
+
+        /// <summary>A moving element (a block or a platform) on a path of legs, its switches' Warnable with the given elements.</summary>
+        private T BuildMovingElement<T>(Vector3 position, float[] points, float[] durations, params GameObject[] switches) where T : AbstractMovingElement
+        {
+            GameObject element = Child(null, typeof(T).Name, typeof(BoxCollider), typeof(DefaultObjectLifetimeController), typeof(SpriteRenderer));
+            element.transform.position = position;
+            element.GetComponent<BoxCollider>().isTrigger = true;
+            element.GetComponent<BoxCollider>().size = new Vector3(50, 50, 50);
+            T moving = element.AddComponent<T>();
+            Serialize(element.GetComponent<Warnable>(), "_elementsNeededToClear", new List<GameObject>(switches));
+            Serialize(moving, "_curve", LinearCurve());
+            Serialize(moving, "_movementPoints", new List<float>(points));
+            Serialize(moving, "_movementDurations", new List<float>(durations));
+            Serialize(moving, "_initialMovementAxis", Enum.Parse(typeof(AbstractMovingElement).GetNestedType("ePlatformMovementAxis", BindingFlags.NonPublic), "X"));
+            return moving;
+        }
+
         private static bool IsSpiked(SpikedTrap trap) => (bool)typeof(SpikedTrap).GetProperty("IsSpiked", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(trap);
 
         // Job 1: timed spikes rise and fall on their clock, and a chain of alternating spikes takes turns.
@@ -118,6 +141,23 @@ namespace Tests
             Engine.Run(100);
             Assert.True(IsSpiked(first));
             Assert.False(IsSpiked(second));
+        }
+
+        // Job 3: a moving block walks its legs, on and back, and hurts what it runs into.
+        [Fact]
+        public void AMovingSpikedBlockWalksItsPath()
+        {
+            MovingSpikedBlock block = BuildMovingElement<MovingSpikedBlock>(new Vector3(1000, 0, 0), new[] { 0f, 200f }, new[] { 1f, 1f });
+            Load();
+            Engine.Step();
+            Engine.Run(25);
+            Assert.Equal(1100f, block.transform.position.x, 0);
+            Engine.Run(25);
+            Assert.Equal(1200f, block.transform.position.x, 0);
+            Engine.Run(25);
+            Assert.Equal(1100f, block.transform.position.x, 0);
+            Engine.Run(25);
+            Assert.Equal(1000f, block.transform.position.x, 0);
         }
 
         // Job 4: a floor switch and a timed lever open their gates through Warner and Warnable; the red/yellow switch colours its gates.
