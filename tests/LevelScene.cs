@@ -59,6 +59,8 @@ namespace Tests
         public static void Leave()
         {
             Engine.Run(150);
+            // As the game's loading does before the scene goes: every pooled element back in its pool, none left to die with it.
+            peldador.Utils.PoolManager.Instance.PushAllElements();
             SceneManager.LoadScene("Empty");
             Engine.Run(2);
         }

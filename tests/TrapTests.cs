@@ -1,11 +1,19 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using peldador.Skyfish;
+using peldador.Skyfish.Characters;
+using peldador.Skyfish.Characters.Enemies;
 using peldador.Skyfish.Objects;
 using peldador.Skyfish.Traps;
+using peldador.Skyfish.Views;
+using peldador.Skyfish.Views.LayerSystemViews;
+using peldador.Skyfish.Weapons;
+using peldador.Utils.LayerSystem;
 using UnityEngine;
 using Xunit;
+using static Player.Prefabs;
 using Assert = Xunit.Assert;
 using Object = UnityEngine.Object;
 
@@ -14,183 +22,274 @@ namespace Tests
     /// <summary>A level's objects: traps, switches and gates, chests, boxes, the tiny fish and the objects' lifetime.</summary>
     public class TrapTests : IDisposable
     {
-        /// <summary>The root that a test's objects are built under, inactive until Load, as a scene is before it is loaded.</summary>
-        private readonly GameObject mRoot;
+        private readonly int mExceptions;
+        private LevelScene mLevel;
 
         public TrapTests()
         {
             World.Boot();
-            mRoot = new GameObject("TrapTestsScene");
-            mRoot.SetActive(false);
+            mExceptions = Debug.Exceptions.Count;
         }
 
+        /// <summary>Leaves the level, forgetting the checkpoint that a walk into the next area reached.</summary>
         public void Dispose()
         {
-            Object.Destroy(mRoot);
-            Engine.Step();
+            LevelScene.Leave();
+            LoadingManager.Checkpoint = null;
         }
 
-        /// <summary>Wakes what was built, as a scene load does.</summary>
-        private void Load() => mRoot.SetActive(true);
+        private static Rewired.Player Pad => Rewired.ReInput.players.GetPlayer(0);
 
-        private GameObject Child(GameObject parent, string name, params Type[] components)
+        /// <summary>Loads the level scene (1_2: no tutorial) with the test's objects, and lets its intro close so the hero takes input.</summary>
+        private LevelScene Play(Action add, string name = "1_2")
         {
-            var child = new GameObject(name);
-            child.transform.parent = (parent ?? mRoot).transform;
-            foreach (Type component in components) child.AddComponent(component);
-            return child;
+            mLevel = LevelScene.Load(name, scene => add());
+            Engine.Run(150);
+            return mLevel;
         }
 
-        /// <summary>Sets a serialized field, as a scene or prefab holds it.</summary>
-        private static void Serialize(object target, string field, object value)
+        private void AssertNoException() => Assert.Equal(mExceptions, Debug.Exceptions.Count);
+
+        private static GameObject Root(string name, params Type[] components) => new GameObject(name, components);
+
+        /// <summary>Puts a built object (its children at their local places) where the scene holds it.</summary>
+        private static T At<T>(T component, Vector3 position) where T : Component
         {
-            for (Type type = target.GetType(); type != null; type = type.BaseType)
-            {
-                FieldInfo info = type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
-                if (info != null) { info.SetValue(target, value); return; }
-            }
-            throw new MissingFieldException(field);
+            component.transform.position = position;
+            return component;
         }
 
         /// <summary>A body that touches what it is moved onto (a kinematic rigidbody with a box), on a layer.</summary>
-        private GameObject Toucher(string name, int layer, Vector3 size)
+        private static GameObject Toucher(string name, int layer)
         {
-            GameObject toucher = Child(null, name, typeof(Rigidbody));
+            GameObject toucher = At(Root(name, typeof(Rigidbody), typeof(BoxCollider)).transform, new Vector3(100, 0, 900)).gameObject;
             toucher.layer = layer;
             toucher.GetComponent<Rigidbody>().isKinematic = true;
-            toucher.AddComponent<BoxCollider>().size = size;
-            toucher.transform.position = new Vector3(0, 0, -5000);
+            toucher.GetComponent<BoxCollider>().size = new Vector3(10, 10, 10);
             return toucher;
         }
 
-        /// <summary>A gate (its blocking collider, animator and stone base) opened by the given elements' Warners.</summary>
-        private T BuildGate<T>(Vector3 position, params GameObject[] elements) where T : Gate
+        private static T Get<T>(object target, string field)
         {
-            GameObject gateObject = Child(null, typeof(T).Name);
-            gateObject.transform.position = position;
-            if (elements.Length > 0) Serialize(gateObject.AddComponent<Warnable>(), "_elementsNeededToClear", new List<GameObject>(elements));
-            Child(gateObject, "Body", typeof(Animator));
-            GateBase gateBase = Child(gateObject, "Base", typeof(SpriteRenderer), typeof(GateBase)).GetComponent<GateBase>();
-            Serialize(gateBase, "_iconRenderer", Child(gateBase.gameObject, "Icon", typeof(SpriteRenderer)).GetComponent<SpriteRenderer>());
-            Serialize(gateBase, "_baseRenderer", gateBase.GetComponent<SpriteRenderer>());
-            T gate = gateObject.AddComponent<T>();
-            Serialize(gate, "_blockingCollider", gateObject.AddComponent<BoxCollider>());
-            Serialize(gate, "_hasCameraAnimation", false);
-            return gate;
+            for (Type type = target.GetType(); type != null; type = type.BaseType)
+                if (type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly) is FieldInfo info) return (T)info.GetValue(target);
+            throw new MissingFieldException(field);
         }
 
-        private static bool IsOpened(Gate gate) => !((Collider)typeof(Gate).GetField("_blockingCollider", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(gate)).enabled;
-
-        /// <summary>A floor spike trap: its box, its animated spikes, its lifetime (the given controller), then the class.</summary>
-        private T BuildSpikes<T>(GameObject parent, Vector3 position, Type lifetime = null) where T : SpikedTrap
+        /// <summary>A floor switch: the switch's trigger under the object that holds its sprite.</summary>
+        private static GameObject BuildFloorSwitch(Vector3 position)
         {
-            GameObject trap = Child(parent, typeof(T).Name, typeof(BoxCollider), lifetime ?? typeof(DefaultObjectLifetimeController));
-            trap.transform.position = position;
+            GameObject root = Root("FloorSwitch");
+            Child(root, "Sprite", typeof(SpriteRenderer));
+            GameObject floorSwitch = Child(root, "Switch", typeof(BoxCollider), typeof(Switch));
+            floorSwitch.GetComponent<BoxCollider>().isTrigger = true;
+            At(root.transform, position);
+            return floorSwitch;
+        }
+
+        /// <summary>A gate (its blocking collider, animator and stone base) opened by the given elements' Warners.</summary>
+        private static T BuildGate<T>(Vector3 position, params GameObject[] elements) where T : Gate
+        {
+            GameObject gateObject = Root(typeof(T).Name, typeof(BoxCollider));
+            if (elements.Length > 0) Wire(gateObject.AddComponent<Warnable>(), "_elementsNeededToClear", elements.ToList());
+            Child(gateObject, "Body", typeof(Animator), typeof(SpriteRenderer));
+            GateBase gateBase = Child(gateObject, "Base", typeof(SpriteRenderer), typeof(GateBase)).GetComponent<GateBase>();
+            Wire(gateBase, "_iconRenderer", Child(gateBase.gameObject, "Icon", typeof(SpriteRenderer)).GetComponent<SpriteRenderer>());
+            Wire(gateBase, "_baseRenderer", gateBase.GetComponent<SpriteRenderer>());
+            T gate = gateObject.AddComponent<T>();
+            Wire(gate, "_blockingCollider", gateObject.GetComponent<BoxCollider>());
+            Wire(gate, "_cameraCurve", Custom());
+            return At(gate, position);
+        }
+
+        private static bool IsOpened(Gate gate) => !Get<Collider>(gate, "_blockingCollider").enabled;
+
+        /// <summary>A floor spike trap of a level: its box, its animated spikes, its area's lifetime, then the class.</summary>
+        private static T BuildSpikes<T>(Vector3 position, GameObject parent = null) where T : SpikedTrap
+        {
+            GameObject trap = Root(typeof(T).Name, typeof(BoxCollider), typeof(AreaObjectLifetimeController));
             trap.GetComponent<BoxCollider>().isTrigger = true;
             trap.GetComponent<BoxCollider>().size = new Vector3(100, 20, 100);
             Child(trap, "Spikes", typeof(SpriteRenderer), typeof(Animator));
-            return trap.AddComponent<T>();
-        }
-
-        private static CustomCurve LinearCurve()
-        {
-            var curve = new CustomCurve();
-            Serialize(curve, "_curve", new AnimationCurve(new Keyframe(0f, 0f, 1f, 1f), new Keyframe(1f, 1f, 1f, 1f)));
-            return curve;
-        }
-
-        /// <summary>A moving element (a block or a platform) on a path of legs, its switches' Warnable with the given elements.</summary>
-        private T BuildMovingElement<T>(Vector3 position, float[] points, float[] durations, params GameObject[] switches) where T : AbstractMovingElement
-        {
-            GameObject element = Child(null, typeof(T).Name, typeof(BoxCollider), typeof(DefaultObjectLifetimeController), typeof(SpriteRenderer));
-            element.transform.position = position;
-            element.GetComponent<BoxCollider>().isTrigger = true;
-            element.GetComponent<BoxCollider>().size = new Vector3(50, 50, 50);
-            T moving = element.AddComponent<T>();
-            Serialize(element.GetComponent<Warnable>(), "_elementsNeededToClear", new List<GameObject>(switches));
-            Serialize(moving, "_curve", LinearCurve());
-            Serialize(moving, "_movementPoints", new List<float>(points));
-            Serialize(moving, "_movementDurations", new List<float>(durations));
-            Serialize(moving, "_initialMovementAxis", Enum.Parse(typeof(AbstractMovingElement).GetNestedType("ePlatformMovementAxis", BindingFlags.NonPublic), "X"));
-            return moving;
+            if (parent != null) trap.transform.parent = parent.transform;
+            return At(trap.AddComponent<T>(), position);
         }
 
         private static bool IsSpiked(SpikedTrap trap) => (bool)typeof(SpikedTrap).GetProperty("IsSpiked", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(trap);
+
+        /// <summary>A turret of a level facing a way, firing at an interval; `remote` by the given switches.</summary>
+        private static T BuildTurret<T>(Vector3 position, Facing facing, float interval, params GameObject[] switches) where T : AbstractTimedShootingTrap
+        {
+            GameObject turret = Root(typeof(T).Name, typeof(BoxCollider), typeof(AreaObjectLifetimeController), typeof(SpriteRenderer));
+            if (switches.Length > 0) Wire(turret.AddComponent<Warnable>(), "_elementsNeededToClear", switches.ToList());
+            T trap = turret.AddComponent<T>();
+            Wire(trap, "_facing", facing);
+            Wire(trap, "_fireInterval", interval);
+            return At(trap, position);
+        }
+
+        /// <summary>A moving element of a level (a block or a platform) on a path of legs along X, with its switches' Warnable.</summary>
+        private static T BuildMovingElement<T>(Vector3 position, float[] points, float[] durations) where T : AbstractMovingElement
+        {
+            GameObject element = Root(typeof(T).Name, typeof(BoxCollider), typeof(AreaObjectLifetimeController), typeof(SpriteRenderer));
+            element.GetComponent<BoxCollider>().isTrigger = true;
+            element.GetComponent<BoxCollider>().size = new Vector3(50, 50, 50);
+            T moving = element.AddComponent<T>();
+            Wire(element.GetComponent<Warnable>(), "_elementsNeededToClear", new List<GameObject>());
+            Wire(moving, "_curve", Custom());
+            Wire(moving, "_movementPoints", points.ToList());
+            Wire(moving, "_movementDurations", durations.ToList());
+            Wire(moving, "_initialMovementAxis", Enum.Parse(typeof(AbstractMovingElement).GetNestedType("ePlatformMovementAxis", BindingFlags.NonPublic), "X"));
+            return At(moving, position);
+        }
+
+        /// <summary>The hero's combat collider as tall as the prefab's body, so that a shot at the turret's muzzle height meets it.</summary>
+        private static void Heighten(MainCharacter hero) => hero.transform.Find("CombatCollider").GetComponent<BoxCollider>().size = new Vector3(60, 150, 60);
 
         // Job 1: timed spikes rise and fall on their clock, and a chain of alternating spikes takes turns.
         [Fact]
         public void TimedSpikesRiseAndFallOnTheirClockAndAlternatingSpikesTakeTurns()
         {
-            GameObject chain = Child(null, "AlternatingSpikes");
-            TimedSpikedTrap first = BuildSpikes<TimedSpikedTrap>(chain, new Vector3(0, 0, 0));
-            TimedSpikedTrap second = BuildSpikes<TimedSpikedTrap>(chain, new Vector3(30, 0, 0));
-            AlternatingSpikes alternating = chain.AddComponent<AlternatingSpikes>();
-            Serialize(alternating, "_activatedTime", 1f);
-            Serialize(alternating, "_deactivatedTime", 3f);
-            Serialize(alternating, "_trapSpacing", 100f);
-            // The editor lays the chain out and sets each trap's clock when the scene is edited.
-            chain.SendMessage("OnValidate");
-            Assert.Equal(100f, second.transform.position.x);
-            Load();
+            TimedSpikedTrap first = null, second = null;
+            mLevel = LevelScene.Load("1_2", scene => {
+                GameObject chain = Root("AlternatingSpikes");
+                first = BuildSpikes<TimedSpikedTrap>(new Vector3(200, 0, 200), chain);
+                second = BuildSpikes<TimedSpikedTrap>(new Vector3(230, 0, 200), chain);
+                AlternatingSpikes alternating = chain.AddComponent<AlternatingSpikes>();
+                Wire(alternating, "_activatedTime", 1f);
+                Wire(alternating, "_deactivatedTime", 3f);
+                Wire(alternating, "_trapSpacing", 100f);
+                // The editor lays the chain out and sets each trap's clock when the scene is edited.
+                chain.SendMessage("OnValidate");
+            }, 1);
+            Assert.Equal(300f, second.transform.position.x);
+            // Up 1 s, down 3 s: the second trap starts 2 s after the first.
             Engine.Run(25);
-            Assert.True(IsSpiked(first));
-            Assert.False(IsSpiked(second));
+            Assert.Equal((true, false), (IsSpiked(first), IsSpiked(second)));
             Engine.Run(100);
-            Assert.False(IsSpiked(first));
-            Assert.True(IsSpiked(second));
+            Assert.Equal((false, true), (IsSpiked(first), IsSpiked(second)));
             Engine.Run(100);
-            Assert.True(IsSpiked(first));
-            Assert.False(IsSpiked(second));
+            Assert.Equal((true, false), (IsSpiked(first), IsSpiked(second)));
+            AssertNoException();
         }
 
-        // Job 3: a moving block walks its legs, on and back, and hurts what it runs into.
         [Fact]
-        public void AMovingSpikedBlockWalksItsPath()
+        public void ASensitiveSpikeRisesUnderTheHeroAndItsSpikesHurtIt()
         {
-            MovingSpikedBlock block = BuildMovingElement<MovingSpikedBlock>(new Vector3(1000, 0, 0), new[] { 0f, 200f }, new[] { 1f, 1f });
-            Load();
-            Engine.Step();
+            SensitiveSpikedTrap trap = null;
+            mLevel = LevelScene.Load("1_2", scene => trap = BuildSpikes<SensitiveSpikedTrap>(LevelScene.MainSpawn), 1);
+            int life = mLevel.Hero.CurrentLife;
+            Engine.Run(10);
+            Assert.False(IsSpiked(trap));
+            Engine.Run(20);
+            Assert.True(IsSpiked(trap));
+            Assert.Equal(life - 1, mLevel.Hero.CurrentLife);
+            Engine.Run(50);
+            Assert.False(IsSpiked(trap));
+            AssertNoException();
+        }
+
+        // Job 2: a timed turret's shot comes from its pool, flies, hurts the hero and goes back; a remote one fires once its switch is pressed.
+        [Fact]
+        public void ATurretsShotFliesHurtsTheHeroAndGoesBackAndARemoteTurretFiresOnItsSwitch()
+        {
+            GameObject floorSwitch = null, box = null;
+            mLevel = LevelScene.Load("1_2", scene => {
+                BuildTurret<TimedSpikeTurret>(LevelScene.MainSpawn - new Vector3(400, 0, 20), Facing.East, 100f);
+                floorSwitch = BuildFloorSwitch(new Vector3(1000, 0, 100));
+                BuildTurret<TimedFireballShootingTrap_Remote>(new Vector3(1000, 0, 150), Facing.North, 100f, floorSwitch);
+                box = Toucher("Box", 0);
+            }, 2);
+            Heighten(mLevel.Hero);
+            int life = mLevel.Hero.CurrentLife;
+            SpikeProjectile shot = Object.FindObjectsOfType<SpikeProjectile>().Single();
+            float x = shot.transform.position.x;
+            Engine.Run(10);
+            Assert.Equal(x + 140f, shot.transform.position.x, 0);
+            Engine.Run(30);
+            Assert.Equal(life - 1, mLevel.Hero.CurrentLife);
+            Assert.False(shot.gameObject.activeInHierarchy);
+
+            Assert.Empty(Object.FindObjectsOfType<FireballTrapProjectile>());
+            box.transform.position = floorSwitch.transform.position;
+            Engine.Run(2);
+            FireballTrapProjectile fireball = Object.FindObjectsOfType<FireballTrapProjectile>().Single();
+            float z = fireball.transform.position.z;
+            Engine.Run(10);
+            Assert.True(fireball.transform.position.z > z + 30);
+            AssertNoException();
+        }
+
+        // Job 3: a moving block walks its legs, on and back, and hurts the hero it runs into; a trap train's spikes rise one after another.
+        [Fact]
+        public void AMovingBlockWalksItsPathAndHurtsTheHeroAndATrapTrainRunsAlongItsSpikes()
+        {
+            MovingSpikedBlock block = null;
+            var train = new TimedSpikedTrap[3];
+            mLevel = LevelScene.Load("1_2", scene => {
+                block = BuildMovingElement<MovingSpikedBlock>(LevelScene.MainSpawn - new Vector3(200, 0, 0), new[] { 0f, 400f }, new[] { 2f, 2f });
+                GameObject chain = Root("TrapTrain");
+                for (int i = 0; i < train.Length; i++) train[i] = BuildSpikes<TimedSpikedTrap>(new Vector3(100 + 10 * i, 0, 900), chain);
+                TrapTrain trapTrain = chain.AddComponent<TrapTrain>();
+                Wire(trapTrain, "_activatedTime", 0.5f);
+                Wire(trapTrain, "_deactivatedTime", 1f);
+                Wire(trapTrain, "_interval", 0.5f);
+                Wire(trapTrain, "_trapSpacing", 100f);
+                chain.SendMessage("OnValidate");
+            }, 1);
+            int life = mLevel.Hero.CurrentLife;
+            // A cycle of 1.5 s: each spike of the train rises half a second after the one before.
+            Engine.Run(15);
+            Assert.Equal(new[] { true, false, false }, train.Select(IsSpiked));
+            Assert.Equal(LevelScene.MainSpawn.x - 144f, block.transform.position.x, 0);
             Engine.Run(25);
-            Assert.Equal(1100f, block.transform.position.x, 0);
+            Assert.Equal(new[] { false, true, false }, train.Select(IsSpiked));
             Engine.Run(25);
-            Assert.Equal(1200f, block.transform.position.x, 0);
-            Engine.Run(25);
-            Assert.Equal(1100f, block.transform.position.x, 0);
-            Engine.Run(25);
-            Assert.Equal(1000f, block.transform.position.x, 0);
+            Assert.Equal(new[] { false, false, true }, train.Select(IsSpiked));
+            // Past the hero, which it hurt on the way (the hit stopped time for a few frames).
+            float outward = block.transform.position.x - LevelScene.MainSpawn.x;
+            Assert.InRange(outward, 30f, 60f);
+            Assert.Equal(life - 1, mLevel.Hero.CurrentLife);
+            // Back along the same leg: 2 s later it is as far on the other side.
+            Engine.Run(100);
+            Assert.Equal(LevelScene.MainSpawn.x - outward, block.transform.position.x, 0);
+            AssertNoException();
         }
 
         // Job 4: a floor switch and a timed lever open their gates through Warner and Warnable; the red/yellow switch colours its gates.
         [Fact]
         public void AFloorSwitchOpensItsGateForGoodAndATimedLeverForItsTime()
         {
-            GameObject switchRoot = Child(null, "FloorSwitch");
-            Child(switchRoot, "Sprite", typeof(SpriteRenderer));
-            GameObject floorSwitch = Child(switchRoot, "Switch", typeof(BoxCollider), typeof(Switch));
-            floorSwitch.GetComponent<BoxCollider>().isTrigger = true;
-            Gate switchGate = BuildGate<Gate>(new Vector3(500, 0, 0), floorSwitch);
-
-            GameObject lever = Child(null, "Lever");
-            lever.AddComponent<BoxCollider>().isTrigger = true;
-            lever.transform.position = new Vector3(1000, 0, 0);
-            GameObject rotatable = Child(lever, "Rotatable", typeof(SpriteRenderer));
+            GameObject floorSwitch = null, lever = null, rotatable = null, box = null, hook = null;
+            Gate switchGate = null, leverGate = null;
             var deactivatedSprite = new Sprite();
-            Serialize(lever.AddComponent<LeverSwitch>(), "_rotatableLever", rotatable);
-            Serialize(lever.GetComponent<LeverSwitch>(), "DeactivatedLeverSprite", deactivatedSprite);
-            Gate leverGate = BuildGate<Gate>(new Vector3(1500, 0, 0), lever);
-            GameObject box = Toucher("Box", 0, new Vector3(10, 10, 10));
-            GameObject hook = Toucher("Hook", LayerMask.NameToLayer("Hook"), new Vector3(10, 10, 10));
-            Load();
-            Engine.Step();
+            LevelScene level = Play(() => {
+                floorSwitch = BuildFloorSwitch(new Vector3(200, 0, 200));
+                switchGate = BuildGate<Gate>(new Vector3(1000, 0, 800), floorSwitch);
+                lever = Root("Lever", typeof(BoxCollider));
+                lever.GetComponent<BoxCollider>().isTrigger = true;
+                rotatable = Child(lever, "Rotatable", typeof(SpriteRenderer));
+                Wire(lever.AddComponent<LeverSwitch>(), "_rotatableLever", rotatable);
+                Wire(lever.GetComponent<LeverSwitch>(), "DeactivatedLeverSprite", deactivatedSprite);
+                At(lever.transform, new Vector3(300, 0, 200));
+                leverGate = BuildGate<Gate>(new Vector3(400, 0, 800), lever);
+                Wire(leverGate, "_hasCameraAnimation", false);
+                box = Toucher("Box", 0);
+                hook = Toucher("Hook", LayerMask.NameToLayer("Hook"));
+            });
             Assert.False(IsOpened(switchGate));
             Assert.False(IsOpened(leverGate));
 
             box.transform.position = floorSwitch.transform.position;
             Engine.Run(2);
             Assert.True(IsOpened(switchGate));
-            box.transform.position = new Vector3(0, 0, -5000);
-            Engine.Run(10);
+            box.transform.position = new Vector3(100, 0, 900);
+            // The camera goes to the gate that opened, and back to the hero.
+            Engine.Run(70);
+            Assert.Equal(new Vector3(1000, 0, 800), level.Camera.transform.position);
+            Engine.Run(90);
             Assert.True(IsOpened(switchGate));
+            Assert.True(level.Camera.transform.position.z < 600);
 
             hook.transform.position = lever.transform.position;
             Engine.Run(2);
@@ -202,22 +301,24 @@ namespace Tests
             Engine.Run(60);
             Assert.False(IsOpened(leverGate));
             Assert.Same(deactivatedSprite, rotatable.GetComponent<SpriteRenderer>().sprite);
+            AssertNoException();
         }
 
         [Fact]
         public void TheRedYellowSwitchTurnsEveryGateToItsColour()
         {
-            GameObject lever = Child(null, "ColouredLever");
-            lever.AddComponent<BoxCollider>().isTrigger = true;
-            GameObject rotatable = Child(lever, "Rotatable", typeof(SpriteRenderer));
-            Serialize(lever.AddComponent<RedYellowSwitch>(), "_rotatableLever", rotatable);
-            RedYellowGate yellowGate = BuildGate<RedYellowGate>(new Vector3(500, 0, 0));
-            RedYellowGate redGate = BuildGate<RedYellowGate>(new Vector3(1000, 0, 0));
-            Serialize(redGate, "_gateColor", RedYellowSwitch.eColoredGateColors.Red);
-            Child(null, "ColoredGatesManager", typeof(ColoredGatesManager));
-            GameObject slash = Toucher("Slash", LayerMask.NameToLayer("AlliedWeapon"), new Vector3(10, 10, 10));
-            Load();
-            Engine.Step();
+            GameObject lever = null, slash = null;
+            RedYellowGate yellowGate = null, redGate = null;
+            Play(() => {
+                lever = Root("ColouredLever", typeof(BoxCollider));
+                lever.GetComponent<BoxCollider>().isTrigger = true;
+                Wire(At(lever.AddComponent<RedYellowSwitch>(), new Vector3(200, 0, 200)), "_rotatableLever", Child(lever, "Rotatable", typeof(SpriteRenderer)));
+                yellowGate = BuildGate<RedYellowGate>(new Vector3(500, 0, 800));
+                redGate = BuildGate<RedYellowGate>(new Vector3(1000, 0, 800));
+                Wire(redGate, "_gateColor", RedYellowSwitch.eColoredGateColors.Red);
+                new GameObject("ColoredGatesManager", typeof(ColoredGatesManager));
+                slash = Toucher("Slash", LayerMask.NameToLayer("AlliedWeapon"));
+            });
             Assert.True(IsOpened(yellowGate));
             Assert.False(IsOpened(redGate));
 
@@ -226,6 +327,107 @@ namespace Tests
             Assert.Equal(RedYellowSwitch.eColoredGateColors.Red, lever.GetComponent<RedYellowSwitch>().CurrentColor);
             Assert.False(IsOpened(yellowGate));
             Assert.True(IsOpened(redGate));
+            AssertNoException();
+        }
+
+        // Job 5: three slashes open a chest, unlock its skin and show the item-unlocked view; skipping it gives the controls back.
+        [Fact]
+        public void SlashingAChestOpensItUnlocksItsSkinAndShowsTheItemUnlockedView()
+        {
+            World.UseFreshSave();
+            Chest chest = null;
+            Play(() => {
+                GameObject chestObject = Root("Chest");
+                Child(chestObject, "Body", typeof(Animator), typeof(SpriteRenderer), typeof(ChestAnimationBridge));
+                chest = chestObject.AddComponent<Chest>();
+                Wire(chest, "_mainCharacterSkin", MainCharacterSkins.Armor);
+                Wire(chest, "_itemSpriteRenderer", Child(chestObject, "Item", typeof(SpriteRenderer)).GetComponent<SpriteRenderer>());
+                Wire(chest, "_chestOpeningExit", Child(chestObject, "Exit").transform);
+                At(chest, new Vector3(300, 0, 300));
+            });
+            int opened = 0;
+            chest.ChestOpened += c => opened++;
+            SlashReceiver receiver = chest.GetComponent<SlashReceiver>();
+            receiver.OnReceiveWithOnCollisionEnter(null, 1);
+            receiver.OnReceiveWithOnCollisionEnter(null, 1);
+            Assert.False(SaveManager.IsMainCharacterSkinUnlocked(MainCharacterSkins.Armor));
+            receiver.OnReceiveWithOnCollisionEnter(null, 1);
+            Assert.Equal(1, opened);
+            Assert.True(SaveManager.IsMainCharacterSkinUnlocked(MainCharacterSkins.Armor));
+            Assert.False(SaveManager.IsMainCharacterSkinVisualized(MainCharacterSkins.Armor));
+            Assert.False(OnScreenController.IsShowing);
+
+            // The opening animation's event; the view follows a second later.
+            chest.GetComponentInChildren<ChestAnimationBridge>().OnOpeningAnimationEnded();
+            Engine.Run(60);
+            ItemUnlockedView view = Object.FindObjectOfType<ItemUnlockedView>();
+            Assert.True(LayerManager.Instance.IsLayerAdded(view.gameObject));
+            view.OnEscapeKeyDown();
+            Engine.Run(60);
+            Assert.True(OnScreenController.IsShowing);
+            receiver.OnReceiveWithOnCollisionEnter(null, 1);
+            Assert.Equal(1, opened);
+            AssertNoException();
+        }
+
+        // Job 7: a trap that kills an enemy counts it; the thirtieth kill reports the achievement.
+        [Fact]
+        public void ATrapThatKillsAnEnemyCountsItAndTheThirtiethReportsTheAchievement()
+        {
+            SaveManager.SetNumberOfTrapKills(29);
+            SimpleFishEnemy enemy = null;
+            using RecordingPlatform platform = RecordingPlatform.SignIn();
+            Play(() => {
+                TimedSpikedTrap trap = BuildSpikes<TimedSpikedTrap>(new Vector3(100, 0, 100));
+                trap.SetConfigs(0.2f, 0.2f, 0.2f);
+                enemy = At(BuildCharacter<SimpleFishEnemy>(Root("SimpleFishEnemy")), new Vector3(100, 0, 100));
+            });
+            Assert.Equal(0, enemy.CurrentLife);
+            Assert.Equal(30, SaveManager.GetNumberOfTrapKills());
+            Assert.Contains("Achievement20", platform.Reported);
+            AssertNoException();
+        }
+
+        // Job 9: the objects of an area sleep when the hero leaves it and wake, restored from their snapshot, when it returns.
+        [Fact]
+        public void AnAreasObjectsSleepWhenTheHeroLeavesAndWakeRestoredWhenItReturns()
+        {
+            TimedSpikeTurret turret = null;
+            TimedSpikedTrap spikes = null;
+            LevelScene level = Play(() => {
+                turret = BuildTurret<TimedSpikeTurret>(new Vector3(300, 0, 900), Facing.South, 0.5f);
+                spikes = BuildSpikes<TimedSpikedTrap>(LevelScene.CheckpointSpawn + new Vector3(300, 0, 300));
+            });
+            SpriteRenderer turretSprite = turret.GetComponent<SpriteRenderer>(), spikesSprite = spikes.GetComponentInChildren<SpriteRenderer>();
+            Assert.True(turretSprite.enabled);
+            Assert.False(spikesSprite.enabled);
+            Assert.False(IsSpiked(spikes));
+
+            // Out to the next area; the camera and the hero take their time to get there.
+            Walk(1f, 120);
+            Engine.Run(40);
+            Assert.Equal("CHECKPOINT1", ((peldador.Skyfish.AreaManagement.SimpleSpawnPoint)level.AreaManager.CurrentArea.SpawnPoints[0]).Alias);
+            Assert.True(spikesSprite.enabled);
+            Assert.True(IsSpiked(spikes));
+            Assert.False(turretSprite.enabled);
+            Engine.Run(50);
+            Assert.Empty(Object.FindObjectsOfType<SpikeProjectile>());
+
+            Walk(-1f, 20);
+            Engine.Run(40);
+            Assert.True(turretSprite.enabled);
+            Assert.False(spikesSprite.enabled);
+            Assert.NotEmpty(Object.FindObjectsOfType<SpikeProjectile>());
+            AssertNoException();
+        }
+
+        /// <summary>Holds the walk stick along X for a number of frames, then lets it go and lets the hero stop.</summary>
+        private static void Walk(float x, int frames)
+        {
+            Pad.SetAxis(0, x);
+            Engine.Run(frames);
+            Pad.SetAxis(0, 0f);
+            Engine.Run(5);
         }
     }
 }

@@ -163,20 +163,26 @@ namespace UnityEngine
             if (obj.destroyed) return;
             if (obj is GameObject go) {
                 foreach (Transform child in go.transform.children.ToList()) DestroyNow(child.gameObject);
-                foreach (Component c in go.components.ToList()) if (!(c is Transform)) DestroyNow(c);
+                // As in Unity, each script's OnDestroy runs while the object still holds its other components.
+                List<Component> parts = go.components.Where(c => !(c is Transform)).ToList();
+                foreach (MonoBehaviour mb in parts.OfType<MonoBehaviour>()) TearDown(mb);
+                foreach (Component c in parts) { c.destroyed = true; go.components.Remove(c); }
                 go.transform.SetParent(null, false);
                 go.destroyed = go.transform.destroyed = true;
                 World.Remove(go);
             } else if (obj is Component c && !(c is Transform)) {
-                if (c is MonoBehaviour mb) {
-                    Disable(mb);
-                    if (mb.awoken) CallMessage(mb, "OnDestroy", null);
-                    foreach (Coroutine co in Coroutines) if (co.owner == mb) co.done = true;
-                    Invokes.RemoveAll(i => i.owner == mb);
-                }
+                if (c is MonoBehaviour mb) TearDown(mb);
                 c.destroyed = true;
                 c.gameObject.components.Remove(c);
             }
+        }
+
+        private static void TearDown(MonoBehaviour mb)
+        {
+            Disable(mb);
+            if (mb.awoken) CallMessage(mb, "OnDestroy", null);
+            foreach (Coroutine co in Coroutines) if (co.owner == mb) co.done = true;
+            Invokes.RemoveAll(i => i.owner == mb);
         }
 
         // ### Messages
