@@ -4,6 +4,7 @@ using peldador.Skyfish.CameraManagement;
 using peldador.Skyfish.Characters;
 using peldador.Skyfish.LevelManagement;
 using peldador.Skyfish.Sorting;
+using peldador.Utils;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using static Player.Prefabs;
@@ -50,6 +51,8 @@ namespace Tests
                 add?.Invoke(scene);
                 scene.Level = new GameObject("Level").AddComponent<Level>();
             });
+            ReleasePools();
+            sLoaded = name;
             SceneManager.LoadScene(name);
             Engine.Run(frames);
             return scene;
@@ -59,10 +62,20 @@ namespace Tests
         public static void Leave()
         {
             Engine.Run(150);
-            // As the game's loading does before the scene goes: every pooled element back in its pool, none left to die with it.
-            peldador.Utils.PoolManager.Instance.PushAllElements();
+            ReleasePools();
             SceneManager.LoadScene("Empty");
             Engine.Run(2);
+            // The level's name gives the host's empty scene again, so a later test that plays it from a menu gets no level.
+            SceneManager.AddBuilder(sLoaded, () => { });
+        }
+
+        private static string sLoaded;
+
+        /// <summary>As the game's loading does before the scene goes: the pooled objects in use go back to their pools, which refill.</summary>
+        private static void ReleasePools()
+        {
+            PoolManager.Instance.PushAllElements();
+            PoolManager.Instance.RechargePools();
         }
 
         private static SimpleSpawnPoint Spawn(string alias, Vector3 position)
