@@ -54,13 +54,14 @@ namespace Player
         }
 
         /// <summary>
-        /// The hero: the character's body with the skin's sprites, the fishing rod (caster, slasher,
+        /// The hero: the character's body (its scene collider on the hero's own layer) with the skin's sprites, the fishing rod (caster, slasher,
         /// indicator, aim and line renderers, curves) and the tiny flying fish that follows it.
         /// </summary>
         public static void BuildMainCharacter(GameObject p)
         {
             var skin = p.AddComponent<MainCharacterSkinReceiver>();
             var hero = BuildCharacter<MainCharacter>(p, typeof(KnockbackReceiver));
+            p.transform.Find("SceneCollider").gameObject.layer = LayerMask.NameToLayer("MainCharScene");
             Transform body = p.transform.Find("Body");
             SpriteRenderer Sprite(string name) => Child(body.gameObject, name, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
             foreach (string part in new[] { "BodyIdle", "BodyRoll", "BodyRun", "BodyRunBack", "BodyWalk", "CapeIdle", "CapeRoll", "CapeRun", "CapeWalk", "Head", "RunBack" })
@@ -100,7 +101,7 @@ namespace Player
             Wire(rod, "_indicator", p.GetComponentInChildren<FishingRodIndicator>());
             Wire(rod, "_aimRenderer", aimRenderer);
             Wire(rod, "_lineRenderer", Child(p, "LineRenderer", typeof(LineRenderer), typeof(HookLineRenderer)).GetComponent<HookLineRenderer>());
-            foreach (string field in new[] { "_castingCurve", "_returningEmptyCurve", "_returningWithSomethingCurve", "_hatchPullCurve" }) Wire(rod, field, Curve());
+            foreach (string field in new[] { "_castingCurve", "_returningEmptyCurve", "_returningWithSomethingCurve", "_hatchPullCurve" }) Wire(rod, field, Flat());
             return rod;
         }
 
@@ -127,12 +128,16 @@ namespace Player
         /// <summary>A blank linear curve from (0, 0) to (1, 1).</summary>
         public static AnimationCurve Curve() => new AnimationCurve(new Keyframe(0f, 0f, 1f, 1f), new Keyframe(1f, 1f, 1f, 1f));
 
+        /// <summary>A blank flat curve at 1: the hook's speed over the share of its way, full all along.</summary>
+        public static AnimationCurve Flat() => new AnimationCurve(new Keyframe(0f, 1f), new Keyframe(1f, 1f));
+
         public static CustomCurve Custom() { var curve = new CustomCurve(); Wire(curve, "_curve", Curve()); return curve; }
 
-        /// <summary>The hook: its sprite under the rotatable empty, the main collider with its projector, the scene collider.</summary>
+        /// <summary>The hook: its body (for its collisions), its sprite under the rotatable empty, the main collider with its projector, the scene collider.</summary>
         public static void BuildHook(GameObject p)
         {
             p.AddComponent<PausableBehaviour>();
+            p.AddComponent<Rigidbody>();
             p.AddComponent<PoolElement>();
             GameObject rotatable = Child(p, "RotatableEmpty");
             var receiver = p.AddComponent<HookSkinReceiver>();

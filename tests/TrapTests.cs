@@ -5,6 +5,7 @@ using System.Reflection;
 using peldador.Skyfish;
 using peldador.Skyfish.Characters;
 using peldador.Skyfish.Characters.Enemies;
+using peldador.Skyfish.HookPullable;
 using peldador.Skyfish.Objects;
 using peldador.Skyfish.Traps;
 using peldador.Skyfish.Views;
@@ -31,10 +32,14 @@ namespace Tests
             mExceptions = Debug.Exceptions.Count;
         }
 
-        /// <summary>Leaves the level, forgetting the checkpoint that a walk into the next area reached.</summary>
+        /// <summary>
+        /// Leaves the level as the game's loading does, with no looping sound left playing (a moving block's), and forgets
+        /// the checkpoint that a walk into the next area reached.
+        /// </summary>
         public void Dispose()
         {
             LevelScene.Leave();
+            SoundManager.StopAllLoopingSounds();
             LoadingManager.Checkpoint = null;
         }
 
@@ -370,6 +375,48 @@ namespace Tests
             AssertNoException();
         }
 
+        // Job 6 (with the tiny fish's box hint of job 8): the hook pulls a pushable box to the hero, who then pushes it.
+        [Fact]
+        public void TheHookPullsAPushableBoxWhichTheHeroThenPushesAsTheTinyFishHints()
+        {
+            PushableBox box = null;
+            Collider tilemap = null;
+            LevelScene level = Play(() => {
+                GameObject hint = Root("BoxHint");
+                GameObject trigger = Child(hint, "HintTrigger", typeof(BoxCollider), typeof(ColliderBroadcaster));
+                trigger.GetComponent<BoxCollider>().isTrigger = true;
+                trigger.GetComponent<BoxCollider>().size = new Vector3(100, 100, 100);
+                GameObject boxObject = Child(hint, "Box", typeof(BoxCollider), typeof(Rigidbody));
+                boxObject.GetComponent<BoxCollider>().size = new Vector3(40, 100, 40);
+                Child(boxObject, "Sprite", typeof(SpriteRenderer));
+                tilemap = Child(boxObject, "TilemapCollider", typeof(BoxCollider)).GetComponent<Collider>();
+                tilemap.gameObject.layer = LayerMask.NameToLayer("BoxTilemap");
+                Wire(box = boxObject.AddComponent<PushableBox>(), "_tilemapColliderObj", tilemap.gameObject);
+                Wire(hint.AddComponent<TinyFishHighlightable_Box>(), "_highlightTriggerObject", trigger);
+                At(hint.transform, LevelScene.MainSpawn + new Vector3(300, 0, 0));
+                trigger.transform.position = LevelScene.MainSpawn;
+            });
+            TinyFlyingFish fish = Object.FindObjectOfType<TinyFlyingFish>();
+            GameObject balloon = Get<GameObject>(fish, "_balloonObj");
+            SpriteRenderer icon = Get<GameObject>(fish, "_balloonIconObj").GetComponent<SpriteRenderer>();
+            Assert.True(balloon.activeSelf);
+            Assert.Same(Get<Sprite>(fish, "_balloonHookSprite"), icon.sprite);
+            Assert.InRange((fish.transform.position - box.transform.position).magnitude, 200f, 260f);
+
+            Cast(1f, 0f);
+            Engine.Run(25);
+            Assert.False(tilemap.enabled);
+            Engine.Run(60);
+            Assert.True(tilemap.enabled);
+            Assert.InRange(Mathf.Abs(box.transform.position.x - level.Hero.transform.position.x), 0f, 50f);
+            Assert.Same(Get<Sprite>(fish, "_balloonBoxPushSprite"), icon.sprite);
+
+            // Against the box for a while: the push that the hint asked for.
+            Walk(1f, 60);
+            Assert.False(balloon.activeSelf);
+            AssertNoException();
+        }
+
         // Job 7: a trap that kills an enemy counts it; the thirtieth kill reports the achievement.
         [Fact]
         public void ATrapThatKillsAnEnemyCountsItAndTheThirtiethReportsTheAchievement()
@@ -419,6 +466,17 @@ namespace Tests
             Assert.False(spikesSprite.enabled);
             Assert.NotEmpty(Object.FindObjectsOfType<SpikeProjectile>());
             AssertNoException();
+        }
+
+        /// <summary>Casts the hook where the fishing stick points (a direction on the ground) and lets it go.</summary>
+        private static void Cast(float x, float z)
+        {
+            Pad.SetAxis(2, x);
+            Pad.SetAxis(3, z);
+            Engine.Run(3);
+            Pad.SetAxis(2, 0f);
+            Pad.SetAxis(3, 0f);
+            Engine.Step();
         }
 
         /// <summary>Holds the walk stick along X for a number of frames, then lets it go and lets the hero stop.</summary>
