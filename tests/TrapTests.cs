@@ -417,6 +417,112 @@ namespace Tests
             AssertNoException();
         }
 
+        /// <summary>A tiny fish's hint of a kind over its objective's object; its trigger (where the hero sets it off) at the hint.</summary>
+        private static GameObject BuildHint<T>(Vector3 position, GameObject objective) where T : AbstractTinyFishHighlightable
+        {
+            GameObject hint = Root(typeof(T).Name);
+            GameObject trigger = Child(hint, "HintTrigger", typeof(BoxCollider), typeof(ColliderBroadcaster));
+            trigger.GetComponent<BoxCollider>().isTrigger = true;
+            trigger.GetComponent<BoxCollider>().size = new Vector3(60, 60, 60);
+            objective.transform.parent = hint.transform;
+            Wire(hint.AddComponent<T>(), "_highlightTriggerObject", trigger);
+            return At(hint.transform, position).gameObject;
+        }
+
+        private static GameObject BuildTotem()
+        {
+            GameObject totem = Root("Totem", typeof(SlashReceiver), typeof(peldador.Skyfish.Effects.HitTintApply));
+            Child(totem, "Body", typeof(SpriteRenderer), typeof(Animator));
+            Totem script = totem.AddComponent<Totem>();
+            Wire(script, "_statesSprites", new[] { new Sprite(), new Sprite(), new Sprite() });
+            Wire(script, "_bodySpriteRenderer", totem.GetComponentInChildren<SpriteRenderer>());
+            return totem;
+        }
+
+        private static GameObject BuildLever()
+        {
+            GameObject lever = Root("Lever", typeof(BoxCollider));
+            lever.GetComponent<BoxCollider>().isTrigger = true;
+            Wire(lever.AddComponent<LeverSwitch>(), "_rotatableLever", Child(lever, "Rotatable", typeof(SpriteRenderer)));
+            return lever;
+        }
+
+        // Job 8: the tiny fish follows the hero, flies to each kind of hint that the hero sets off, shows its icon, and comes back once its objective is done.
+        [Fact]
+        public void TheTinyFishHighlightsEachKindOfHintUntilItsObjectiveIsDone()
+        {
+            var hints = new List<(GameObject hint, string icon, Action<GameObject> objective)>();
+            GameObject hook = null;
+            LevelScene level = Play(() => {
+                hints.Add((BuildHint<TinyFishHighlightable_Totem>(new Vector3(200, 0, 200), BuildTotem()), "_balloonSwordSprite",
+                    hint => { for (int i = 0; i < 4; i++) hint.GetComponentInChildren<SlashReceiver>().OnReceiveWithOnCollisionEnter(null, 1); }));
+                BuildTotem();
+                hints.Add((BuildHint<TinyFishHighlightable_TimedLeverAttack>(new Vector3(400, 0, 200), BuildLever()), "_balloonSwordSprite",
+                    hint => hook.transform.position = hint.transform.position));
+                hints.Add((BuildHint<TinyFishHighlightable_TimedLeverHook>(new Vector3(600, 0, 200), BuildLever()), "_balloonHookSprite",
+                    hint => hook.transform.position = hint.transform.position));
+                GameObject box = Root("ScriptedBox", typeof(BoxCollider), typeof(ScriptedBox));
+                hints.Add((BuildHint<TinyFishHighlightable_ScriptedBox>(new Vector3(800, 0, 200), box), "_balloonHookSprite",
+                    hint => hint.GetComponentInChildren<ScriptedBox>().OnBeganPulling()));
+                hook = Toucher("Hook", LayerMask.NameToLayer("Hook"));
+            });
+            MainCharacter hero = level.Hero;
+            TinyFlyingFish fish = Object.FindObjectOfType<TinyFlyingFish>();
+            GameObject balloon = Get<GameObject>(fish, "_balloonObj");
+            SpriteRenderer icon = Get<GameObject>(fish, "_balloonIconObj").GetComponent<SpriteRenderer>();
+            Assert.InRange((fish.transform.position - hero.transform.position).magnitude, 0f, 300f);
+            foreach (var (hint, iconField, objective) in hints)
+            {
+                hero.transform.position = hint.transform.position - new Vector3(0, 0, 20);
+                Engine.Run(100);
+                Assert.True(balloon.activeSelf, hint.name);
+                Assert.Same(Get<Sprite>(fish, iconField), icon.sprite);
+                Assert.InRange((fish.transform.position - hint.transform.position).magnitude, 100f, 350f);
+                objective(hint);
+                Engine.Run(3);
+                Assert.False(balloon.activeSelf, hint.name);
+            }
+            // Back to the hero's side.
+            Engine.Run(150);
+            Assert.InRange((fish.transform.position - hero.transform.position).magnitude, 0f, 300f);
+            AssertNoException();
+        }
+
+        // Job 8: a secret area sets the tiny fish off while the hero is in it; the movement tutorial of the first level hides when its trigger is crossed.
+        [Fact]
+        public void ASecretAreaSetsTheTinyFishOffAndTheMovementTutorialHidesWhenItsTriggerIsCrossed()
+        {
+            GameObject secret = null, tutorial = null;
+            LevelScene level = Play(() => {
+                secret = Root("SecretArea", typeof(BoxCollider), typeof(SecretAreaTrigger));
+                tutorial = Root("HideMovementTutorial", typeof(BoxCollider), typeof(HideMovementTutorialTrigger));
+                foreach (GameObject trigger in new[] { secret, tutorial }) {
+                    trigger.GetComponent<BoxCollider>().isTrigger = true;
+                    trigger.GetComponent<BoxCollider>().size = new Vector3(100, 100, 100);
+                }
+                At(secret.transform, new Vector3(300, 0, 800));
+                At(tutorial.transform, new Vector3(1000, 0, 200));
+            }, "1_1");
+            MainCharacter hero = level.Hero;
+            TinyFlyingFish fish = Object.FindObjectOfType<TinyFlyingFish>();
+            GameObject balloon = Get<GameObject>(fish, "_balloonObj");
+            FieldInfo movementTutorial = typeof(OnScreenController).GetField("sMovementTutorialActivation", BindingFlags.Static | BindingFlags.NonPublic);
+            Assert.True((bool)movementTutorial.GetValue(null));
+
+            hero.transform.position = secret.transform.position;
+            Engine.Run(2);
+            Assert.True(balloon.activeSelf);
+            Assert.Same(Get<Sprite>(fish, "_balloonChestSprite"), Get<GameObject>(fish, "_balloonIconObj").GetComponent<SpriteRenderer>().sprite);
+            Assert.Contains("event:/PetLoop", SoundManager.PlayingEventPaths);
+
+            hero.transform.position = tutorial.transform.position;
+            Engine.Run(2);
+            Assert.False(balloon.activeSelf);
+            Assert.DoesNotContain("event:/PetLoop", SoundManager.PlayingEventPaths);
+            Assert.False((bool)movementTutorial.GetValue(null));
+            AssertNoException();
+        }
+
         // Job 7: a trap that kills an enemy counts it; the thirtieth kill reports the achievement.
         [Fact]
         public void ATrapThatKillsAnEnemyCountsItAndTheThirtiethReportsTheAchievement()
