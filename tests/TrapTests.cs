@@ -261,12 +261,12 @@ namespace Tests
             AssertNoException();
         }
 
-        // Job 4: a floor switch and a timed lever open their gates through Warner and Warnable; the red/yellow switch colours its gates.
+        // Job 4: an energy turret, a floor switch and a timed lever open their gates through Warner and Warnable; the red/yellow switch colours its gates.
         [Fact]
-        public void AFloorSwitchOpensItsGateForGoodAndATimedLeverForItsTime()
+        public void ABrokenEnergyTurretOrAFloorSwitchOpensItsGateForGoodAndATimedLeverForItsTime()
         {
-            GameObject floorSwitch = null, lever = null, rotatable = null, box = null, hook = null;
-            Gate switchGate = null, leverGate = null;
+            GameObject floorSwitch = null, lever = null, rotatable = null, box = null, hook = null, turret = null;
+            Gate switchGate = null, leverGate = null, turretGate = null;
             var deactivatedSprite = new Sprite();
             LevelScene level = Play(() => {
                 floorSwitch = BuildFloorSwitch(new Vector3(200, 0, 200));
@@ -281,9 +281,22 @@ namespace Tests
                 Wire(leverGate, "_hasCameraAnimation", false);
                 box = Toucher("Box", 0);
                 hook = Toucher("Hook", LayerMask.NameToLayer("Hook"));
+                turret = Root("EnergyTurret");
+                Child(turret, "Body", typeof(Animator), typeof(SpriteRenderer));
+                turret.AddComponent<EnergyTurret>();
+                turretGate = BuildGate<Gate>(new Vector3(700, 0, 800), At(turret.transform, new Vector3(700, 0, 600)).gameObject);
+                Wire(turretGate, "_hasCameraAnimation", false);
             });
             Assert.False(IsOpened(switchGate));
             Assert.False(IsOpened(leverGate));
+
+            // Slashes wear the energy turret down; the third breaks it and its gate opens.
+            SlashReceiver turretReceiver = turret.GetComponent<SlashReceiver>();
+            turretReceiver.OnReceiveWithOnCollisionEnter(null, 1);
+            turretReceiver.OnReceiveWithOnCollisionEnter(null, 1);
+            Assert.False(IsOpened(turretGate));
+            turretReceiver.OnReceiveWithOnCollisionEnter(null, 1);
+            Assert.True(IsOpened(turretGate));
 
             box.transform.position = floorSwitch.transform.position;
             Engine.Run(2);
