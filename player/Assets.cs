@@ -34,6 +34,17 @@ namespace Player
                 p.AddComponent<Camera>();
                 Wire(p.AddComponent<PleaseWaitView>(), "_cancelButtonObj", Child(Child(p, "Slice", typeof(LayerSlice)), "CancelBtn"));
             });
+            // The item-unlocked view that an opened chest shows: the item's icon, name and description, the equip and skip buttons.
+            Prefab("Prefabs/Views/ItemUnlockedView", p => {
+                p.AddComponent<Camera>();
+                var view = p.AddComponent<ItemUnlockedView>();
+                GameObject slice = Child(p, "Slice", typeof(LayerSlice));
+                Wire(view, "_itemIconSprite", Child(slice, "ItemIcon", typeof(tk2dSprite)).GetComponent<tk2dSprite>());
+                Wire(view, "_itemNameTextMesh", Child(slice, "ItemName", typeof(tk2dTextMesh)).GetComponent<tk2dTextMesh>());
+                Wire(view, "_itemDescriptionTextMesh", Child(slice, "ItemDescription", typeof(tk2dTextMesh)).GetComponent<tk2dTextMesh>());
+                Wire(view, "_equipButton", Child(slice, "EquipBtn"));
+                Wire(view, "_skipButton", Child(slice, "SkipBtn"));
+            });
             // The watch-video view: a layer slice holding the buttons, the texts and the template of a video indicator.
             Prefab("Prefabs/Views/WatchVideoView", p => {
                 p.AddComponent<Camera>();
@@ -54,17 +65,6 @@ namespace Player
                 GameObject slice = Child(p, "Slice", typeof(LayerSlice));
                 Wire(view, "_levelNameTextMesh", Child(slice, "LevelName", typeof(tk2dTextMesh)).GetComponent<tk2dTextMesh>());
                 Wire(view, "_chapterNameTextMesh", Child(slice, "ChapterName", typeof(tk2dTextMesh)).GetComponent<tk2dTextMesh>());
-            });
-            // The item-unlocked view that an opened chest shows: the item's icon, name and description, the equip and skip buttons.
-            Prefab("Prefabs/Views/ItemUnlockedView", p => {
-                p.AddComponent<Camera>();
-                var view = p.AddComponent<ItemUnlockedView>();
-                GameObject slice = Child(p, "Slice", typeof(LayerSlice));
-                Wire(view, "_itemIconSprite", Child(slice, "ItemIcon", typeof(tk2dSprite)).GetComponent<tk2dSprite>());
-                Wire(view, "_itemNameTextMesh", Child(slice, "ItemName", typeof(tk2dTextMesh)).GetComponent<tk2dTextMesh>());
-                Wire(view, "_itemDescriptionTextMesh", Child(slice, "ItemDescription", typeof(tk2dTextMesh)).GetComponent<tk2dTextMesh>());
-                Wire(view, "_equipButton", Child(slice, "EquipBtn"));
-                Wire(view, "_skipButton", Child(slice, "SkipBtn"));
             });
             // The on-screen controller of a level: the attack and cast buttons (each with its tutorial animation) and the tutorial prompts.
             Prefab("Controllers/Controller", p => {

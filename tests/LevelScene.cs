@@ -65,8 +65,10 @@ namespace Tests
             ReleasePools();
             SceneManager.LoadScene("Empty");
             Engine.Run(2);
-            // The level's name gives the host's empty scene again, so a later test that plays it from a menu gets no level.
+            // The level's name gives the host's empty scene again, so a later test that plays it from a menu gets no level;
+            // and no checkpoint is left for the next level loaded.
             SceneManager.AddBuilder(sLoaded, () => { });
+            peldador.Skyfish.LoadingManager.Checkpoint = null;
         }
 
         private static string sLoaded;
