@@ -464,8 +464,10 @@ namespace Tests
         [Fact]
         public void TheTinyFishHighlightsEachKindOfHintUntilItsObjectiveIsDone()
         {
+            World.UseFreshSave();
             var hints = new List<(GameObject hint, string icon, Action<GameObject> objective)>();
-            GameObject hook = null;
+            GameObject hook = null, pusher = null;
+            MainCharacter hero = null;
             LevelScene level = Play(() => {
                 hints.Add((BuildHint<TinyFishHighlightable_Totem>(new Vector3(200, 0, 200), BuildTotem()), "_balloonSwordSprite",
                     hint => { for (int i = 0; i < 4; i++) hint.GetComponentInChildren<SlashReceiver>().OnReceiveWithOnCollisionEnter(null, 1); }));
@@ -477,9 +479,27 @@ namespace Tests
                 GameObject box = Root("ScriptedBox", typeof(BoxCollider), typeof(ScriptedBox));
                 hints.Add((BuildHint<TinyFishHighlightable_ScriptedBox>(new Vector3(800, 0, 200), box), "_balloonHookSprite",
                     hint => hint.GetComponentInChildren<ScriptedBox>().OnBeganPulling()));
+                GameObject statue = Root("Statue", typeof(BoxCollider), typeof(Rigidbody), typeof(ScriptedBox));
+                hints.Add((BuildHint<TinyFishHighlightable_Statue>(new Vector3(1000, 0, 200), statue), "_balloonBoxPushSprite",
+                    hint => { pusher.transform.position = hint.transform.position; Engine.Run(40); }));
+                pusher = Toucher("Pusher", 0);
+                pusher.GetComponent<Rigidbody>().isKinematic = false;
+                GameObject chest = Root("Chest");
+                Child(chest, "Body", typeof(Animator), typeof(SpriteRenderer));
+                Wire(chest.AddComponent<Chest>(), "_hookSkin", HookSkins.Area);
+                Wire(chest.GetComponent<Chest>(), "_itemSpriteRenderer", Child(chest, "Item", typeof(SpriteRenderer)).GetComponent<SpriteRenderer>());
+                Wire(chest.GetComponent<Chest>(), "_chestOpeningExit", chest.transform);
+                GameObject chestHint = BuildHint<TinyFishHighlightable_Chest>(new Vector3(200, 0, 700), chest);
+                Wire(chestHint.GetComponent<TinyFishHighlightable_Chest>(), "_secretAreaTriggerObj", new GameObject[0]);
+                hints.Add((chestHint, "_balloonSwordSprite",
+                    hint => { for (int i = 0; i < 3; i++) hint.GetComponentInChildren<SlashReceiver>().OnReceiveWithOnCollisionEnter(null, 1); }));
+                GameObject armorfish = Root("Armorfish");
+                BuildCharacter<SimpleFishEnemy>(armorfish);
+                hints.Add((BuildHint<TinyFishHighlightable_Armorfish>(new Vector3(1100, 0, 900), armorfish), "_balloonSwordSprite",
+                    hint => ((Character)hint.GetComponentInChildren<SimpleFishEnemy>()).OnCharacterHit(hero.transform, null, 2)));
                 hook = Toucher("Hook", LayerMask.NameToLayer("Hook"));
             });
-            MainCharacter hero = level.Hero;
+            hero = level.Hero;
             TinyFlyingFish fish = Object.FindObjectOfType<TinyFlyingFish>();
             GameObject balloon = Get<GameObject>(fish, "_balloonObj");
             SpriteRenderer icon = Get<GameObject>(fish, "_balloonIconObj").GetComponent<SpriteRenderer>();
