@@ -25,22 +25,22 @@ namespace Tests
     {
         private readonly int mExceptions;
         private LevelScene mLevel;
+        /// <summary>Signed in for the test, so that what it reports (a kill, an unlock) is not left pending for another test.</summary>
+        private readonly RecordingPlatform mPlatform;
 
         public TrapTests()
         {
             World.Boot();
             mExceptions = Debug.Exceptions.Count;
+            mPlatform = RecordingPlatform.SignIn();
         }
 
-        /// <summary>
-        /// Leaves the level as the game's loading does, with no looping sound left playing (a moving block's), and forgets
-        /// the checkpoint that a walk into the next area reached.
-        /// </summary>
+        /// <summary>Leaves the level as the game's loading does, with no looping sound left playing (a moving block's).</summary>
         public void Dispose()
         {
             LevelScene.Leave();
             SoundManager.StopAllLoopingSounds();
-            LoadingManager.Checkpoint = null;
+            mPlatform.Dispose();
         }
 
         private static Rewired.Player Pad => Rewired.ReInput.players.GetPlayer(0);
@@ -486,7 +486,7 @@ namespace Tests
                 pusher.GetComponent<Rigidbody>().isKinematic = false;
                 GameObject chest = Root("Chest");
                 Child(chest, "Body", typeof(Animator), typeof(SpriteRenderer));
-                Wire(chest.AddComponent<Chest>(), "_hookSkin", HookSkins.Area);
+                Wire(chest.AddComponent<Chest>(), "_mainCharacterSkin", MainCharacterSkins.Disguise);
                 Wire(chest.GetComponent<Chest>(), "_itemSpriteRenderer", Child(chest, "Item", typeof(SpriteRenderer)).GetComponent<SpriteRenderer>());
                 Wire(chest.GetComponent<Chest>(), "_chestOpeningExit", chest.transform);
                 GameObject chestHint = BuildHint<TinyFishHighlightable_Chest>(new Vector3(200, 0, 700), chest);
@@ -562,7 +562,6 @@ namespace Tests
         {
             SaveManager.SetNumberOfTrapKills(29);
             SimpleFishEnemy enemy = null;
-            using RecordingPlatform platform = RecordingPlatform.SignIn();
             Play(() => {
                 TimedSpikedTrap trap = BuildSpikes<TimedSpikedTrap>(new Vector3(100, 0, 100));
                 trap.SetConfigs(0.2f, 0.2f, 0.2f);
@@ -570,7 +569,7 @@ namespace Tests
             });
             Assert.Equal(0, enemy.CurrentLife);
             Assert.Equal(30, SaveManager.GetNumberOfTrapKills());
-            Assert.Contains("Achievement20", platform.Reported);
+            Assert.Contains("Achievement20", mPlatform.Reported);
             AssertNoException();
         }
 
