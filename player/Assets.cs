@@ -55,6 +55,12 @@ namespace Player
                 Wire(view, "_levelNameTextMesh", Child(slice, "LevelName", typeof(tk2dTextMesh)).GetComponent<tk2dTextMesh>());
                 Wire(view, "_chapterNameTextMesh", Child(slice, "ChapterName", typeof(tk2dTextMesh)).GetComponent<tk2dTextMesh>());
             });
+            // The boss's name card.
+            Prefab("Prefabs/Views/BossFightIntroView", p => {
+                p.AddComponent<Camera>();
+                var view = p.AddComponent<BossFightIntroView>();
+                Wire(view, "_bossNameTextMesh", Child(Child(p, "Slice", typeof(LayerSlice)), "BossName", typeof(tk2dTextMesh)).GetComponent<tk2dTextMesh>());
+            });
             // The on-screen controller of a level: the attack and cast buttons (each with its tutorial animation) and the tutorial prompts.
             Prefab("Controllers/Controller", p => {
                 foreach (Type button in new[] { typeof(AttackButton), typeof(CastButton) })

@@ -48,7 +48,8 @@ namespace Tests
                 scene.AreaManager = areas;
 
                 add?.Invoke(scene);
-                scene.Level = new GameObject("Level").AddComponent<Level>();
+                // A test that builds its own level (a boss level) in the callback keeps it in place of the plain one.
+                scene.Level = UnityEngine.Object.FindObjectOfType<Level>() ?? new GameObject("Level").AddComponent<Level>();
             });
             SceneManager.LoadScene(name);
             Engine.Run(frames);

@@ -1,0 +1,142 @@
+using System;
+using peldador.Skyfish;
+using peldador.Skyfish.CameraManagement;
+using peldador.Skyfish.Characters;
+using peldador.Skyfish.Characters.Bosses;
+using peldador.Skyfish.Characters.Bosses.AnimationBridges;
+using peldador.Skyfish.LevelManagement;
+using peldador.Skyfish.Views;
+using peldador.Skyfish.Views.LayerSystemViews;
+using peldador.Utils.LayerSystem;
+using UnityEngine;
+using Xunit;
+using static Player.Prefabs;
+using Assert = Xunit.Assert;
+using Object = UnityEngine.Object;
+
+namespace Tests
+{
+    /// <summary>
+    /// Boss fights: a boss level's scene (the boss, its start trigger, its life bar and the bossfight level
+    /// on LevelScene's level), the hero walking into the trigger, frames run, and the animation events
+    /// sent to the boss's animation bridge as its animator would.
+    /// </summary>
+    public class BossTests
+    {
+        private static Rewired.Player Pad => Rewired.ReInput.players.GetPlayer(0);
+
+        /// <summary>The trigger that starts the fight, a box the hero walks into right of the main spawn point.</summary>
+        private static BossTrigger Trigger(Vector3 at)
+        {
+            var trigger = new GameObject("BossTrigger");
+            GameObject box = Child(trigger, "Box", typeof(BoxCollider), typeof(ColliderBroadcaster));
+            box.GetComponent<BoxCollider>().isTrigger = true;
+            box.GetComponent<BoxCollider>().size = new Vector3(20f, 400f, 1000f);
+            box.transform.position = at;
+            return trigger.AddComponent<BossTrigger>();
+        }
+
+        /// <summary>A boss's body (the character's, sized) with its animation bridge on the animated child.</summary>
+        private static T Boss<T, TBridge>(string name, Vector3 at, Vector3 size) where T : BaseBoss where TBridge : BaseBossAnimationBridge
+        {
+            var root = new GameObject(name);
+            root.transform.position = at;
+            T boss = BuildCharacter<T>(root);
+            foreach (ColliderContainer container in root.GetComponentsInChildren<ColliderContainer>())
+                container.GetComponent<BoxCollider>().size = size;
+            root.transform.Find("Body").gameObject.AddComponent<TBridge>();
+            return boss;
+        }
+
+        /// <summary>
+        /// The Blowfish as its scene holds it: the weapon's points and collider, the charge collider, the area
+        /// attack's target with the shockwave (animated, with its broadcasting collider), the arena's limits
+        /// 1200 units round it, and the particles' exits.
+        /// </summary>
+        private static BlowfishBoss Blowfish(Vector3 at)
+        {
+            BlowfishBoss boss = Boss<BlowfishBoss, BlowfishBossAnimationBridge>("BlowfishBoss", at, new Vector3(200f, 200f, 100f));
+            GameObject root = boss.gameObject;
+            Transform Point(string name, Vector3 offset) { Transform t = Child(root, name).transform; t.position = at + offset; return t; }
+            BoxCollider Box(string name, Vector3 size) { var box = Child(root, name, typeof(BoxCollider)).GetComponent<BoxCollider>(); box.size = size; box.transform.position = at; return box; }
+            Wire(boss, "_weaponCollider", Box("Weapon", new Vector3(500f, 200f, 1f)));
+            Wire(boss, "_chargeCollider", Box("Charge", new Vector3(220f, 200f, 120f)));
+            foreach (var (field, offset) in new[] { ("_startPointWeapon", new Vector3(-250f, 0f, 0f)), ("_centerPointWeapon", new Vector3(-125f, 0f, 0f)), ("_endPointWeapon", Vector3.zero),
+                ("_xLeftLimit", new Vector3(-1200f, 0f, 0f)), ("_xRightLimit", new Vector3(1200f, 0f, 0f)), ("_zLowerLimit", new Vector3(0f, 0f, -1200f)), ("_zUpperLimit", new Vector3(0f, 0f, 1200f)),
+                ("_projectileExit", new Vector3(-100f, 50f, 0f)), ("_morningStarHitParticleExit", Vector3.zero), ("_piecesExplodingParticleExit", Vector3.zero) })
+                Wire(boss, field, Point(field.Trim('_'), offset));
+            Wire(boss, "_preExplosionParticleExits", new[] { Point("PreExplosion", Vector3.zero) });
+            Transform target = Point("AreaAttackTarget", new Vector3(-300f, 0f, 0f));
+            GameObject shockwave = Child(target.gameObject, "Shockwave", typeof(Animator), typeof(SpriteRenderer), typeof(BlowfishBossShockwave));
+            GameObject wave = Child(shockwave, "Wave", typeof(BoxCollider), typeof(ColliderBroadcaster));
+            wave.GetComponent<BoxCollider>().isTrigger = true;
+            wave.GetComponent<BoxCollider>().size = new Vector3(900f, 200f, 900f);
+            wave.transform.position = target.position;
+            Wire(boss, "_areaAttackTarget", target);
+            Wire(boss, "_chargeCurve", Custom());
+            return boss;
+        }
+
+        /// <summary>Loads the boss level: the boss that `build` makes, the trigger, the life bar, and the level of type TLevel.</summary>
+        private static TLevel LoadBossLevel<TLevel>(string name, Func<BaseBoss> build, out BaseBoss boss) where TLevel : BossfightLevel
+        {
+            BaseBoss built = null;
+            LevelScene.Load(name, scene => {
+                built = build();
+                var bar = new GameObject("BossLifeBar");
+                GameObject fill = Child(bar, "Bar", typeof(RectTransform), typeof(SpriteRenderer));
+                fill.SetActive(false);
+                Wire(bar.AddComponent<BossLifeBar>(), "_bar", fill);
+                var level = new GameObject("Level").AddComponent<TLevel>();
+                Wire(level, "_boss", built);
+                Wire(level, "_startTrigger", Trigger(LevelScene.MainSpawn + new Vector3(150f, 0f, 0f)));
+                Wire(level, "_cameraFocusCurve", Custom());
+            });
+            boss = built;
+            return Object.FindObjectOfType<TLevel>();
+        }
+
+        /// <summary>An animation event of the boss's clips, sent to the bridge that receives it by name.</summary>
+        private static void Event<TBridge>(BaseBoss boss, string name) where TBridge : Component =>
+            boss.GetComponentInChildren<TBridge>().SendMessage(name);
+
+        /// <summary>
+        /// Walks the hero right into the trigger, lets the camera reach the boss, plays both presentations
+        /// (their end events) and lets the boss's name card close; returns the card.
+        /// </summary>
+        private static BossFightIntroView Present<TBridge>(BaseBoss boss) where TBridge : Component
+        {
+            Pad.SetAxis(0, 1f);
+            for (int i = 0; i < 200 && Object.FindObjectOfType<BossTrigger>() != null; i++) Engine.Step();
+            Pad.SetAxis(0, 0f);
+            Engine.Run(60);
+            Event<TBridge>(boss, "OnFinishedFirstPresentation");
+            Engine.Step();
+            BossFightIntroView card = Object.FindObjectOfType<BossFightIntroView>();
+            Event<TBridge>(boss, "OnFinishedSecondPresentation");
+            return card;
+        }
+
+        [Fact]
+        public void CrossingTheTriggerMovesTheCameraToTheBossPresentsItShowsItsNameAndStartsTheFight()
+        {
+            int exceptions = Debug.Exceptions.Count;
+            BossfightLevel level = LoadBossLevel<BossfightLevel>("1_6", () => Blowfish(LevelScene.MainSpawn + new Vector3(500f, 0f, 0f)), out BaseBoss boss);
+            Assert.False(boss.enabled);
+            Vector3 cameraAtStart = GameCamera.Instance.transform.position;
+
+            BossFightIntroView card = Present<BlowfishBossAnimationBridge>(boss);
+            Assert.NotEqual(cameraAtStart, GameCamera.Instance.transform.position);
+            Assert.NotNull(card);
+            Assert.True(LayerManager.Instance.IsLayerAdded(card.gameObject));
+            Assert.False(boss.IsFightStarted);
+
+            Engine.Run(160);
+            Assert.False(LayerManager.Instance.IsLayerAdded(card.gameObject));
+            Assert.True(boss.IsFightStarted);
+            Assert.True(boss.enabled);
+            Assert.Equal(exceptions, Debug.Exceptions.Count);
+            LevelScene.Leave();
+        }
+    }
+}
