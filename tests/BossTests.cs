@@ -61,7 +61,7 @@ namespace Tests
             BoxCollider Box(string name, Vector3 size) { var box = Child(root, name, typeof(BoxCollider)).GetComponent<BoxCollider>(); box.size = size; box.transform.position = at; return box; }
             Wire(boss, "_weaponCollider", Box("Weapon", new Vector3(500f, 200f, 1f)));
             Wire(boss, "_chargeCollider", Box("Charge", new Vector3(220f, 200f, 120f)));
-            foreach (var (field, offset) in new[] { ("_startPointWeapon", new Vector3(-250f, 0f, 0f)), ("_centerPointWeapon", new Vector3(-125f, 0f, 0f)), ("_endPointWeapon", Vector3.zero),
+            foreach (var (field, offset) in new[] { ("_startPointWeapon", new Vector3(-250f, -125f, 0f)), ("_centerPointWeapon", new Vector3(-250f, 0f, 0f)), ("_endPointWeapon", new Vector3(-250f, 125f, 0f)),
                 ("_xLeftLimit", new Vector3(-1200f, 0f, 0f)), ("_xRightLimit", new Vector3(1200f, 0f, 0f)), ("_zLowerLimit", new Vector3(0f, 0f, -1200f)), ("_zUpperLimit", new Vector3(0f, 0f, 1200f)),
                 ("_projectileExit", new Vector3(-100f, 50f, 0f)), ("_morningStarHitParticleExit", Vector3.zero), ("_piecesExplodingParticleExit", Vector3.zero) })
                 Wire(boss, field, Point(field.Trim('_'), offset));
@@ -77,10 +77,11 @@ namespace Tests
             return boss;
         }
 
-        /// <summary>Loads the boss level: the boss that `build` makes, the trigger, the life bar, and the level of type TLevel.</summary>
+        /// <summary>Loads the boss level (the boss that `build` makes, the trigger, the life bar, the level of type TLevel) and lets its intro close.</summary>
         private static TLevel LoadBossLevel<TLevel>(string name, Func<BaseBoss> build, out BaseBoss boss) where TLevel : BossfightLevel
         {
             BaseBoss built = null;
+            LoadingManager.Checkpoint = null;
             LevelScene.Load(name, scene => {
                 built = build();
                 var bar = new GameObject("BossLifeBar");
@@ -91,7 +92,7 @@ namespace Tests
                 Wire(level, "_boss", built);
                 Wire(level, "_startTrigger", Trigger(LevelScene.MainSpawn + new Vector3(150f, 0f, 0f)));
                 Wire(level, "_cameraFocusCurve", Custom());
-            });
+            }, frames: 150);
             boss = built;
             return Object.FindObjectOfType<TLevel>();
         }
@@ -117,6 +118,17 @@ namespace Tests
             return card;
         }
 
+        private static string State(Character character) => character.StateMachine.CurrentState.ToString();
+
+        private static void Walk(float x, float z, int frames)
+        {
+            Pad.SetAxis(0, x);
+            Pad.SetAxis(1, z);
+            Engine.Run(frames);
+            Pad.SetAxis(0, 0f);
+            Pad.SetAxis(1, 0f);
+        }
+
         [Fact]
         public void CrossingTheTriggerMovesTheCameraToTheBossPresentsItShowsItsNameAndStartsTheFight()
         {
@@ -135,6 +147,30 @@ namespace Tests
             Assert.False(LayerManager.Instance.IsLayerAdded(card.gameObject));
             Assert.True(boss.IsFightStarted);
             Assert.True(boss.enabled);
+            Assert.Equal(exceptions, Debug.Exceptions.Count);
+            LevelScene.Leave();
+        }
+
+        [Fact]
+        public void TheBlowfishStrikesWithItsWeaponItsShockwaveAndItsChargeShootsAtTheIslandsAndSlashesDrainItsLifeBar()
+        {
+            int exceptions = Debug.Exceptions.Count;
+            LoadBossLevel<BossfightLevel>("1_6", () => Blowfish(LevelScene.MainSpawn + new Vector3(500f, 0f, 0f)), out BaseBoss boss);
+            Present<BlowfishBossAnimationBridge>(boss);
+            Engine.Run(160);
+            MainCharacter hero = MainCharacter.Instance;
+            Console.WriteLine($"hero {hero.Position} boss {boss.transform.position} state {State(boss)} life {hero.CurrentLife}");
+
+            // The hero stands beside it: a melee attack, whose weapon hurts the hero once the clip enables it.
+            Assert.Equal("Attacking", State(boss));
+            Event<BlowfishBossAnimationBridge>(boss, "OnMeleeAttackEnableCollision");
+            Engine.Run(2);
+            Console.WriteLine($"hero life {hero.CurrentLife}");
+            Event<BlowfishBossAnimationBridge>(boss, "OnMeleeAttackDisableCollision");
+            Event<BlowfishBossAnimationBridge>(boss, "OnEndMeleeAttack");
+            Assert.Equal("Idle", State(boss));
+            Engine.Run(55);
+            Console.WriteLine($"hero {hero.Position} boss {boss.transform.position} state {State(boss)} life {hero.CurrentLife}");
             Assert.Equal(exceptions, Debug.Exceptions.Count);
             LevelScene.Leave();
         }

@@ -4,6 +4,7 @@ using peldador.Skyfish.CameraManagement;
 using peldador.Skyfish.Characters;
 using peldador.Skyfish.LevelManagement;
 using peldador.Skyfish.Sorting;
+using peldador.Utils;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using static Player.Prefabs;
@@ -51,6 +52,7 @@ namespace Tests
                 // A test that builds its own level (a boss level) in the callback keeps it in place of the plain one.
                 scene.Level = UnityEngine.Object.FindObjectOfType<Level>() ?? new GameObject("Level").AddComponent<Level>();
             });
+            ReleasePools();
             SceneManager.LoadScene(name);
             Engine.Run(frames);
             return scene;
@@ -60,8 +62,16 @@ namespace Tests
         public static void Leave()
         {
             Engine.Run(150);
+            ReleasePools();
             SceneManager.LoadScene("Empty");
             Engine.Run(2);
+        }
+
+        /// <summary>As the game's loading does before the scene goes: the pooled objects in use go back to their pools, which refill.</summary>
+        private static void ReleasePools()
+        {
+            PoolManager.Instance.PushAllElements();
+            PoolManager.Instance.RechargePools();
         }
 
         private static SimpleSpawnPoint Spawn(string alias, Vector3 position)

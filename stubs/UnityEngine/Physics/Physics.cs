@@ -108,9 +108,13 @@ namespace UnityEngine
             return () => { Send(a, "OnCollision" + phase, forA); Send(b, "OnCollision" + phase, forB); };
         }
 
+        // As in Unity, the collider's object and, for a collider on a child of a body, the body's object.
         static void Send(Collider to, string message, object value)
         {
-            if (to != null) to.gameObject.SendMessage(message, value, SendMessageOptions.DontRequireReceiver);
+            if (to == null) return;
+            to.gameObject.SendMessage(message, value, SendMessageOptions.DontRequireReceiver);
+            Rigidbody body = Body(to);
+            if (body != null && body.gameObject != to.gameObject) body.gameObject.SendMessage(message, value, SendMessageOptions.DontRequireReceiver);
         }
 
         // One contact at the centre of the two boxes' overlap; the normal, from other towards self, is along
