@@ -4,7 +4,9 @@ using peldador.Skyfish.CameraManagement;
 using peldador.Skyfish.Characters;
 using peldador.Skyfish.Characters.Bosses;
 using peldador.Skyfish.Characters.Bosses.AnimationBridges;
+using peldador.Skyfish.Configurations;
 using peldador.Skyfish.LevelManagement;
+using peldador.Skyfish.Objects;
 using peldador.Skyfish.Views;
 using peldador.Skyfish.Views.LayerSystemViews;
 using peldador.Utils.LayerSystem;
@@ -151,26 +153,89 @@ namespace Tests
             LevelScene.Leave();
         }
 
+        private static string Log(BaseBoss boss) => $"hero {MainCharacter.Instance.Position} {MainCharacter.Instance.CurrentLife} boss {boss.transform.position} {State(boss)} {boss.CurrentLife}";
+
         [Fact]
-        public void TheBlowfishStrikesWithItsWeaponItsShockwaveAndItsChargeShootsAtTheIslandsAndSlashesDrainItsLifeBar()
+        public void TheBlowfishTakesSlashesOnItsLifeBarAndStrikesWithItsWeaponAndItsShockwave()
         {
             int exceptions = Debug.Exceptions.Count;
             LoadBossLevel<BossfightLevel>("1_6", () => Blowfish(LevelScene.MainSpawn + new Vector3(500f, 0f, 0f)), out BaseBoss boss);
             Present<BlowfishBossAnimationBridge>(boss);
             Engine.Run(160);
             MainCharacter hero = MainCharacter.Instance;
-            Console.WriteLine($"hero {hero.Position} boss {boss.transform.position} state {State(boss)} life {hero.CurrentLife}");
+            GameObject bar = Object.FindObjectOfType<BossLifeBar>().transform.Find("Bar").gameObject;
+            Assert.True(bar.activeSelf);
+            Console.WriteLine(Log(boss));
 
-            // The hero stands beside it: a melee attack, whose weapon hurts the hero once the clip enables it.
+            // Beside it, the hero draws a melee attack; before the clip swings the weapon the hero walks up and slashes it.
             Assert.Equal("Attacking", State(boss));
+            Walk(1f, 0f, 25);
+            Pad.SetButton(4, true);
+            Engine.Step();
+            Pad.SetButton(4, false);
+            Engine.Run(10);
+            Console.WriteLine(Log(boss) + " bar " + bar.GetComponent<RectTransform>().localScale);
             Event<BlowfishBossAnimationBridge>(boss, "OnMeleeAttackEnableCollision");
             Engine.Run(2);
-            Console.WriteLine($"hero life {hero.CurrentLife}");
+            Console.WriteLine(Log(boss));
             Event<BlowfishBossAnimationBridge>(boss, "OnMeleeAttackDisableCollision");
+
+            // The area attack as configured (its chance set to always): a jump to the target, then the shockwave.
+            var area = CharactersConfigurations.GetBossConfiguration<BlowfishBossConfiguration>(typeof(BlowfishBoss)).GetAttackConfiguration<BlowfishBossConfiguration.AreaAttackConfiguration>(BlowfishBossAttackType.Area);
+            float chance = area.Chance;
+            area.Chance = 1f;
             Event<BlowfishBossAnimationBridge>(boss, "OnEndMeleeAttack");
             Assert.Equal("Idle", State(boss));
             Engine.Run(55);
-            Console.WriteLine($"hero {hero.Position} boss {boss.transform.position} state {State(boss)} life {hero.CurrentLife}");
+            area.Chance = chance;
+            Console.WriteLine(Log(boss));
+            Event<BlowfishBossAnimationBridge>(boss, "OnBeginAreaAttackJump");
+            Engine.Run(30);
+            Console.WriteLine(Log(boss));
+            Event<BlowfishBossAnimationBridge>(boss, "OnAreaAttackHit");
+            Engine.Run(2);
+            Console.WriteLine(Log(boss));
+            boss.GetComponentInChildren<BlowfishBossShockwave>().AnimationEnded();
+            Event<BlowfishBossAnimationBridge>(boss, "OnEndAreaAtack");
+            Assert.Equal(exceptions, Debug.Exceptions.Count);
+            LevelScene.Leave();
+        }
+
+        [Fact]
+        public void TheBlowfishShootsAtTheHeroOnTheIslandAndChargesThroughTheHeroOnTheMainland()
+        {
+            int exceptions = Debug.Exceptions.Count;
+            Anchor island = null, mainland = null;
+            Anchor Anchor(string name, Vector3 at) {
+                GameObject anchor = Child(Child(new GameObject(name), "Anchors"), "Anchor", typeof(BoxCollider), typeof(Anchor));
+                anchor.transform.position = at;
+                return anchor.GetComponent<Anchor>();
+            }
+            LoadBossLevel<BossfightLevel>("1_6", () => {
+                BlowfishBoss blowfish = Blowfish(LevelScene.MainSpawn + new Vector3(250f, 0f, 450f));
+                Wire(blowfish, "_islandsAnchors", new[] { island = Anchor("Island", LevelScene.MainSpawn) });
+                Wire(blowfish, "_mainLandAnchors", new[] { mainland = Anchor("Mainland", LevelScene.MainSpawn) });
+                return blowfish;
+            }, out BaseBoss boss);
+            MainCharacter hero = MainCharacter.Instance;
+            // The hero's hook takes it to an island before the fight: the boss shoots from its exit at the hero.
+            island.Use(hero);
+            Present<BlowfishBossAnimationBridge>(boss);
+            Engine.Run(160);
+            Console.WriteLine(Log(boss));
+            Assert.Equal("Attacking", State(boss));
+            Event<BlowfishBossAnimationBridge>(boss, "OnShootProjectile");
+            for (int i = 0; i < 8; i++) { Engine.Run(10); Console.WriteLine(Log(boss)); }
+            Event<BlowfishBossAnimationBridge>(boss, "OnEndShooting");
+
+            // Back on the mainland, as far from it in z as in x: a charge through the hero to the arena's edge.
+            mainland.Use(hero);
+            Console.WriteLine(Log(boss));
+            Event<BlowfishBossAnimationBridge>(boss, "OnBeginChargePreparation");
+            Event<BlowfishBossAnimationBridge>(boss, "OnSetChargeTargetPosition");
+            Event<BlowfishBossAnimationBridge>(boss, "OnEndChargePreparation");
+            for (int i = 0; i < 10; i++) { Engine.Run(10); Console.WriteLine(Log(boss)); }
+            Event<BlowfishBossAnimationBridge>(boss, "OnEndChargeAttack");
             Assert.Equal(exceptions, Debug.Exceptions.Count);
             LevelScene.Leave();
         }
