@@ -38,14 +38,14 @@ namespace Tests
             return trigger.AddComponent<BossTrigger>();
         }
 
-        /// <summary>A boss's body (the character's, sized) with its animation bridge on the animated child.</summary>
+        /// <summary>A boss's body (the character's: its feet on the scene, its body twice as big for combat) with its animation bridge on the animated child.</summary>
         private static T Boss<T, TBridge>(string name, Vector3 at, Vector3 size) where T : BaseBoss where TBridge : BaseBossAnimationBridge
         {
             var root = new GameObject(name);
-            root.transform.position = at;
             T boss = BuildCharacter<T>(root);
-            foreach (ColliderContainer container in root.GetComponentsInChildren<ColliderContainer>())
-                container.GetComponent<BoxCollider>().size = size;
+            root.transform.position = at;
+            root.transform.Find("SceneCollider").GetComponent<BoxCollider>().size = size;
+            root.transform.Find("CombatCollider").GetComponent<BoxCollider>().size = size * 2f;
             root.transform.Find("Body").gameObject.AddComponent<TBridge>();
             return boss;
         }
@@ -96,6 +96,11 @@ namespace Tests
                 Wire(level, "_cameraFocusCurve", Custom());
             }, frames: 150);
             boss = built;
+            // The hero's colliders and its rod's slashing box, sized as its art gives them (the host's prefab is blank).
+            MainCharacter hero = MainCharacter.Instance;
+            foreach (var (collider, size) in new[] { (hero.SceneColliderContainer.Collider, new Vector3(40f, 80f, 30f)), (hero.CombatColliderContainer.Collider, new Vector3(50f, 80f, 40f)),
+                (hero.GetComponentInChildren<peldador.Skyfish.Weapons.FishingRodSlasher>().GetComponent<Collider>(), new Vector3(80f, 80f, 60f)) })
+                ((BoxCollider)collider).size = size;
             return Object.FindObjectOfType<TLevel>();
         }
 
@@ -136,11 +141,14 @@ namespace Tests
         {
             int exceptions = Debug.Exceptions.Count;
             BossfightLevel level = LoadBossLevel<BossfightLevel>("1_6", () => Blowfish(LevelScene.MainSpawn + new Vector3(500f, 0f, 0f)), out BaseBoss boss);
+            Animator animator = boss.GetComponentInChildren<Animator>();
             Assert.False(boss.enabled);
-            Vector3 cameraAtStart = GameCamera.Instance.transform.position;
+            Assert.Equal(0f, animator.speed);
 
             BossFightIntroView card = Present<BlowfishBossAnimationBridge>(boss);
-            Assert.NotEqual(cameraAtStart, GameCamera.Instance.transform.position);
+            Assert.Null(Object.FindObjectOfType<BossTrigger>());
+            Assert.Equal(GameCamera.Instance.GetFocusedPosition(boss.transform.position + boss.CameraFocusOffset, false), GameCamera.Instance.transform.position);
+            Assert.Equal(1f, animator.speed);
             Assert.NotNull(card);
             Assert.True(LayerManager.Instance.IsLayerAdded(card.gameObject));
             Assert.False(boss.IsFightStarted);
@@ -159,13 +167,13 @@ namespace Tests
         public void TheBlowfishTakesSlashesOnItsLifeBarAndStrikesWithItsWeaponAndItsShockwave()
         {
             int exceptions = Debug.Exceptions.Count;
-            LoadBossLevel<BossfightLevel>("1_6", () => Blowfish(LevelScene.MainSpawn + new Vector3(500f, 0f, 0f)), out BaseBoss boss);
+            Vector3 at = LevelScene.MainSpawn + new Vector3(500f, 0f, 0f);
+            LoadBossLevel<BossfightLevel>("1_6", () => Blowfish(at), out BaseBoss boss);
             Present<BlowfishBossAnimationBridge>(boss);
             Engine.Run(160);
             MainCharacter hero = MainCharacter.Instance;
-            GameObject bar = Object.FindObjectOfType<BossLifeBar>().transform.Find("Bar").gameObject;
-            Assert.True(bar.activeSelf);
-            Console.WriteLine(Log(boss));
+            Transform bar = Object.FindObjectOfType<BossLifeBar>().transform.Find("Bar");
+            Assert.True(bar.gameObject.activeSelf);
 
             // Beside it, the hero draws a melee attack; before the clip swings the weapon the hero walks up and slashes it.
             Assert.Equal("Attacking", State(boss));
@@ -174,13 +182,14 @@ namespace Tests
             Engine.Step();
             Pad.SetButton(4, false);
             Engine.Run(10);
-            Console.WriteLine(Log(boss) + " bar " + bar.GetComponent<RectTransform>().localScale);
+            Assert.Equal(29, boss.CurrentLife);
+            Assert.Equal(29f / 30f, bar.GetComponent<RectTransform>().localScale.x, 3);
             Event<BlowfishBossAnimationBridge>(boss, "OnMeleeAttackEnableCollision");
             Engine.Run(2);
-            Console.WriteLine(Log(boss));
+            Assert.Equal(3, hero.CurrentLife);
             Event<BlowfishBossAnimationBridge>(boss, "OnMeleeAttackDisableCollision");
 
-            // The area attack as configured (its chance set to always): a jump to the target, then the shockwave.
+            // The area attack as configured (its chance set to always): a jump beside its target, then the shockwave.
             var area = CharactersConfigurations.GetBossConfiguration<BlowfishBossConfiguration>(typeof(BlowfishBoss)).GetAttackConfiguration<BlowfishBossConfiguration.AreaAttackConfiguration>(BlowfishBossAttackType.Area);
             float chance = area.Chance;
             area.Chance = 1f;
@@ -188,13 +197,13 @@ namespace Tests
             Assert.Equal("Idle", State(boss));
             Engine.Run(55);
             area.Chance = chance;
-            Console.WriteLine(Log(boss));
+            Assert.Equal("Attacking", State(boss));
             Event<BlowfishBossAnimationBridge>(boss, "OnBeginAreaAttackJump");
             Engine.Run(30);
-            Console.WriteLine(Log(boss));
+            Assert.Equal(at.x - 300f + area.WeaponOffset, boss.transform.position.x, 1);
             Event<BlowfishBossAnimationBridge>(boss, "OnAreaAttackHit");
             Engine.Run(2);
-            Console.WriteLine(Log(boss));
+            Assert.Equal(2, hero.CurrentLife);
             boss.GetComponentInChildren<BlowfishBossShockwave>().AnimationEnded();
             Event<BlowfishBossAnimationBridge>(boss, "OnEndAreaAtack");
             Assert.Equal(exceptions, Debug.Exceptions.Count);
@@ -206,36 +215,41 @@ namespace Tests
         {
             int exceptions = Debug.Exceptions.Count;
             Anchor island = null, mainland = null;
-            Anchor Anchor(string name, Vector3 at) {
+            Anchor Anchor(string name) {
                 GameObject anchor = Child(Child(new GameObject(name), "Anchors"), "Anchor", typeof(BoxCollider), typeof(Anchor));
-                anchor.transform.position = at;
+                anchor.transform.position = LevelScene.MainSpawn;
                 return anchor.GetComponent<Anchor>();
             }
             LoadBossLevel<BossfightLevel>("1_6", () => {
                 BlowfishBoss blowfish = Blowfish(LevelScene.MainSpawn + new Vector3(250f, 0f, 450f));
-                Wire(blowfish, "_islandsAnchors", new[] { island = Anchor("Island", LevelScene.MainSpawn) });
-                Wire(blowfish, "_mainLandAnchors", new[] { mainland = Anchor("Mainland", LevelScene.MainSpawn) });
+                Wire(blowfish, "_islandsAnchors", new[] { island = Anchor("Island") });
+                Wire(blowfish, "_mainLandAnchors", new[] { mainland = Anchor("Mainland") });
                 return blowfish;
             }, out BaseBoss boss);
             MainCharacter hero = MainCharacter.Instance;
-            // The hero's hook takes it to an island before the fight: the boss shoots from its exit at the hero.
+            // The hero's hook takes it to an island (the hook uses the anchor): the boss shoots at the hero from its exit.
             island.Use(hero);
             Present<BlowfishBossAnimationBridge>(boss);
             Engine.Run(160);
-            Console.WriteLine(Log(boss));
             Assert.Equal("Attacking", State(boss));
             Event<BlowfishBossAnimationBridge>(boss, "OnShootProjectile");
-            for (int i = 0; i < 8; i++) { Engine.Run(10); Console.WriteLine(Log(boss)); }
+            Assert.NotNull(Object.FindObjectOfType<peldador.Skyfish.Projectiles.BlowfishBossProjectile>());
+            Engine.Run(80);
+            Assert.Equal(3, hero.CurrentLife);
             Event<BlowfishBossAnimationBridge>(boss, "OnEndShooting");
 
             // Back on the mainland, as far from it in z as in x: a charge through the hero to the arena's edge.
             mainland.Use(hero);
-            Console.WriteLine(Log(boss));
+            Engine.Step();
+            Assert.Equal("Attacking", State(boss));
             Event<BlowfishBossAnimationBridge>(boss, "OnBeginChargePreparation");
             Event<BlowfishBossAnimationBridge>(boss, "OnSetChargeTargetPosition");
             Event<BlowfishBossAnimationBridge>(boss, "OnEndChargePreparation");
-            for (int i = 0; i < 10; i++) { Engine.Run(10); Console.WriteLine(Log(boss)); }
+            Engine.Run(100);
+            Assert.Equal(2, hero.CurrentLife);
+            Assert.True(boss.transform.position.z < hero.Position.z);
             Event<BlowfishBossAnimationBridge>(boss, "OnEndChargeAttack");
+            Assert.Equal("Idle", State(boss));
             Assert.Equal(exceptions, Debug.Exceptions.Count);
             LevelScene.Leave();
         }
