@@ -72,6 +72,11 @@ namespace Player
                     Wire(controller, field, prompt);
                 }
             });
+            // The white fade over everything at a level's end: its camera and the white background it fades.
+            Prefab("Prefabs/Views/WhiteFadeView", p => {
+                p.AddComponent<Camera>();
+                Wire(p.AddComponent<peldador.Skyfish.Views.WhiteFadeView>(), "_fadeBackground", Child(p, "Background", typeof(SpriteRenderer)).GetComponent<SpriteRenderer>());
+            });
             Prefab("Prefabs/MainCharacter", Prefabs.BuildMainCharacter);
             // Every pooled prefab carries a PoolElement, beside the game's class that the pool's alias names.
             foreach (PoolReference pooled in Enumerable.Where(PoolDatabaseScriptableObject.Instance.PoolElementsReferences, r => !given.Contains(r.Path))) {

@@ -253,5 +253,39 @@ namespace Tests
             Assert.Equal(exceptions, Debug.Exceptions.Count);
             LevelScene.Leave();
         }
+
+        [Fact]
+        public void BeatingABossUnlocksTheNextCampaignReportsItsAchievementsAndLeavesForTheMap()
+        {
+            int exceptions = Debug.Exceptions.Count;
+            var configuration = CharactersConfigurations.GetBossConfiguration<BlowfishBossConfiguration>(typeof(BlowfishBoss));
+            int life = configuration.Life;
+            configuration.Life = 1;
+            LoadBossLevel<BossfightLevel>("1_6", () => Blowfish(LevelScene.MainSpawn + new Vector3(500f, 0f, 0f)), out BaseBoss boss);
+            configuration.Life = life;
+            Present<BlowfishBossAnimationBridge>(boss);
+            Engine.Run(160);
+            var nextCampaign = new LevelIdentification(2, 1);
+            Assert.False(SaveManager.IsLevelUnlocked(nextCampaign));
+            using (var platform = RecordingPlatform.SignIn()) {
+                // The last slash: the boss dies, the level is beaten and the next campaign's first level unlocked.
+                Walk(1f, 0f, 25);
+                Pad.SetButton(4, true);
+                Engine.Step();
+                Pad.SetButton(4, false);
+                Engine.Run(10);
+                Assert.True(boss.IsDead);
+                Assert.Equal("Dead", State(boss));
+                Assert.True(SaveManager.IsLevelBeaten(new LevelIdentification(1, 6)));
+                Assert.True(SaveManager.IsLevelUnlocked(nextCampaign));
+                Assert.Equal(new[] { "Achievement01", "Achievement04" }, platform.Reported);
+            }
+            // Its dying clip ends: the hero celebrates, then the white fade leads to the campaign's map.
+            Event<BlowfishBossAnimationBridge>(boss, "OnEndDying");
+            Engine.Run(400);
+            Assert.Equal("LevelSelect_1", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+            Assert.Equal(exceptions, Debug.Exceptions.Count);
+            LevelScene.Leave();
+        }
     }
 }

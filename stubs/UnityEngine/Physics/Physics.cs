@@ -102,18 +102,17 @@ namespace UnityEngine
         {
             Collider a = cs[i], b = cs[j];
             if (a.isTrigger || b.isTrigger)
-                return () => { Send(a, "OnTrigger" + phase, b); Send(b, "OnTrigger" + phase, a); };
+                return () => { Send(a, rbs[i], "OnTrigger" + phase, b); Send(b, rbs[j], "OnTrigger" + phase, a); };
             bool enter = phase == "Enter"; // as in Unity, an exit carries no contact
             Collision forA = Contact(a, bs[i], b, bs[j], rbs[j], enter), forB = Contact(b, bs[j], a, bs[i], rbs[i], enter);
-            return () => { Send(a, "OnCollision" + phase, forA); Send(b, "OnCollision" + phase, forB); };
+            return () => { Send(a, rbs[i], "OnCollision" + phase, forA); Send(b, rbs[j], "OnCollision" + phase, forB); };
         }
 
-        // As in Unity, the collider's object and, for a collider on a child of a body, the body's object.
-        static void Send(Collider to, string message, object value)
+        // As in Unity, a message also reaches the object of the rigidbody that the collider is attached to.
+        static void Send(Collider to, Rigidbody body, string message, object value)
         {
             if (to == null) return;
             to.gameObject.SendMessage(message, value, SendMessageOptions.DontRequireReceiver);
-            Rigidbody body = Body(to);
             if (body != null && body.gameObject != to.gameObject) body.gameObject.SendMessage(message, value, SendMessageOptions.DontRequireReceiver);
         }
 
