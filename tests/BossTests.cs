@@ -79,6 +79,25 @@ namespace Tests
             return boss;
         }
 
+        /// <summary>The Shaman as its scene holds it: its body on the lifted empty, its two shadows, its projectiles' exit; and its AI at the arena's centre.</summary>
+        private static ShamanBoss Shaman(Vector3 centre)
+        {
+            ShamanBoss boss = Boss<ShamanBoss, ShamanBossAnimationBridge>("ShamanBoss", centre, new Vector3(120f, 200f, 80f));
+            GameObject root = boss.gameObject;
+            Wire(boss, "_emptyFix", Child(root, "EmptyFix").transform);
+            Wire(boss, "_projectileExit", Child(root, "ProjectileExit").transform);
+            Wire(boss, "_yShadow", Child(root, "YShadow", typeof(SpriteRenderer)).transform);
+            Wire(boss, "_animationShadow", Child(root, "AnimationShadow", typeof(SpriteRenderer)).GetComponent<SpriteRenderer>());
+            var ai = new GameObject("ShamanBossAI");
+            ai.transform.position = centre;
+            ShamanBossAI clock = ai.AddComponent<ShamanBossAI>();
+            Wire(clock, "_startingQuadrantIndex", 1);
+            Wire(clock, "_shamanBoss", boss);
+            Wire(clock, "_quadrantTravelCurve", Custom());
+            Wire(clock, "_multiplicationTravelCurve", Custom());
+            return boss;
+        }
+
         /// <summary>Loads the boss level (the boss that `build` makes, the trigger, the life bar, the level of type TLevel) and lets its intro close.</summary>
         private static TLevel LoadBossLevel<TLevel>(string name, Func<BaseBoss> build, out BaseBoss boss) where TLevel : BossfightLevel
         {
@@ -284,6 +303,62 @@ namespace Tests
             Event<BlowfishBossAnimationBridge>(boss, "OnEndDying");
             Engine.Run(400);
             Assert.Equal("LevelSelect_1", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+            Assert.Equal(exceptions, Debug.Exceptions.Count);
+            LevelScene.Leave();
+        }
+
+        [Fact]
+        public void TheShamanWalksItsClockOfPlacesCastsItsShotsAndItsAreaAndMultiplies()
+        {
+            int exceptions = Debug.Exceptions.Count;
+            var configuration = CharactersConfigurations.GetBossConfiguration<ShamanBossConfiguration>(typeof(ShamanBoss));
+            var (ranged, areaChance, most) = (configuration.RangedAttackChance, configuration.AreaAttackChance, configuration.MaxAttacksBeforeMultiply);
+            LoadBossLevel<ShamanBossfightLevel>("2_6", () => Shaman(LevelScene.MainSpawn + new Vector3(600f, 0f, 0f)), out BaseBoss boss);
+            Present<ShamanBossAnimationBridge>(boss);
+            ShamanBossAI clock = Object.FindObjectOfType<ShamanBossAI>();
+            bool OnAPlace(ShamanBoss shaman) => Array.Exists(clock.PlacesPositions, place => (place - shaman.transform.position).magnitude < 0.1f);
+            MainCharacter hero = MainCharacter.Instance;
+            try {
+                // As configured here: shots only, then areas only, and a multiplication after two attacks.
+                configuration.AreaAttackChance = 0f;
+                configuration.MaxAttacksBeforeMultiply = 2;
+                for (int i = 0; i < 900 && State(boss) != "Attacking"; i++) Engine.Step();
+                Assert.Equal(550f, GameCamera.Instance.OrtographicSize);
+                Assert.True(OnAPlace((ShamanBoss)boss));
+                Event<ShamanBossAnimationBridge>(boss, "OnFireProjectile");
+                Assert.NotNull(Object.FindObjectOfType<peldador.Skyfish.Projectiles.ShamanBossProjectile>());
+                Event<ShamanBossAnimationBridge>(boss, "OnEndFiringProjectile");
+                Event<ShamanBossAnimationBridge>(boss, "OnEndFiringAllProjectiles");
+                Assert.Equal("WalkingAround", State(boss));
+
+                // The area appears under the hero, follows the hero and explodes on the hero.
+                (configuration.RangedAttackChance, configuration.AreaAttackChance) = (0f, 1f);
+                for (int i = 0; i < 900 && State(boss) != "Attacking"; i++) Engine.Step();
+                Assert.True(OnAPlace((ShamanBoss)boss));
+                Event<ShamanBossAnimationBridge>(boss, "OnStartConjuring");
+                ShamanBossAreaAttack area = Object.FindObjectOfType<ShamanBossAreaAttack>();
+                Assert.Equal(hero.Position, area.transform.position);
+                Walk(1f, 0f, 10);
+                Engine.Run(30);
+                Assert.Equal(hero.Position, area.transform.position);
+                Event<ShamanBossAnimationBridge>(boss, "OnConjurationEffect");
+                Engine.Run(2);
+                Assert.Equal(3, hero.CurrentLife);
+                Event<ShamanBossAnimationBridge>(boss, "OnEndConjuring");
+
+                // It climbs, goes to the centre, multiplies, and the four of them land on the four places.
+                for (int i = 0; i < 900 && State(boss) != "Multiplying"; i++) Engine.Step();
+                Engine.Run(80);
+                Event<ShamanBossAnimationBridge>(boss, "OnEndMultiplying");
+                Engine.Run(60);
+                ShamanBoss[] shamans = Object.FindObjectsOfType<ShamanBoss>();
+                Assert.Equal(4, shamans.Length);
+                Assert.Equal(3, Array.FindAll(shamans, shaman => shaman.IsCopy).Length);
+                Assert.All(shamans, shaman => Assert.True(OnAPlace(shaman)));
+                Assert.Equal(4, new System.Collections.Generic.HashSet<Vector3>(Array.ConvertAll(shamans, shaman => shaman.transform.position)).Count);
+            } finally {
+                (configuration.RangedAttackChance, configuration.AreaAttackChance, configuration.MaxAttacksBeforeMultiply) = (ranged, areaChance, most);
+            }
             Assert.Equal(exceptions, Debug.Exceptions.Count);
             LevelScene.Leave();
         }
