@@ -24,6 +24,9 @@ namespace Player
             if (named == typeof(Hook)) return BuildHook;
             if (named == typeof(SlashEffect)) return BuildSlashEffect;
             if (typeof(Character).IsAssignableFrom(named)) return p => { p.AddComponent<PoolElement>(); BuildCharacter(p, named); };
+            // The final boss's ping-pong orb passes through walls and takes the rod's strikes: its collider is a trigger.
+            if (named == typeof(peldador.Skyfish.Projectiles.SkyfishBossPingPongProjectile))
+                return p => { BuildProjectile(p, named); p.transform.Find("SceneCollider").GetComponent<BoxCollider>().isTrigger = true; };
             if (typeof(peldador.Skyfish.Traps.AbstractProjectile).IsAssignableFrom(named)
                 || typeof(peldador.Skyfish.Projectiles.BaseProjectile).IsAssignableFrom(named)) return p => BuildProjectile(p, named);
             if (named == typeof(peldador.Skyfish.Characters.Bosses.ShamanBossAreaAttack)) return BuildAreaAttack;

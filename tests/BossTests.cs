@@ -7,6 +7,9 @@ using peldador.Skyfish.Characters.Bosses.AnimationBridges;
 using peldador.Skyfish.Configurations;
 using peldador.Skyfish.LevelManagement;
 using peldador.Skyfish.Objects;
+using peldador.Skyfish.Traps;
+using peldador.Utils;
+using peldador.Utils.Pause;
 using peldador.Skyfish.Views;
 using peldador.Skyfish.Views.LayerSystemViews;
 using peldador.Utils.LayerSystem;
@@ -95,6 +98,59 @@ namespace Tests
             Wire(clock, "_shamanBoss", boss);
             Wire(clock, "_quadrantTravelCurve", Custom());
             Wire(clock, "_multiplicationTravelCurve", Custom());
+            return boss;
+        }
+
+        /// <summary>A group of the final arena's spikes: one spike (its box, its animated spikes, the area's lifetime) at each point.</summary>
+        private static SkyfishTrapGroup TrapGroup(string name, params Vector3[] spikes)
+        {
+            var group = new GameObject(name);
+            foreach (Vector3 at in spikes) {
+                GameObject spike = Child(group, "Spike", typeof(PausableBehaviour), typeof(AreaObjectLifetimeController), typeof(BoxCollider));
+                spike.GetComponent<BoxCollider>().isTrigger = true;
+                spike.GetComponent<BoxCollider>().size = new Vector3(100f, 50f, 100f);
+                spike.transform.position = at;
+                Child(spike, "Spikes", typeof(Animator), typeof(SpriteRenderer)).GetComponent<SpriteRenderer>().bounds = new Bounds(at, new Vector3(100f, 0f, 100f));
+                spike.AddComponent<SkyfishSpikedTrap>();
+            }
+            return group.AddComponent<SkyfishTrapGroup>();
+        }
+
+        /// <summary>
+        /// The final boss as its scene holds it: the body on the lifted empty with the wings' animator, its shadow, the barrel of
+        /// orbs, the death ray and its charging orb, the ping-pong orb's exit, the particles' exits, the curves; and the
+        /// arena's trap groups (two on the sides, the centre one on `centre`).
+        /// </summary>
+        private static SkyfishBoss Skyfish(Vector3 at, Vector3 centre)
+        {
+            SkyfishBoss boss = Boss<SkyfishBoss, SkyfishBossAnimationBridge>("SkyfishBoss", at, new Vector3(300f, 200f, 150f));
+            GameObject root = boss.gameObject;
+            Clips(root.GetComponentInChildren<Animator>(), "PingPongFall", "PingPongRising");
+            GameObject Part(GameObject parent, string name, params Type[] types) { GameObject part = Child(parent, name, types); part.transform.localPosition = Vector3.zero; return part; }
+            GameObject empty = Part(root, "EmptyFix", typeof(SpriteRenderer));
+            GameObject wings = Part(empty, "Wings", typeof(Animator), typeof(SpriteRenderer), typeof(WingsAnimationBridge));
+            Clips(wings.GetComponent<Animator>(), "WingPingPongRising");
+            Wire(boss, "_wingsAnimator", wings.GetComponent<Animator>());
+            Wire(boss, "_emptyFix", empty.transform);
+            GameObject shadow = Part(root, "Shadow", typeof(SkyfishShadow));
+            Child(shadow, "Sprite", typeof(Animator), typeof(SpriteRenderer));
+            Wire(boss, "_shadow", shadow.GetComponent<SkyfishShadow>());
+            Child(root, "Barrel", typeof(SkyfishBarrel)).transform.position = at;
+            GameObject ray = Child(root, "DeathRay", typeof(PausableBehaviour), typeof(BoxCollider), typeof(SpriteRenderer));
+            ray.GetComponent<BoxCollider>().isTrigger = true;
+            ray.GetComponent<BoxCollider>().size = new Vector3(60f, 100f, 2000f);
+            ray.transform.position = at - new Vector3(0f, 0f, 1000f);
+            Wire(ray.AddComponent<SkyfishDeathRay>(), "_sceneCollider", ray.GetComponent<BoxCollider>());
+            Wire(boss, "_deathRay", ray.GetComponent<SkyfishDeathRay>());
+            Wire(boss, "_deathRayOrbSprite", Part(empty, "DeathRayOrb", typeof(SpriteRenderer)).GetComponent<SpriteRenderer>());
+            foreach (string field in new[] { "_pingPongExit", "_riseParticleExit", "_fallParticleExit" })
+                Wire(boss, field, Part(root, field.Trim('_')).transform);
+            boss.transform.Find("pingPongExit").position = at - new Vector3(100f, 0f, 0f);
+            foreach (string field in new[] { "_fallCurve", "_riseCurve", "_zTravelCurve" }) Wire(boss, field, Custom());
+            Wire(root.AddComponent<peldador.Skyfish.Sorting.ManualSorting>(), "_gameObjects", new[] { empty });
+            Wire(boss, "_trapGroups", new System.Collections.Generic.List<SkyfishTrapGroup> {
+                TrapGroup("LeftTraps", centre + new Vector3(-400f, 0f, -150f)), TrapGroup("RightTraps", centre + new Vector3(400f, 0f, -150f)) });
+            Wire(boss, "_centerTrapGroup", TrapGroup("CentreTraps", centre));
             return boss;
         }
 
@@ -359,6 +415,74 @@ namespace Tests
             } finally {
                 (configuration.RangedAttackChance, configuration.AreaAttackChance, configuration.MaxAttacksBeforeMultiply) = (ranged, areaChance, most);
             }
+            Assert.Equal(exceptions, Debug.Exceptions.Count);
+            LevelScene.Leave();
+        }
+
+        [Fact]
+        public void TheFinalBossRaisesItsSpikesMissesItsPingPongOrbSentBackBySlashesFallsDiesAndLeavesForTheFinalCinematic()
+        {
+            int exceptions = Debug.Exceptions.Count;
+            var configuration = CharactersConfigurations.GetBossConfiguration<SkyfishBossConfiguration>(typeof(SkyfishBoss));
+            var pingPong = configuration.GetAttackConfiguration<SkyfishBossConfiguration.PingPongAttack>(SkyfishBossAttackType.PingPong);
+            var (chances, life, reflect) = (configuration.AttackChances, configuration.Life, pingPong.StartingChanceToReflect);
+            // As configured here: the ping-pong attack only, one life, and a boss that never bats the orb back.
+            (configuration.AttackChances, configuration.Life, pingPong.StartingChanceToReflect) = (new System.Collections.Generic.Dictionary<SkyfishBossAttackType, int> { { SkyfishBossAttackType.PingPong, 1 } }, 1, 0f);
+            Vector3 stand = LevelScene.MainSpawn + new Vector3(103f, 0f, 0f);
+            LoadBossLevel<SkyfishBossfightLevel>("3_6", () => Skyfish(stand + new Vector3(600f, 0f, 0f), stand), out BaseBoss boss);
+            (configuration.AttackChances, configuration.Life) = (chances, life);
+            MainCharacter hero = MainCharacter.Instance;
+            try {
+                // Its intro raises the centre spikes under the hero.
+                Present<SkyfishBossAnimationBridge>(boss);
+                Event<SkyfishBossAnimationBridge>(boss, "OnIntroActivateCentralTrapGroup");
+                Engine.Run(60);
+                Assert.Equal(3, hero.CurrentLife);
+                Engine.Run(100);
+                Assert.Equal("Attacking", State(boss));
+
+                // The orb grows at its exit and flies at the hero, who strikes it back: the boss misses it.
+                Event<SkyfishBossAnimationBridge>(boss, "OnPingPongProjectileCast");
+                Engine.Run(50);
+                Walk(1f, 0f, 2);
+                Event<SkyfishBossAnimationBridge>(boss, "OnPingPongAttackEnd");
+                var orb = Object.FindObjectOfType<peldador.Skyfish.Projectiles.SkyfishBossPingPongProjectile>();
+                for (int i = 0; i < 100 && (orb.transform.position - hero.Position).RemoveY().magnitude > 150f; i++) Engine.Step();
+                Pad.SetButton(4, true);
+                Engine.Step();
+                Pad.SetButton(4, false);
+                Engine.Run(8);
+                float struck = orb.transform.position.x;
+                Engine.Step();
+                Assert.True(orb.transform.position.x > struck);
+                Engine.Run(30);
+                Assert.False(orb.gameObject.activeSelf);
+                Assert.Equal(3, hero.CurrentLife);
+
+                // It falls to the ground, where the hero's strike ends it.
+                Event<SkyfishBossAnimationBridge>(boss, "OnPingPongFailStart");
+                Event<SkyfishBossAnimationBridge>(boss, "OnPingPongFallStart");
+                Engine.Run(30);
+                Assert.Equal(configuration.GroundYPosition, boss.transform.Find("EmptyFix").localPosition.y);
+                using (var platform = RecordingPlatform.SignIn()) {
+                    for (int i = 0; i < 20 && !boss.IsDead; i++) {
+                        Walk(1f, 0f, 3);
+                        Pad.SetButton(4, true);
+                        Engine.Step();
+                        Pad.SetButton(4, false);
+                        Engine.Run(10);
+                    }
+                    Assert.Equal("Dead", State(boss));
+                    Assert.Equal(new[] { "Achievement03", "Achievement06" }, platform.Reported);
+                }
+            } finally {
+                pingPong.StartingChanceToReflect = reflect;
+            }
+            // It rises and flies off; the level goes to the final cinematic.
+            Event<SkyfishBossAnimationBridge>(boss, "OnDeathRiseStart");
+            Engine.Run(600);
+            Assert.Equal("Cinematics", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+            Assert.Equal(CutsceneType.Final, LoadingManager.CustomParameter);
             Assert.Equal(exceptions, Debug.Exceptions.Count);
             LevelScene.Leave();
         }
