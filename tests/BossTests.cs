@@ -236,7 +236,6 @@ namespace Tests
             LevelScene.Leave();
         }
 
-        private static string Log(BaseBoss boss) => $"hero {MainCharacter.Instance.Position} {MainCharacter.Instance.CurrentLife} boss {boss.transform.position} {State(boss)} {boss.CurrentLife}";
 
         [Fact]
         public void TheBlowfishTakesSlashesOnItsLifeBarAndStrikesWithItsWeaponAndItsShockwave()
@@ -483,6 +482,64 @@ namespace Tests
             Engine.Run(600);
             Assert.Equal("Cinematics", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
             Assert.Equal(CutsceneType.Final, LoadingManager.CustomParameter);
+            Assert.Equal(exceptions, Debug.Exceptions.Count);
+            LevelScene.Leave();
+        }
+
+        [Fact]
+        public void TheFinalBossPursuesWithItsDeathRayRecoversAndShootsItsBarrelsOrbsAtTheHero()
+        {
+            int exceptions = Debug.Exceptions.Count;
+            var configuration = CharactersConfigurations.GetBossConfiguration<SkyfishBossConfiguration>(typeof(SkyfishBoss));
+            var orbs = configuration.GetAttackConfiguration<SkyfishBossConfiguration.ExplosiveOrbAttack>(SkyfishBossAttackType.ExplosiveOrbs);
+            var (chances, numberOfOrbs) = (configuration.AttackChances, orbs.NumberOfOrbs);
+            // As configured here: the death ray and the barrel's orbs, in the order the boss draws them; two orbs.
+            (configuration.AttackChances, orbs.NumberOfOrbs) = (new System.Collections.Generic.Dictionary<SkyfishBossAttackType, int> { { SkyfishBossAttackType.DeathRay, 1 }, { SkyfishBossAttackType.ExplosiveOrbs, 1 } }, 2);
+            Vector3 at = LevelScene.MainSpawn + new Vector3(400f, 0f, 400f);
+            LoadBossLevel<SkyfishBossfightLevel>("3_6", () => Skyfish(at, LevelScene.MainSpawn + new Vector3(0f, 0f, -400f)), out BaseBoss boss);
+            configuration.AttackChances = chances;
+            MainCharacter hero = MainCharacter.Instance;
+            SkyfishDeathRay ray = boss.GetComponentInChildren<SkyfishDeathRay>(true);
+            try {
+                Present<SkyfishBossAnimationBridge>(boss);
+                Engine.Run(155);
+                for (int attack = 0; attack < 2; attack++) {
+                    int life = hero.CurrentLife;
+                    if (State(boss) == "Aggressive") {
+                        // The death ray: it pursues the hero on x within its z band, charges, fires down at the hero, then recovers to its place.
+                        Engine.Run(150);
+                        Assert.InRange(boss.transform.position.x - hero.Position.x, -25f, 25f);
+                        Assert.InRange(boss.transform.position.z - hero.Position.z, 0f, 450f);
+                        Event<SkyfishBossAnimationBridge>(boss, "OnSuperRayStartupEnd");
+                        Engine.Run(110);
+                        Assert.Equal("Attacking", State(boss));
+                        Assert.True(ray.gameObject.activeSelf);
+                        Assert.Equal(life - 1, hero.CurrentLife);
+                        Engine.Run(170);
+                        Assert.Equal("Recovering", State(boss));
+                        Assert.False(ray.gameObject.activeSelf);
+                        Event<SkyfishBossAnimationBridge>(boss, "OnSuperRayRecoveryEnd");
+                        for (int i = 0; i < 400 && State(boss) == "Recovering"; i++) Engine.Step();
+                        Assert.Equal((at.x, at.z), (boss.transform.position.x, boss.transform.position.z));
+                    } else {
+                        // The barrel's orbs: they spread round it, then each flies to where the hero stands and explodes there.
+                        Assert.Equal("Attacking", State(boss));
+                        Event<SkyfishBossAnimationBridge>(boss, "OnExplosiveOrbsConjuration");
+                        Engine.Run(100);
+                        var held = Object.FindObjectsOfType<peldador.Skyfish.Projectiles.SkyfishBossExplosiveProjectile>();
+                        Assert.Equal(2, held.Length);
+                        Assert.All(held, orb => Assert.Equal(orbs.BarrelRadius, (orb.transform.position - at).RemoveY().magnitude, 1));
+                        Engine.Run(150);
+                        Assert.Empty(Object.FindObjectsOfType<peldador.Skyfish.Projectiles.SkyfishBossExplosiveProjectile>());
+                        Assert.Equal(life - 1, hero.CurrentLife);
+                        Event<SkyfishBossAnimationBridge>(boss, "OnExplosiveOrbsAttackEnd");
+                    }
+                    Assert.Equal("Idle", State(boss));
+                    Engine.Run(105);
+                }
+            } finally {
+                orbs.NumberOfOrbs = numberOfOrbs;
+            }
             Assert.Equal(exceptions, Debug.Exceptions.Count);
             LevelScene.Leave();
         }
