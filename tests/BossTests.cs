@@ -236,7 +236,6 @@ namespace Tests
             LevelScene.Leave();
         }
 
-
         [Fact]
         public void TheBlowfishTakesSlashesOnItsLifeBarAndStrikesWithItsWeaponAndItsShockwave()
         {
