@@ -5,6 +5,7 @@ using peldador.Skyfish.Characters;
 using peldador.Skyfish.Characters.Bosses;
 using peldador.Skyfish.Characters.Bosses.AnimationBridges;
 using peldador.Skyfish.Configurations;
+using peldador.Skyfish.Inventory;
 using peldador.Skyfish.LevelManagement;
 using peldador.Skyfish.Objects;
 using peldador.Skyfish.Traps;
@@ -158,7 +159,13 @@ namespace Tests
         private static TLevel LoadBossLevel<TLevel>(string name, Func<BaseBoss> build, out BaseBoss boss) where TLevel : BossfightLevel
         {
             BaseBoss built = null;
+            // A fresh hero: no checkpoint, the default skins.
+            World.Boot();
             LoadingManager.Checkpoint = null;
+            InventoryManager.Datasource.SelectedMainCharacterSkin = MainCharacterSkins.Default;
+            InventoryManager.Datasource.SelectedFishingRodSkin = FishingRodSkins.Default;
+            InventoryManager.Datasource.SelectedHookSkin = HookSkins.Default;
+            InventoryManager.SaveChanges();
             LevelScene.Load(name, scene => {
                 built = build();
                 var bar = new GameObject("BossLifeBar");
@@ -389,6 +396,7 @@ namespace Tests
                 (configuration.RangedAttackChance, configuration.AreaAttackChance) = (0f, 1f);
                 for (int i = 0; i < 900 && State(boss) != "Attacking"; i++) Engine.Step();
                 Assert.True(OnAPlace((ShamanBoss)boss));
+                int life = hero.CurrentLife;
                 Event<ShamanBossAnimationBridge>(boss, "OnStartConjuring");
                 ShamanBossAreaAttack area = Object.FindObjectOfType<ShamanBossAreaAttack>();
                 Assert.Equal(hero.Position, area.transform.position);
@@ -397,7 +405,7 @@ namespace Tests
                 Assert.Equal(hero.Position, area.transform.position);
                 Event<ShamanBossAnimationBridge>(boss, "OnConjurationEffect");
                 Engine.Run(2);
-                Assert.Equal(3, hero.CurrentLife);
+                Assert.Equal(life - 1, hero.CurrentLife);
                 Event<ShamanBossAnimationBridge>(boss, "OnEndConjuring");
 
                 // It climbs, goes to the centre, multiplies, and the four of them land on the four places.
@@ -418,14 +426,14 @@ namespace Tests
         }
 
         [Fact]
-        public void TheFinalBossRaisesItsSpikesMissesItsPingPongOrbSentBackBySlashesFallsDiesAndLeavesForTheFinalCinematic()
+        public void TheFinalBossRaisesItsSpikesMissesItsPingPongOrbSentBackBySlashesFallsRisesRaisesThemAgainDiesAndLeavesForTheFinalCinematic()
         {
             int exceptions = Debug.Exceptions.Count;
             var configuration = CharactersConfigurations.GetBossConfiguration<SkyfishBossConfiguration>(typeof(SkyfishBoss));
             var pingPong = configuration.GetAttackConfiguration<SkyfishBossConfiguration.PingPongAttack>(SkyfishBossAttackType.PingPong);
             var (chances, life, reflect) = (configuration.AttackChances, configuration.Life, pingPong.StartingChanceToReflect);
-            // As configured here: the ping-pong attack only, one life, and a boss that never bats the orb back.
-            (configuration.AttackChances, configuration.Life, pingPong.StartingChanceToReflect) = (new System.Collections.Generic.Dictionary<SkyfishBossAttackType, int> { { SkyfishBossAttackType.PingPong, 1 } }, 1, 0f);
+            // As configured here: the ping-pong attack only, two lives, and a boss that never bats the orb back.
+            (configuration.AttackChances, configuration.Life, pingPong.StartingChanceToReflect) = (new System.Collections.Generic.Dictionary<SkyfishBossAttackType, int> { { SkyfishBossAttackType.PingPong, 1 } }, 2, 0f);
             Vector3 stand = LevelScene.MainSpawn + new Vector3(103f, 0f, 0f);
             LoadBossLevel<SkyfishBossfightLevel>("3_6", () => Skyfish(stand + new Vector3(600f, 0f, 0f), stand), out BaseBoss boss);
             (configuration.AttackChances, configuration.Life) = (chances, life);
@@ -457,19 +465,40 @@ namespace Tests
                 Assert.False(orb.gameObject.activeSelf);
                 Assert.Equal(3, hero.CurrentLife);
 
-                // It falls to the ground, where the hero's strike ends it.
+                // It falls to the ground, where the hero strikes it.
                 Event<SkyfishBossAnimationBridge>(boss, "OnPingPongFailStart");
                 Event<SkyfishBossAnimationBridge>(boss, "OnPingPongFallStart");
                 Engine.Run(30);
                 Assert.Equal(configuration.GroundYPosition, boss.transform.Find("EmptyFix").localPosition.y);
-                using (var platform = RecordingPlatform.SignIn()) {
-                    for (int i = 0; i < 20 && !boss.IsDead; i++) {
-                        Walk(1f, 0f, 3);
+                void StrikeUntil(Func<bool> done) {
+                    for (int i = 0; i < 100 && hero.Position.x + 60f < boss.CombatColliderContainer.Collider.bounds.min.x; i++) Walk(1f, 0f, 1);
+                    for (int i = 0; i < 5 && !done(); i++) {
                         Pad.SetButton(4, true);
                         Engine.Step();
                         Pad.SetButton(4, false);
-                        Engine.Run(10);
+                        Engine.Run(20);
                     }
+                }
+                StrikeUntil(() => boss.CurrentLife == 1);
+                Assert.Equal(1, boss.CurrentLife);
+
+                // It rises and manages its traps: the centre spikes rise again under the hero, who went back there.
+                Event<SkyfishBossAnimationBridge>(boss, "OnPingPongRiseStart");
+                Engine.Run(50);
+                Assert.Equal(configuration.FlyingYPosition, boss.transform.Find("EmptyFix").localPosition.y);
+                Event<SkyfishBossAnimationBridge>(boss, "OnPingPongRiseEnd");
+                Assert.Equal("Attacking", State(boss));
+                for (int i = 0; i < 100 && hero.Position.x > stand.x; i++) Walk(-1f, 0f, 1);
+                Event<SkyfishBossAnimationBridge>(boss, "OnDeactivateTrapGroup");
+                Event<SkyfishBossAnimationBridge>(boss, "OnActivateTrapGroup");
+                Engine.Run(5);
+                Assert.Equal(2, hero.CurrentLife);
+                Event<SkyfishBossAnimationBridge>(boss, "OnTrapManagementEnd");
+                Assert.Equal("Idle", State(boss));
+
+                // The hero's last strike ends it.
+                using (var platform = RecordingPlatform.SignIn()) {
+                    StrikeUntil(() => boss.IsDead);
                     Assert.Equal("Dead", State(boss));
                     Assert.Equal(new[] { "Achievement03", "Achievement06" }, platform.Reported);
                 }
