@@ -156,7 +156,7 @@ namespace Tests
         }
 
         /// <summary>Loads the boss level (the boss that `build` makes, the trigger, the life bar, the level of type TLevel) and lets its intro close.</summary>
-        private static TLevel LoadBossLevel<TLevel>(string name, Func<BaseBoss> build, out BaseBoss boss) where TLevel : BossfightLevel
+        private static BaseBoss LoadBossLevel<TLevel>(string name, Func<BaseBoss> build) where TLevel : BossfightLevel
         {
             BaseBoss built = null;
             // A fresh hero: no checkpoint, the default skins.
@@ -177,13 +177,12 @@ namespace Tests
                 Wire(level, "_startTrigger", Trigger(LevelScene.MainSpawn + new Vector3(150f, 0f, 0f)));
                 Wire(level, "_cameraFocusCurve", Custom());
             }, frames: 150);
-            boss = built;
             // The hero's colliders and its rod's slashing box, sized as its art gives them (the host's prefab is blank).
             MainCharacter hero = MainCharacter.Instance;
             foreach (var (collider, size) in new[] { (hero.SceneColliderContainer.Collider, new Vector3(40f, 80f, 30f)), (hero.CombatColliderContainer.Collider, new Vector3(50f, 80f, 40f)),
                 (hero.GetComponentInChildren<peldador.Skyfish.Weapons.FishingRodSlasher>().GetComponent<Collider>(), new Vector3(80f, 80f, 60f)) })
                 ((BoxCollider)collider).size = size;
-            return Object.FindObjectOfType<TLevel>();
+            return built;
         }
 
         /// <summary>An animation event of the boss's clips, sent to the bridge that receives it by name.</summary>
@@ -222,7 +221,7 @@ namespace Tests
         public void CrossingTheTriggerMovesTheCameraToTheBossPresentsItShowsItsNameAndStartsTheFight()
         {
             int exceptions = Debug.Exceptions.Count;
-            BossfightLevel level = LoadBossLevel<BossfightLevel>("1_6", () => Blowfish(LevelScene.MainSpawn + new Vector3(500f, 0f, 0f)), out BaseBoss boss);
+            BaseBoss boss = LoadBossLevel<BossfightLevel>("1_6", () => Blowfish(LevelScene.MainSpawn + new Vector3(500f, 0f, 0f)));
             Animator animator = boss.GetComponentInChildren<Animator>();
             Assert.False(boss.enabled);
             Assert.Equal(0f, animator.speed);
@@ -248,7 +247,7 @@ namespace Tests
         {
             int exceptions = Debug.Exceptions.Count;
             Vector3 at = LevelScene.MainSpawn + new Vector3(500f, 0f, 0f);
-            LoadBossLevel<BossfightLevel>("1_6", () => Blowfish(at), out BaseBoss boss);
+            BaseBoss boss = LoadBossLevel<BossfightLevel>("1_6", () => Blowfish(at));
             Present<BlowfishBossAnimationBridge>(boss);
             Engine.Run(160);
             MainCharacter hero = MainCharacter.Instance;
@@ -300,12 +299,12 @@ namespace Tests
                 anchor.transform.position = LevelScene.MainSpawn;
                 return anchor.GetComponent<Anchor>();
             }
-            LoadBossLevel<BossfightLevel>("1_6", () => {
+            BaseBoss boss = LoadBossLevel<BossfightLevel>("1_6", () => {
                 BlowfishBoss blowfish = Blowfish(LevelScene.MainSpawn + new Vector3(250f, 0f, 450f));
                 Wire(blowfish, "_islandsAnchors", new[] { island = Anchor("Island") });
                 Wire(blowfish, "_mainLandAnchors", new[] { mainland = Anchor("Mainland") });
                 return blowfish;
-            }, out BaseBoss boss);
+            });
             MainCharacter hero = MainCharacter.Instance;
             // The hero's hook takes it to an island (the hook uses the anchor): the boss shoots at the hero from its exit.
             island.Use(hero);
@@ -341,7 +340,7 @@ namespace Tests
             var configuration = CharactersConfigurations.GetBossConfiguration<BlowfishBossConfiguration>(typeof(BlowfishBoss));
             int life = configuration.Life;
             configuration.Life = 1;
-            LoadBossLevel<BossfightLevel>("1_6", () => Blowfish(LevelScene.MainSpawn + new Vector3(500f, 0f, 0f)), out BaseBoss boss);
+            BaseBoss boss = LoadBossLevel<BossfightLevel>("1_6", () => Blowfish(LevelScene.MainSpawn + new Vector3(500f, 0f, 0f)));
             configuration.Life = life;
             Present<BlowfishBossAnimationBridge>(boss);
             Engine.Run(160);
@@ -374,7 +373,7 @@ namespace Tests
             int exceptions = Debug.Exceptions.Count;
             var configuration = CharactersConfigurations.GetBossConfiguration<ShamanBossConfiguration>(typeof(ShamanBoss));
             var (ranged, areaChance, most) = (configuration.RangedAttackChance, configuration.AreaAttackChance, configuration.MaxAttacksBeforeMultiply);
-            LoadBossLevel<ShamanBossfightLevel>("2_6", () => Shaman(LevelScene.MainSpawn + new Vector3(600f, 0f, 0f)), out BaseBoss boss);
+            BaseBoss boss = LoadBossLevel<ShamanBossfightLevel>("2_6", () => Shaman(LevelScene.MainSpawn + new Vector3(600f, 0f, 0f)));
             Present<ShamanBossAnimationBridge>(boss);
             ShamanBossAI clock = Object.FindObjectOfType<ShamanBossAI>();
             bool OnAPlace(ShamanBoss shaman) => Array.Exists(clock.PlacesPositions, place => (place - shaman.transform.position).magnitude < 0.1f);
@@ -435,7 +434,7 @@ namespace Tests
             // As configured here: the ping-pong attack only, two lives, and a boss that never bats the orb back.
             (configuration.AttackChances, configuration.Life, pingPong.StartingChanceToReflect) = (new System.Collections.Generic.Dictionary<SkyfishBossAttackType, int> { { SkyfishBossAttackType.PingPong, 1 } }, 2, 0f);
             Vector3 stand = LevelScene.MainSpawn + new Vector3(103f, 0f, 0f);
-            LoadBossLevel<SkyfishBossfightLevel>("3_6", () => Skyfish(stand + new Vector3(600f, 0f, 0f), stand), out BaseBoss boss);
+            BaseBoss boss = LoadBossLevel<SkyfishBossfightLevel>("3_6", () => Skyfish(stand + new Vector3(600f, 0f, 0f), stand));
             (configuration.AttackChances, configuration.Life) = (chances, life);
             MainCharacter hero = MainCharacter.Instance;
             try {
@@ -524,7 +523,7 @@ namespace Tests
             // As configured here: the death ray and the barrel's orbs, in the order the boss draws them; two orbs.
             (configuration.AttackChances, orbs.NumberOfOrbs) = (new System.Collections.Generic.Dictionary<SkyfishBossAttackType, int> { { SkyfishBossAttackType.DeathRay, 1 }, { SkyfishBossAttackType.ExplosiveOrbs, 1 } }, 2);
             Vector3 at = LevelScene.MainSpawn + new Vector3(400f, 0f, 400f);
-            LoadBossLevel<SkyfishBossfightLevel>("3_6", () => Skyfish(at, LevelScene.MainSpawn + new Vector3(0f, 0f, -400f)), out BaseBoss boss);
+            BaseBoss boss = LoadBossLevel<SkyfishBossfightLevel>("3_6", () => Skyfish(at, LevelScene.MainSpawn + new Vector3(0f, 0f, -400f)));
             configuration.AttackChances = chances;
             MainCharacter hero = MainCharacter.Instance;
             SkyfishDeathRay ray = boss.GetComponentInChildren<SkyfishDeathRay>(true);
