@@ -20,6 +20,8 @@ namespace Tests
     /// </summary>
     public sealed class LevelScene
     {
+        private static string sLoaded;
+
         public static readonly Vector3 MainSpawn = new Vector3(640f, 0f, 500f), CheckpointSpawn = new Vector3(1480f, 0f, 300f);
 
         public GameCamera Camera { get; private set; }
@@ -31,6 +33,7 @@ namespace Tests
         public static LevelScene Load(string name = "1_1", Action<LevelScene> add = null, int frames = 5)
         {
             World.Boot();
+            sLoaded = name;
             var scene = new LevelScene();
             SceneManager.AddBuilder(name, () => {
                 var camera = new GameObject("Main Camera", typeof(Camera), typeof(CameraShaker)) { tag = "MainCamera" };
@@ -65,6 +68,8 @@ namespace Tests
             ReleasePools();
             SceneManager.LoadScene("Empty");
             Engine.Run(2);
+            // The level's name loads an empty scene again, so a later test that reaches it (the map's level buttons) does not build this level.
+            SceneManager.AddBuilder(sLoaded, () => { });
         }
 
         /// <summary>As the game's loading does before the scene goes: the pooled objects in use go back to their pools, which refill.</summary>
