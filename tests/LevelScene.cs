@@ -20,6 +20,8 @@ namespace Tests
     /// </summary>
     public sealed class LevelScene
     {
+        private static string sLoaded;
+
         public static readonly Vector3 MainSpawn = new Vector3(640f, 0f, 500f), CheckpointSpawn = new Vector3(1480f, 0f, 300f);
 
         public GameCamera Camera { get; private set; }
@@ -31,6 +33,7 @@ namespace Tests
         public static LevelScene Load(string name = "1_1", Action<LevelScene> add = null, int frames = 5)
         {
             World.Boot();
+            sLoaded = name;
             var scene = new LevelScene();
             SceneManager.AddBuilder(name, () => {
                 var camera = new GameObject("Main Camera", typeof(Camera), typeof(CameraShaker)) { tag = "MainCamera" };
@@ -49,7 +52,8 @@ namespace Tests
                 scene.AreaManager = areas;
 
                 add?.Invoke(scene);
-                scene.Level = new GameObject("Level").AddComponent<Level>();
+                // A test that builds its own level (a boss level) in the callback keeps it in place of the plain one.
+                scene.Level = UnityEngine.Object.FindObjectOfType<Level>() ?? new GameObject("Level").AddComponent<Level>();
             });
             ReleasePools();
             sLoaded = name;
