@@ -56,7 +56,6 @@ namespace Tests
                 scene.Level = UnityEngine.Object.FindObjectOfType<Level>() ?? new GameObject("Level").AddComponent<Level>();
             });
             ReleasePools();
-            sLoaded = name;
             SceneManager.LoadScene(name);
             Engine.Run(frames);
             return scene;
@@ -74,8 +73,6 @@ namespace Tests
             SceneManager.AddBuilder(sLoaded, () => { });
             peldador.Skyfish.LoadingManager.Checkpoint = null;
         }
-
-        private static string sLoaded;
 
         /// <summary>As the game's loading does before the scene goes: the pooled objects in use go back to their pools, which refill.</summary>
         private static void ReleasePools()

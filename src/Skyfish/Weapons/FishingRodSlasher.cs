@@ -321,7 +321,6 @@ namespace peldador.Skyfish.Weapons
 		protected override void Finish(bool canceled)
 		{
 			_mIsSlashing = false;
-			SetCollision(false);
 			
 			base.Finish(canceled);
 		}
