@@ -36,6 +36,8 @@ namespace Tests
         /// <summary>Credits the videos earned since a stamp that many minutes ago.</summary>
         private static void Recharge(long minutesAgo)
         {
+            // The game reads the clock again: kept clear of a minute's end, both readings fall in the same minute.
+            while (DateTime.Now.Second == 59) System.Threading.Thread.Sleep(20);
             PlayerPrefs.SetString("MinuteStampVideoWatched", (AdsMediator.TicksToMinutes(DateTime.Now.Ticks) - minutesAgo).ToString());
             AdsMediator.Instance.RefreshVideoBuffersAndTimers();
         }

@@ -159,8 +159,9 @@ namespace Tests
         private static BaseBoss LoadBossLevel<TLevel>(string name, Func<BaseBoss> build) where TLevel : BossfightLevel
         {
             BaseBoss built = null;
-            // A fresh hero: no checkpoint, the default skins.
+            // A fresh hero on a save never played: no checkpoint, the default skins.
             World.Boot();
+            World.UseFreshSave();
             LoadingManager.Checkpoint = null;
             InventoryManager.Datasource.SelectedMainCharacterSkin = MainCharacterSkins.Default;
             InventoryManager.Datasource.SelectedFishingRodSkin = FishingRodSkins.Default;
@@ -373,13 +374,16 @@ namespace Tests
             int exceptions = Debug.Exceptions.Count;
             var configuration = CharactersConfigurations.GetBossConfiguration<ShamanBossConfiguration>(typeof(ShamanBoss));
             var (ranged, areaChance, most) = (configuration.RangedAttackChance, configuration.AreaAttackChance, configuration.MaxAttacksBeforeMultiply);
+            var (turn, quadrants) = (configuration.ChanceToChangeClockMovementWay, configuration.ChanceToMoveNQuadrants);
             BaseBoss boss = LoadBossLevel<ShamanBossfightLevel>("2_6", () => Shaman(LevelScene.MainSpawn + new Vector3(600f, 0f, 0f)));
             Present<ShamanBossAnimationBridge>(boss);
             ShamanBossAI clock = Object.FindObjectOfType<ShamanBossAI>();
             bool OnAPlace(ShamanBoss shaman) => Array.Exists(clock.PlacesPositions, place => (place - shaman.transform.position).magnitude < 0.1f);
             MainCharacter hero = MainCharacter.Instance;
             try {
-                // As configured here: shots only, then areas only, and a multiplication after two attacks.
+                // As configured here: shots only, then areas only, and a multiplication after two attacks; each walk one place on,
+                // turning back every time (a random walk could leave the hero, shot and knocked back, on a copy's way out to its place).
+                (configuration.ChanceToChangeClockMovementWay, configuration.ChanceToMoveNQuadrants) = (1f, new System.Collections.Generic.Dictionary<int, float> { { 1, 1f }, { 2, 0f }, { 3, 0f }, { 4, 0f } });
                 configuration.AreaAttackChance = 0f;
                 configuration.MaxAttacksBeforeMultiply = 2;
                 for (int i = 0; i < 900 && State(boss) != "Attacking"; i++) Engine.Step();
@@ -419,6 +423,7 @@ namespace Tests
                 Assert.Equal(4, new System.Collections.Generic.HashSet<Vector3>(Array.ConvertAll(shamans, shaman => shaman.transform.position)).Count);
             } finally {
                 (configuration.RangedAttackChance, configuration.AreaAttackChance, configuration.MaxAttacksBeforeMultiply) = (ranged, areaChance, most);
+                (configuration.ChanceToChangeClockMovementWay, configuration.ChanceToMoveNQuadrants) = (turn, quadrants);
             }
             Assert.Equal(exceptions, Debug.Exceptions.Count);
             LevelScene.Leave();

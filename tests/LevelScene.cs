@@ -66,6 +66,9 @@ namespace Tests
         {
             Engine.Run(150);
             ReleasePools();
+            // As the game's loading does: the level's music and looping sounds stop.
+            peldador.Skyfish.SoundManager.StopAllMusic(FMOD.Studio.STOP_MODE.IMMEDIATE);
+            peldador.Skyfish.SoundManager.StopAllLoopingSounds();
             SceneManager.LoadScene("Empty");
             Engine.Run(2);
             // The level's name gives the host's empty scene again, so a later test that plays it from a menu gets no level;

@@ -516,6 +516,8 @@ namespace Tests
             } finally {
                 InventoryManager.EquipChanged -= onEquipChanged;
                 SaveManager.SetSelectedHookSkin(HookSkins.Normal);
+                // The long hook's range goes with it, so no later cast reaches farther.
+                InventoryManager.SaveChanges();
                 Leave();
             }
         }

@@ -54,9 +54,10 @@ namespace Tests
 
         private static Rewired.Player Pad => Rewired.ReInput.players.GetPlayer(0);
 
-        /// <summary>Loads the level scene (level 1_2: no tutorial) and lets its intro close, so the hero takes input.</summary>
+        /// <summary>Loads the level scene (level 1_2: no tutorial) on a save never played and lets its intro close, so the hero takes input.</summary>
         private static LevelScene Play(System.Action<LevelScene> add = null)
         {
+            World.UseFreshSave();
             LoadingManager.Checkpoint = null;
             sExceptions = Debug.Exceptions.Count;
             LevelScene scene = LevelScene.Load("1_2", add);
