@@ -2,6 +2,7 @@ using peldador.Skyfish;
 using peldador.Skyfish.Effects;
 using peldador.Skyfish.LevelManagement;
 using peldador.Skyfish.Objects;
+using peldador.Skyfish.Views;
 using peldador.Skyfish.Views.LayerSystemViews;
 using peldador.Skyfish.Weapons;
 using peldador.Utils.LayerSystem;
@@ -31,6 +32,7 @@ namespace Tests
 
             Engine.Run(150);
             Assert.False(LayerManager.Instance.IsLayerAdded(intro));
+            Assert.NotNull(Object.FindObjectOfType<OnScreenController>());
 
             LoadingManager.Checkpoint = 1;
             LoadingManager.LoadAnotherScene("1_1");

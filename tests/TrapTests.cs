@@ -460,7 +460,7 @@ namespace Tests
             return lever;
         }
 
-        // Job 8: the tiny fish follows the hero, flies to each kind of hint that the hero sets off, shows its icon, and comes back once its objective is done.
+        // Job 8: the tiny fish follows the hero, flies to each kind of hint that the hero sets off (or the boss hands it), shows its icon, and comes back once its objective is done.
         [Fact]
         public void TheTinyFishHighlightsEachKindOfHintUntilItsObjectiveIsDone()
         {
@@ -484,6 +484,23 @@ namespace Tests
                     hint => { pusher.transform.position = hint.transform.position; Engine.Run(40); }));
                 pusher = Toucher("Pusher", 0);
                 pusher.GetComponent<Rigidbody>().isKinematic = false;
+                // What the hero's hook takes, off the hint's trigger on the hero's line of cast: a heart, a hatch, an armorfish (which comes at the hero).
+                GameObject heart = At(Root("Heart", typeof(BoxCollider)).transform, new Vector3(250, 0, -20)).gameObject;
+                heart.GetComponent<BoxCollider>().isTrigger = true;
+                heart.GetComponent<BoxCollider>().size = new Vector3(30, 100, 30);
+                Child(heart, "Graphics", typeof(Animator), typeof(SpriteRenderer));
+                heart.AddComponent<CollectableHeart>();
+                Action<GameObject> castAt = hint => {
+                    Vector3 to = (hint.transform.GetChild(hint.transform.childCount - 1).position - hero.transform.position).normalized;
+                    Cast(to.x, to.z);
+                    Engine.Run(40);
+                };
+                hints.Add((BuildHint<TinyFishHighlightable_Heart>(new Vector3(200, 0, 450), heart), "_balloonHookSprite", castAt));
+                GameObject hatch = At(Root("Hatch", typeof(BoxCollider), typeof(Anchor)).transform, new Vector3(250, 0, -20)).gameObject;
+                hatch.GetComponent<BoxCollider>().size = new Vector3(40, 40, 40);
+                hints.Add((BuildHint<TinyFishHighlightable_Hatch>(new Vector3(400, 0, 950), hatch), "_balloonHookSprite", castAt));
+                GameObject pullable = At(Player.EnemyPrefabs.Enemy<SimpleFishEnemy>(Root("PullableArmorfish")).transform, new Vector3(250, 0, -20)).gameObject;
+                hints.Add((BuildHint<TinyFishHighlightable_PullableArmorfish>(new Vector3(700, 0, 700), pullable), "_balloonHookSprite", castAt));
                 GameObject chest = Root("Chest");
                 Child(chest, "Body", typeof(Animator), typeof(SpriteRenderer));
                 Wire(chest.AddComponent<Chest>(), "_mainCharacterSkin", MainCharacterSkins.Disguise);
@@ -504,6 +521,31 @@ namespace Tests
             GameObject balloon = Get<GameObject>(fish, "_balloonObj");
             SpriteRenderer icon = Get<GameObject>(fish, "_balloonIconObj").GetComponent<SpriteRenderer>();
             Assert.InRange((fish.transform.position - hero.transform.position).magnitude, 0f, 300f);
+            // The final boss's ping-pong orb has no trigger: as the boss summons it, it hands it to the hero's fish; the hero's slash ends it.
+            hero.transform.position = LevelScene.MainSpawn;
+            Vector3 exit = LevelScene.MainSpawn + new Vector3(300, hero.SceneColliderContainer.Collider.bounds.center.y, 0);
+            var orb = peldador.Skyfish.Projectiles.SkyfishBossPingPongProjectile.Create(exit, level.AreaManager.CurrentArea, null, 50, 50);
+            orb.gameObject.AddComponent<TinyFishHighlightable_PingPongOrb>();
+            hero.OnEnergyTurretSummonedOrb(orb);
+            Engine.Run(100);
+            Assert.True(balloon.activeSelf);
+            Assert.Same(Get<Sprite>(fish, "_balloonSwordSprite"), icon.sprite);
+            Assert.InRange((fish.transform.position - orb.transform.position).magnitude, 100f, 200f);
+            orb.Launch(400, Vector3.left, 1, exit, exit);
+            // The rod's swing as wide as the prefab's for this strike (the slasher keeps its colliders after it), and the hero facing the orb.
+            BoxCollider swing = hero.FishingRod.Slasher.GetComponent<BoxCollider>();
+            Vector3 blank = swing.size;
+            swing.size = new Vector3(100, 60, 60);
+            Walk(1f, 1);
+            for (int i = 0; i < 100 && (orb.transform.position - hero.transform.position).magnitude > 150f; i++) Engine.Step();
+            Pad.SetButton(4, true); // ATTACK
+            Engine.Step();
+            Pad.SetButton(4, false);
+            for (int i = 0; i < 10 && balloon.activeSelf; i++) Engine.Step();
+            Assert.False(balloon.activeSelf);
+            // Struck, not spent on the hero.
+            Assert.True(orb.gameObject.activeSelf);
+            swing.size = blank;
             foreach (var (hint, iconField, objective) in hints)
             {
                 hero.transform.position = hint.transform.position - new Vector3(0, 0, 20);
