@@ -9,14 +9,7 @@ namespace peldador.Skyfish.Effects.ShaderEffects
     /// </summary>
     public class SingleChannelTintApplyEffect : ShaderEffect
     {
-        #region Static Declarations
-
-        /// <summary>
-        /// The same tintable sprite material as the hit tint, shared by every instance.
-        /// </summary>
-        private const string MATERIAL_PATH = "Materials/Sprites-Default-Optional";
-
-        private static Material _sMaterial;
+        #region Declarations
 
         private SingleChannelForceComponent mComponent;
 
@@ -33,22 +26,12 @@ namespace peldador.Skyfish.Effects.ShaderEffects
 
         #region Properties
 
-        public static Material Material
-        {
-            get
-            {
-                if (_sMaterial == null)
-                {
-                    _sMaterial = Resources.Load<Material>(MATERIAL_PATH);
-                }
-
-                return _sMaterial;
-            }
-        }
-
         public override bool IsPrioritary { get { return false; } }
 
-        public override Material MaterialToApply { get { return Material; } }
+        /// <summary>
+        /// The same tintable sprite material as the hit tint.
+        /// </summary>
+        public override Material MaterialToApply { get { return HitTintApplyEffect.Material; } }
 
         #endregion
 
