@@ -46,16 +46,6 @@ namespace Tests
 
         private static tk2dTextMesh Text(GameObject parent, string name) => Child(parent, name).AddComponent<tk2dTextMesh>();
 
-        /// <summary>Sets a serialized field, as the engine does when it loads a prefab or scene.</summary>
-        private static void Set(object component, string field, object value)
-        {
-            for (Type type = component.GetType(); type != null; type = type.BaseType) {
-                FieldInfo info = type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
-                if (info != null) { info.SetValue(component, value); return; }
-            }
-            throw new MissingFieldException(component.GetType().Name, field);
-        }
-
         /// <summary>Hands in a view prefab: the view and its camera on the root, its content under one layer slice.</summary>
         private static void ViewPrefab<T>(ViewsNames name, Action<T, GameObject> build) where T : IInputReceivable =>
             Resources.AddPrefab("Prefabs/Views/" + name, root => {
@@ -156,7 +146,7 @@ namespace Tests
             GameObject slider = Child(parent, name, x, -50f);
             slider.AddComponent<BoxCollider>().size = new Vector3(80f, 8f, 1f);
             peldador.tk2d.Slider component = slider.AddComponent<peldador.tk2d.Slider>();
-            Set(component, "_handle", Child(slider, "Handle").transform);
+            Player.Prefabs.Wire(component, "_handle", Child(slider, "Handle").transform);
             return slider;
         }
 
@@ -166,24 +156,24 @@ namespace Tests
                 otherGames.AddComponent<SelectableItem>();
                 GameObject positions = Child(slice, "Positions");
                 Child(positions, "WithoutJoystick").AddComponent<PositionSetterGroup>();
-                Set(view, "_closeButton", Button(slice, "CloseButton", -150f, 100f));
-                Set(view, "_lorriTecButtonBackground", Child(slice, "OtherGamesBackground"));
-                Set(view, "_lorriTecButton", otherGames);
-                Set(view, "_gameCenterButtonBackground", Child(slice, "GameCenterBackground"));
-                Set(view, "_gameCenterButton", Button(slice, "GameCenterButton", -50f, 100f));
-                Set(view, "_soundEffectSlider", SliderObject(slice, "SoundEffectSlider", -100f).GetComponent<peldador.tk2d.Slider>());
-                Set(view, "_musicSlider", SliderObject(slice, "MusicSlider", 100f).GetComponent<peldador.tk2d.Slider>());
-                Set(view, "_soundEffectSprite", Child(slice, "SoundEffectSprite").AddComponent<tk2dSprite>());
-                Set(view, "_musicSprite", Child(slice, "MusicSprite").AddComponent<tk2dSprite>());
-                Set(view, "_controlButtonBackground", Child(slice, "ControlBackground"));
-                Set(view, "_controlButton", Button(slice, "ControlButton", 0f, 100f));
-                Set(view, "_creditsButton", Button(slice, "CreditsButton", 50f, 100f));
-                Set(view, "_cinematicButton", Button(slice, "CinematicButton", 100f, 100f));
-                Set(view, "_controlSprite", Child(slice, "ControlSprite").AddComponent<tk2dSprite>());
-                Set(view, "_right", Child(slice, "Right"));
-                Set(view, "_multiplePositionsSetter", positions.AddComponent<MultiplePositionsSetter>());
-                Set(view, "_volumeControlsObj", Child(slice, "VolumeControls"));
-                Set(view, "_restorePurchasesObj", Button(slice, "RestoreBtn", 150f, 100f));
+                Player.Prefabs.Wire(view, "_closeButton", Button(slice, "CloseButton", -150f, 100f));
+                Player.Prefabs.Wire(view, "_lorriTecButtonBackground", Child(slice, "OtherGamesBackground"));
+                Player.Prefabs.Wire(view, "_lorriTecButton", otherGames);
+                Player.Prefabs.Wire(view, "_gameCenterButtonBackground", Child(slice, "GameCenterBackground"));
+                Player.Prefabs.Wire(view, "_gameCenterButton", Button(slice, "GameCenterButton", -50f, 100f));
+                Player.Prefabs.Wire(view, "_soundEffectSlider", SliderObject(slice, "SoundEffectSlider", -100f).GetComponent<peldador.tk2d.Slider>());
+                Player.Prefabs.Wire(view, "_musicSlider", SliderObject(slice, "MusicSlider", 100f).GetComponent<peldador.tk2d.Slider>());
+                Player.Prefabs.Wire(view, "_soundEffectSprite", Child(slice, "SoundEffectSprite").AddComponent<tk2dSprite>());
+                Player.Prefabs.Wire(view, "_musicSprite", Child(slice, "MusicSprite").AddComponent<tk2dSprite>());
+                Player.Prefabs.Wire(view, "_controlButtonBackground", Child(slice, "ControlBackground"));
+                Player.Prefabs.Wire(view, "_controlButton", Button(slice, "ControlButton", 0f, 100f));
+                Player.Prefabs.Wire(view, "_creditsButton", Button(slice, "CreditsButton", 50f, 100f));
+                Player.Prefabs.Wire(view, "_cinematicButton", Button(slice, "CinematicButton", 100f, 100f));
+                Player.Prefabs.Wire(view, "_controlSprite", Child(slice, "ControlSprite").AddComponent<tk2dSprite>());
+                Player.Prefabs.Wire(view, "_right", Child(slice, "Right"));
+                Player.Prefabs.Wire(view, "_multiplePositionsSetter", positions.AddComponent<MultiplePositionsSetter>());
+                Player.Prefabs.Wire(view, "_volumeControlsObj", Child(slice, "VolumeControls"));
+                Player.Prefabs.Wire(view, "_restorePurchasesObj", Button(slice, "RestoreBtn", 150f, 100f));
             });
 
         [Fact]
@@ -246,27 +236,27 @@ namespace Tests
             camera.orthographic = true;
             camera.orthographicSize = 200f;
             map.Container = view.AddComponent<LevelSelectContainer>();
-            Set(map.Container, "_campaignId", campaign);
-            Set(map.Container, "_outfitsButton", Button(root, "OutfitsButton", -60f, -100f));
-            Set(map.Container, "_fishingRodsButton", Button(root, "FishingRodsButton", 0f, -100f));
-            Set(map.Container, "_hooksButton", Button(root, "HooksButton", 60f, -100f));
+            Player.Prefabs.Wire(map.Container, "_campaignId", campaign);
+            Player.Prefabs.Wire(map.Container, "_outfitsButton", Button(root, "OutfitsButton", -60f, -100f));
+            Player.Prefabs.Wire(map.Container, "_fishingRodsButton", Button(root, "FishingRodsButton", 0f, -100f));
+            Player.Prefabs.Wire(map.Container, "_hooksButton", Button(root, "HooksButton", 60f, -100f));
             GameObject whale = Child(root, "Whale");
             map.Whale = whale.AddComponent<Whale>();
             GameObject whaleSprite = Child(whale, "WhaleSprite");
             whaleSprite.AddComponent<Animator>();
             whaleSprite.AddComponent<WhaleAnimationBridge>();
-            Set(map.Container, "_whale", map.Whale);
+            Player.Prefabs.Wire(map.Container, "_whale", map.Whale);
             for (int level = 1; level <= levels; level++) {
                 GameObject shortcut = Button(root, "LevelShortcut_" + level, (level - 2) * 60f, 0f);
                 LevelShortcut levelShortcut = map.Shortcuts[level] = shortcut.AddComponent<LevelShortcut>();
                 Child(shortcut, "Sprite").AddComponent<SpriteRenderer>();
-                Set(levelShortcut, "_levelIndex", level);
-                Set(levelShortcut, "_finishedSprite", map.Finished);
-                Set(levelShortcut, "_unfinishedSprite", map.Unfinished);
-                Set(levelShortcut, "_selectedFinishedSprite", map.SelectedFinished);
-                Set(levelShortcut, "_selectedUnfinishedSprite", map.SelectedUnfinished);
+                Player.Prefabs.Wire(levelShortcut, "_levelIndex", level);
+                Player.Prefabs.Wire(levelShortcut, "_finishedSprite", map.Finished);
+                Player.Prefabs.Wire(levelShortcut, "_unfinishedSprite", map.Unfinished);
+                Player.Prefabs.Wire(levelShortcut, "_selectedFinishedSprite", map.SelectedFinished);
+                Player.Prefabs.Wire(levelShortcut, "_selectedUnfinishedSprite", map.SelectedUnfinished);
                 GameObject totem = Child(root, "TotemIcon_" + level, (level - 2) * 60f, 40f);
-                Set(map.Totems[level] = totem.AddComponent<TotemIcon>(), "_levelIndex", level);
+                Player.Prefabs.Wire(map.Totems[level] = totem.AddComponent<TotemIcon>(), "_levelIndex", level);
                 GameObject totemSprite = Child(totem, "TotemSprite");
                 totemSprite.AddComponent<Animator>();
                 totemSprite.AddComponent<TotemIconAnimationBridge>();
@@ -275,8 +265,8 @@ namespace Tests
                 GameObject path = Child(root, level + "_" + (level + 1));
                 path.transform.localPosition = Vector3.zero;
                 Path component = path.AddComponent<Path>();
-                Set(component, "_originLevelIndex", level);
-                Set(component, "_destinationLevelIndex", level + 1);
+                Player.Prefabs.Wire(component, "_originLevelIndex", level);
+                Player.Prefabs.Wire(component, "_destinationLevelIndex", level + 1);
                 Child(path, "Dot1", (level - 2) * 60f + 20f, 5f).AddComponent<PathDot>();
                 Child(path, "Dot2", (level - 2) * 60f + 40f, 5f).AddComponent<PathDot>();
             }
@@ -288,17 +278,17 @@ namespace Tests
 
         private static void HudPrefab() =>
             ViewPrefab<LevelSelectHUDView>(ViewsNames.LevelSelectHUDView, (view, slice) => {
-                Set(view, "_campaignNameTextMesh", Text(slice, "CampaignName"));
-                Set(view, "_settingsButton", Button(slice, "SettingsButton", -100f, 100f));
-                Set(view, "_quitButton", Button(slice, "QuitButton", -50f, 100f));
-                Set(view, "_backButton", Button(slice, "BackButton", -150f, 0f));
-                Set(view, "_advanceButton", Button(slice, "AdvanceButton", 150f, 0f));
-                Set(view, "_playButton", Button(slice, "PlayButton", 0f, -100f));
-                Set(view, "_pcPlayButton", Button(slice, "PcPlayButton", 50f, -100f));
-                Set(view, "_settingsHint", Text(slice, "SettingsHint"));
-                Set(view, "_quitHint", Text(slice, "QuitHint"));
-                Set(view, "_tabBackHint", Text(slice, "TabBackHint"));
-                Set(view, "_tabNextHint", Text(slice, "TabNextHint"));
+                Player.Prefabs.Wire(view, "_campaignNameTextMesh", Text(slice, "CampaignName"));
+                Player.Prefabs.Wire(view, "_settingsButton", Button(slice, "SettingsButton", -100f, 100f));
+                Player.Prefabs.Wire(view, "_quitButton", Button(slice, "QuitButton", -50f, 100f));
+                Player.Prefabs.Wire(view, "_backButton", Button(slice, "BackButton", -150f, 0f));
+                Player.Prefabs.Wire(view, "_advanceButton", Button(slice, "AdvanceButton", 150f, 0f));
+                Player.Prefabs.Wire(view, "_playButton", Button(slice, "PlayButton", 0f, -100f));
+                Player.Prefabs.Wire(view, "_pcPlayButton", Button(slice, "PcPlayButton", 50f, -100f));
+                Player.Prefabs.Wire(view, "_settingsHint", Text(slice, "SettingsHint"));
+                Player.Prefabs.Wire(view, "_quitHint", Text(slice, "QuitHint"));
+                Player.Prefabs.Wire(view, "_tabBackHint", Text(slice, "TabBackHint"));
+                Player.Prefabs.Wire(view, "_tabNextHint", Text(slice, "TabNextHint"));
             });
 
         /// <summary>A fresh save of a player who has played level 1_1 and seen the first world's dialog.</summary>
@@ -453,32 +443,32 @@ namespace Tests
 
         private static void ItemsPrefab() =>
             ViewPrefab<ItemsView>(ViewsNames.ItemsView, (view, slice) => {
-                Set(view, "_closeButton", Button(slice, "CloseButton", 150f, 100f));
-                Set(view, "_selector", Child(slice, "Selector").AddComponent<tk2dSlicedSprite>());
-                Set(view, "_categoryTextMesh", Text(slice, "Category"));
+                Player.Prefabs.Wire(view, "_closeButton", Button(slice, "CloseButton", 150f, 100f));
+                Player.Prefabs.Wire(view, "_selector", Child(slice, "Selector").AddComponent<tk2dSlicedSprite>());
+                Player.Prefabs.Wire(view, "_categoryTextMesh", Text(slice, "Category"));
                 for (int item = 1; item <= 4; item++) {
                     GameObject card = Button(slice, "Item" + item, -150f + 60f * item, 0f);
                     LockableItemCard itemCard = card.AddComponent<LockableItemCard>();
-                    Set(itemCard, "_iconSprite", Child(card, "Icon").AddComponent<tk2dSprite>());
-                    Set(itemCard, "_titleTextMesh", Text(card, "Title"));
-                    Set(itemCard, "_descriptionTextMesh", Text(card, "Description"));
+                    Player.Prefabs.Wire(itemCard, "_iconSprite", Child(card, "Icon").AddComponent<tk2dSprite>());
+                    Player.Prefabs.Wire(itemCard, "_titleTextMesh", Text(card, "Title"));
+                    Player.Prefabs.Wire(itemCard, "_descriptionTextMesh", Text(card, "Description"));
                     GameObject advise = Child(card, "New");
                     advise.AddComponent<tk2dSprite>();
-                    Set(itemCard, "_newAdviseIcon", advise.AddComponent<NewAdviseIcon>());
-                    Set(view, "_item" + item, itemCard);
+                    Player.Prefabs.Wire(itemCard, "_newAdviseIcon", advise.AddComponent<NewAdviseIcon>());
+                    Player.Prefabs.Wire(view, "_item" + item, itemCard);
                 }
                 GameObject model = Child(slice, "Model");
                 MainCharacterModel characterModel = model.AddComponent<MainCharacterModel>();
                 foreach (string part in new[] { "_body", "_cape", "_head", "_line", "_lure", "_fishingRod" })
-                    Set(characterModel, part, Child(model, part).AddComponent<SpriteRenderer>());
-                Set(view, "_model", characterModel);
+                    Player.Prefabs.Wire(characterModel, part, Child(model, part).AddComponent<SpriteRenderer>());
+                Player.Prefabs.Wire(view, "_model", characterModel);
                 GameObject details = Child(slice, "Details");
                 for (int skin = 0; skin < 4; skin++) {
-                    Set(Child(details, "Outfit" + skin).AddComponent<SkinDetails>(), "_targetSkin", (MainCharacterSkins)skin);
-                    Set(Child(details, "Hook" + skin).AddComponent<HookDetails>(), "_targetSkin", (HookSkins)skin);
-                    Set(Child(details, "Rod" + skin).AddComponent<FishingRodDetails>(), "_targetSkin", (FishingRodSkins)skin);
+                    Player.Prefabs.Wire(Child(details, "Outfit" + skin).AddComponent<SkinDetails>(), "_targetSkin", (MainCharacterSkins)skin);
+                    Player.Prefabs.Wire(Child(details, "Hook" + skin).AddComponent<HookDetails>(), "_targetSkin", (HookSkins)skin);
+                    Player.Prefabs.Wire(Child(details, "Rod" + skin).AddComponent<FishingRodDetails>(), "_targetSkin", (FishingRodSkins)skin);
                 }
-                Set(view, "_recipeContainer", details.AddComponent<DetailsContainer>());
+                Player.Prefabs.Wire(view, "_recipeContainer", details.AddComponent<DetailsContainer>());
             });
 
         [Fact]
@@ -524,13 +514,13 @@ namespace Tests
 
         private static void WhaleDialogPrefab() =>
             ViewPrefab<WhaleDialogView>(ViewsNames.WhaleDialogView, (view, slice) => {
-                Set(view, "_text", Text(slice, "Text"));
-                Set(view, "_typingBehaviour", Child(slice, "Typing").AddComponent<peldador.Utils.Typing.TypingBehaviour>());
+                Player.Prefabs.Wire(view, "_text", Text(slice, "Text"));
+                Player.Prefabs.Wire(view, "_typingBehaviour", Child(slice, "Typing").AddComponent<peldador.Utils.Typing.TypingBehaviour>());
                 GameObject button = Button(slice, "Button", 150f, -100f);
-                Set(view, "_buttonText", Text(button, "ButtonText"));
-                Set(view, "_button", button);
-                Set(view, "_skipButton", Button(slice, "SkipButton", 0f, 0f));
-                Set(view, "_backgroundText", Child(slice, "Background").AddComponent<tk2dSlicedSprite>());
+                Player.Prefabs.Wire(view, "_buttonText", Text(button, "ButtonText"));
+                Player.Prefabs.Wire(view, "_button", button);
+                Player.Prefabs.Wire(view, "_skipButton", Button(slice, "SkipButton", 0f, 0f));
+                Player.Prefabs.Wire(view, "_backgroundText", Child(slice, "Background").AddComponent<tk2dSlicedSprite>());
             });
 
         [Fact]
@@ -578,8 +568,8 @@ namespace Tests
             touchText.AddComponent<tk2dTextMesh>();
             pressText.AddComponent<tk2dTextMesh>();
             TouchToPlay touchToPlay = title.AddComponent<TouchToPlay>();
-            Set(touchToPlay, "_touchToPlayObj", touchText);
-            Set(touchToPlay, "_pressAnyBtnToPlayObj", pressText);
+            Player.Prefabs.Wire(touchToPlay, "_touchToPlayObj", touchText);
+            Player.Prefabs.Wire(touchToPlay, "_pressAnyBtnToPlayObj", pressText);
             title.SetActive(true);
             Engine.Run(2);
             string scene = SceneManager.GetActiveScene().name;
@@ -598,11 +588,11 @@ namespace Tests
         public void ItemUnlockedEquipSavesTheNewSkinSkipCloses()
         {
             ViewPrefab<ItemUnlockedView>(ViewsNames.ItemUnlockedView, (view, slice) => {
-                Set(view, "_itemIconSprite", Child(slice, "Icon").AddComponent<tk2dSprite>());
-                Set(view, "_itemNameTextMesh", Text(slice, "Name"));
-                Set(view, "_itemDescriptionTextMesh", Text(slice, "Description"));
-                Set(view, "_equipButton", Button(slice, "EquipButton", -30f, -50f));
-                Set(view, "_skipButton", Button(slice, "SkipButton", 30f, -50f));
+                Player.Prefabs.Wire(view, "_itemIconSprite", Child(slice, "Icon").AddComponent<tk2dSprite>());
+                Player.Prefabs.Wire(view, "_itemNameTextMesh", Text(slice, "Name"));
+                Player.Prefabs.Wire(view, "_itemDescriptionTextMesh", Text(slice, "Description"));
+                Player.Prefabs.Wire(view, "_equipButton", Button(slice, "EquipButton", -30f, -50f));
+                Player.Prefabs.Wire(view, "_skipButton", Button(slice, "SkipButton", 30f, -50f));
             });
             SaveManager.SetIsFishingRodSkinUnlocked(FishingRodSkins.Ice, true);
             SaveManager.SetIsFishingRodSkinVisualized(FishingRodSkins.Ice, false);
@@ -633,10 +623,10 @@ namespace Tests
         public void LevelAndBossIntrosShowTheirNamesThenCloseAndTellTheirListeners()
         {
             ViewPrefab<LevelIntroView>(ViewsNames.LevelIntroView, (view, slice) => {
-                Set(view, "_levelNameTextMesh", Text(slice, "LevelName"));
-                Set(view, "_chapterNameTextMesh", Text(slice, "ChapterName"));
+                Player.Prefabs.Wire(view, "_levelNameTextMesh", Text(slice, "LevelName"));
+                Player.Prefabs.Wire(view, "_chapterNameTextMesh", Text(slice, "ChapterName"));
             });
-            ViewPrefab<BossFightIntroView>(ViewsNames.BossFightIntroView, (view, slice) => Set(view, "_bossNameTextMesh", Text(slice, "BossName")));
+            ViewPrefab<BossFightIntroView>(ViewsNames.BossFightIntroView, (view, slice) => Player.Prefabs.Wire(view, "_bossNameTextMesh", Text(slice, "BossName")));
             string events = "";
             LevelIntroView levelIntro = Open<LevelIntroView>(ViewsNames.LevelIntroView, new LevelIdentification(2, 3));
             levelIntro.Closed += view => events += "closed ";
@@ -674,7 +664,7 @@ namespace Tests
                                                 "_hookSiriRemoteTutorialObj", "_attackSiriRemoteTutorialObj", "_mouseHookTutorial", "_mouseAttackTutorial" }) {
                     GameObject tutorial = Child(root, part);
                     tutorial.SetActive(false);
-                    Set(controller, part, tutorial);
+                    Player.Prefabs.Wire(controller, part, tutorial);
                 }
             });
             string visibility = "";

@@ -24,17 +24,6 @@ namespace Tests
     {
         public PlayTests() => World.Boot();
 
-        /// <summary>Sets a serialized field, as a scene or prefab holds it.</summary>
-        private static void Serialize(object target, string field, object value)
-        {
-            for (System.Type type = target.GetType(); type != null; type = type.BaseType)
-            {
-                FieldInfo info = type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
-                if (info != null) { info.SetValue(target, value); return; }
-            }
-            throw new System.MissingFieldException(field);
-        }
-
         private static Totem BuildTotem(Sprite[] states)
         {
             var gameObject = new GameObject("Totem");
@@ -45,8 +34,8 @@ namespace Tests
             body.gameObject.AddComponent<TotemAnimationBridge>();
             body.transform.parent = gameObject.transform;
             Totem totem = gameObject.AddComponent<Totem>();
-            Serialize(totem, "_statesSprites", states);
-            Serialize(totem, "_bodySpriteRenderer", body);
+            Player.Prefabs.Wire(totem, "_statesSprites", states);
+            Player.Prefabs.Wire(totem, "_bodySpriteRenderer", body);
             return totem;
         }
 
@@ -247,9 +236,9 @@ namespace Tests
                 chest.transform.position = LevelScene.MainSpawn + new Vector3(-40f, 0f, 0f);
                 Player.Prefabs.Child(chest, "Body", typeof(Animator));
                 Chest component = chest.AddComponent<Chest>();
-                Serialize(component, "_fishingRodSkin", FishingRodSkins.Ice);
-                Serialize(component, "_itemSpriteRenderer", Player.Prefabs.Child(chest, "Item", typeof(SpriteRenderer)).GetComponent<SpriteRenderer>());
-                Serialize(component, "_chestOpeningExit", chest.transform);
+                Player.Prefabs.Wire(component, "_fishingRodSkin", FishingRodSkins.Ice);
+                Player.Prefabs.Wire(component, "_itemSpriteRenderer", Player.Prefabs.Child(chest, "Item", typeof(SpriteRenderer)).GetComponent<SpriteRenderer>());
+                Player.Prefabs.Wire(component, "_chestOpeningExit", chest.transform);
                 var enemy = new GameObject("Fish");
                 enemy.SetActive(false);
                 fish = Player.EnemyPrefabs.Enemy<SimpleFishEnemy>(enemy);
@@ -459,7 +448,7 @@ namespace Tests
                 Player.Prefabs.Child(boxObject, "Sprite", typeof(SpriteRenderer));
                 boxObject.AddComponent<HookHighlighter>();
                 box = boxObject.AddComponent<ScriptedBox>();
-                Serialize(box, "_intermediatePosition", LevelScene.MainSpawn + new Vector3(0f, 0f, -100f));
+                Player.Prefabs.Wire(box, "_intermediatePosition", LevelScene.MainSpawn + new Vector3(0f, 0f, -100f));
             });
             SaveManager.SetNumberOfHookPulls(99);
             using (RecordingPlatform platform = RecordingPlatform.SignIn())
@@ -581,7 +570,7 @@ namespace Tests
             wide.SetActive(false);
             wide.AddComponent<ScaleIfMegaWide>();
             wide.AddComponent<IncPositionIfMegaWide>();
-            Serialize(wide.GetComponent<IncPositionIfMegaWide>(), "_positionIncrementBase", new Vector3(10, 0, 0));
+            Player.Prefabs.Wire(wide.GetComponent<IncPositionIfMegaWide>(), "_positionIncrementBase", new Vector3(10, 0, 0));
             wide.SetActive(true);
             Screen.width = 1920;
             Assert.True(wide.transform.localScale.x < 0.83f);
