@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using peldador.Skyfish;
 using peldador.Skyfish.Particles;
 using peldador.Skyfish.Views;
 using peldador.Skyfish.Views.LayerSystemViews;
@@ -20,6 +21,17 @@ namespace Player
         {
             var given = new HashSet<string>();
             void Prefab(string path, Action<GameObject> build) { given.Add(path); Resources.AddPrefab(path, build); }
+            // A view's button: the collider that a touch through the view's orthographic camera meets at (x, y) and the
+            // ITouchable it presses; with an index, the SelectableItem that the view's arrows and COMMIT walk too.
+            GameObject Button(GameObject parent, string name, float x, float y, int index = -1)
+            {
+                GameObject button = Child(parent, name, typeof(BoxCollider), typeof(ITouchable));
+                button.transform.localPosition = new Vector3(x, y, 10f);
+                button.GetComponent<BoxCollider>().size = new Vector3(20f, 20f, 1f);
+                if (index >= 0) button.AddComponent<SelectableItem>().Index = index;
+                return button;
+            }
+            tk2dTextMesh Text(GameObject parent, string name) => Child(parent, name, typeof(tk2dTextMesh)).GetComponent<tk2dTextMesh>();
 
             Prefab("Prefabs/Views/LoadingView", p => {
                 p.AddComponent<Camera>();
@@ -31,28 +43,31 @@ namespace Player
                 p.AddComponent<WhiteLoadingView>();
             });
             Prefab("Prefabs/Views/PleaseWaitView", p => {
-                p.AddComponent<Camera>();
-                Wire(p.AddComponent<PleaseWaitView>(), "_cancelButtonObj", Child(Child(p, "Slice", typeof(LayerSlice)), "CancelBtn"));
+                p.AddComponent<Camera>().orthographic = true;
+                Wire(p.AddComponent<PleaseWaitView>(), "_cancelButtonObj", Button(Child(p, "Slice", typeof(LayerSlice)), "CancelBtn", 0f, -100f));
             });
             // The item-unlocked view that an opened chest shows: the item's icon, name and description, the equip and skip buttons.
             Prefab("Prefabs/Views/ItemUnlockedView", p => {
-                p.AddComponent<Camera>();
+                p.AddComponent<Camera>().orthographic = true;
                 var view = p.AddComponent<ItemUnlockedView>();
                 GameObject slice = Child(p, "Slice", typeof(LayerSlice));
                 Wire(view, "_itemIconSprite", Child(slice, "ItemIcon", typeof(tk2dSprite)).GetComponent<tk2dSprite>());
-                Wire(view, "_itemNameTextMesh", Child(slice, "ItemName", typeof(tk2dTextMesh)).GetComponent<tk2dTextMesh>());
-                Wire(view, "_itemDescriptionTextMesh", Child(slice, "ItemDescription", typeof(tk2dTextMesh)).GetComponent<tk2dTextMesh>());
-                Wire(view, "_equipButton", Child(slice, "EquipBtn"));
-                Wire(view, "_skipButton", Child(slice, "SkipBtn"));
+                Wire(view, "_itemNameTextMesh", Text(slice, "ItemName"));
+                Wire(view, "_itemDescriptionTextMesh", Text(slice, "ItemDescription"));
+                Wire(view, "_equipButton", Button(slice, "EquipBtn", -30f, -50f, 0));
+                Wire(view, "_skipButton", Button(slice, "SkipBtn", 30f, -50f, 1));
             });
             // The watch-video view: a layer slice holding the buttons, the texts and the template of a video indicator.
             Prefab("Prefabs/Views/WatchVideoView", p => {
-                p.AddComponent<Camera>();
+                p.AddComponent<Camera>().orthographic = true;
                 var view = p.AddComponent<WatchVideoView>();
                 GameObject slice = Child(p, "Slice", typeof(LayerSlice));
                 Wire(view, "_videoIndicatorTemplate", Child(Child(slice, "VideoIndicators"), "VideoIndicator", typeof(tk2dSlicedSprite), typeof(VideoCooldownSlicedIndicator)));
-                foreach (var (field, name) in new[] { ("_watchVideoBtn", "BtnWatch1"), ("_specialWatchVideoBtn", "BtnWatch2"), ("_buyBtn", "BtnBuy1"), ("_specialBuyBtn", "BtnBuy2"),
-                    ("_noVideosAvailableObj", "NoVideosAvailable"), ("_closeButton", "CloseButton"), ("_payWallBG", "PayWallBG"), ("orObj", "Or") })
+                // COMMIT starts on the purchase; the special offers, which the paywall only hides, are left to a touch.
+                foreach (var (field, name, x, y, index) in new[] { ("_buyBtn", "BtnBuy1", 40f, -40f, 0), ("_watchVideoBtn", "BtnWatch1", -40f, -40f, 1), ("_closeButton", "CloseButton", 150f, 100f, 2),
+                    ("_specialWatchVideoBtn", "BtnWatch2", -40f, -80f, -1), ("_specialBuyBtn", "BtnBuy2", 40f, -80f, -1) })
+                    Wire(view, field, Button(slice, name, x, y, index));
+                foreach (var (field, name) in new[] { ("_noVideosAvailableObj", "NoVideosAvailable"), ("_payWallBG", "PayWallBG"), ("orObj", "Or") })
                     Wire(view, field, Child(slice, name));
                 slice.transform.Find("PayWallBG").gameObject.SetActive(false);
                 Wire(view, "mAnotherVideoTextMesh", Child(slice, "AnotherVideoText", typeof(tk2dTextMesh)).GetComponent<tk2dTextMesh>());
@@ -109,6 +124,101 @@ namespace Player
                     Wire(view, "_" + char.ToLower(name[0]) + name.Substring(1) + "Slider", slider.GetComponent<peldador.tk2d.Slider>());
                     Wire(view, "_" + char.ToLower(name[0]) + name.Substring(1) + "Sprite", Child(slice, name + "Sprite", typeof(tk2dSprite)).GetComponent<tk2dSprite>());
                 }
+            });
+            // The level-select map's HUD: the campaign's title, the arrows between campaigns, the play, settings and quit buttons, the gamepad's hints.
+            Prefab("Prefabs/Views/LevelSelectHUDView", p => {
+                p.AddComponent<Camera>().orthographic = true;
+                var view = p.AddComponent<LevelSelectHUDView>();
+                GameObject slice = Child(p, "Slice", typeof(LayerSlice));
+                Wire(view, "_campaignNameTextMesh", Text(slice, "CampaignName"));
+                foreach (var (field, x, y) in new[] { ("_settingsButton", -100f, 100f), ("_quitButton", -50f, 100f), ("_backButton", -150f, 0f), ("_advanceButton", 150f, 0f), ("_playButton", 0f, -100f), ("_pcPlayButton", 50f, -100f) })
+                    Wire(view, field, Button(slice, char.ToUpper(field[1]) + field.Substring(2), x, y));
+                foreach (string field in new[] { "_settingsHint", "_quitHint", "_tabBackHint", "_tabNextHint" })
+                    Wire(view, field, Text(slice, char.ToUpper(field[1]) + field.Substring(2)));
+            });
+            // The settings: the control, credits, intro, other games, achievements, restore and close buttons, the volume sliders
+            // (their handles are the items 3 and 4 that the gamepad's arrows move) and the layout group that the view applies.
+            Prefab("Prefabs/Views/SettingsView", p => {
+                p.AddComponent<Camera>().orthographic = true;
+                var view = p.AddComponent<SettingsView>();
+                GameObject slice = Child(p, "Slice", typeof(LayerSlice));
+                foreach (var (field, name, x, index) in new[] { ("_controlButton", "ControlButton", 0f, 0), ("_creditsButton", "CreditsButton", 50f, 1), ("_cinematicButton", "CinematicButton", 100f, 2),
+                    ("_restorePurchasesObj", "RestoreBtn", 150f, 7), ("_closeButton", "CloseButton", -150f, 8) })
+                    Wire(view, field, Button(slice, name, x, 100f, index));
+                foreach (var (field, name, x, index) in new[] { ("_lorriTecButton", "OtherGames", -100f, 5), ("_gameCenterButton", "GameCenter", -50f, 6) }) {
+                    GameObject background = Child(slice, name + "Background");
+                    background.transform.localPosition = new Vector3(x, 100f, 0f);
+                    Wire(view, field + "Background", background);
+                    Wire(view, field, Button(background, name + "Button", 0f, 0f, index));
+                }
+                Wire(view, "_controlButtonBackground", Child(slice, "ControlBackground"));
+                Wire(view, "_controlSprite", Child(slice, "ControlSprite", typeof(tk2dSprite)).GetComponent<tk2dSprite>());
+                Wire(view, "_right", Child(slice, "Right"));
+                Wire(view, "_volumeControlsObj", Child(slice, "VolumeControls"));
+                foreach (var (name, x, index) in new[] { ("SoundEffect", -100f, 3), ("Music", 100f, 4) }) {
+                    GameObject slider = Child(slice, name + "Slider", typeof(BoxCollider));
+                    slider.transform.localPosition = new Vector3(x, -50f, 10f);
+                    slider.GetComponent<BoxCollider>().size = new Vector3(80f, 8f, 1f);
+                    GameObject handle = Child(slider, "Handle");
+                    handle.AddComponent<SelectableItem>().Index = index;
+                    Wire(slider.AddComponent<peldador.tk2d.Slider>(), "_handle", handle.transform);
+                    Wire(view, "_" + char.ToLower(name[0]) + name.Substring(1) + "Slider", slider.GetComponent<peldador.tk2d.Slider>());
+                    Wire(view, "_" + char.ToLower(name[0]) + name.Substring(1) + "Sprite", Child(slice, name + "Sprite", typeof(tk2dSprite)).GetComponent<tk2dSprite>());
+                }
+                GameObject positions = Child(slice, "Positions");
+                Child(positions, "WithoutJoystick", typeof(PositionSetterGroup));
+                Wire(view, "_multiplePositionsSetter", positions.AddComponent<MultiplePositionsSetter>());
+            });
+            // The quit question: no (where COMMIT starts) and yes.
+            Prefab("Prefabs/Views/QuitView", p => {
+                p.AddComponent<Camera>().orthographic = true;
+                p.AddComponent<QuitView>();
+                GameObject slice = Child(p, "Slice", typeof(LayerSlice));
+                Button(slice, "NoButton", -40f, 0f, 0);
+                Button(slice, "YesButton", 40f, 0f, 1);
+            });
+            // The items of a category: the close button, four item cards (items 1 to 4, by the category's values), the selector,
+            // the hero's model and the details of every outfit, hook and rod that it draws.
+            Prefab("Prefabs/Views/ItemsView", p => {
+                p.AddComponent<Camera>().orthographic = true;
+                var view = p.AddComponent<ItemsView>();
+                GameObject slice = Child(p, "Slice", typeof(LayerSlice));
+                Wire(view, "_closeButton", Button(slice, "CloseButton", 150f, 100f, 0));
+                Wire(view, "_selector", Child(slice, "Selector", typeof(tk2dSlicedSprite)).GetComponent<tk2dSlicedSprite>());
+                Wire(view, "_categoryTextMesh", Text(slice, "Category"));
+                for (int item = 1; item <= 4; item++) {
+                    GameObject card = Button(slice, "Item" + item, -150f + 60f * item, 0f, item);
+                    var itemCard = card.AddComponent<LockableItemCard>();
+                    Wire(itemCard, "_iconSprite", Child(card, "Icon", typeof(tk2dSprite)).GetComponent<tk2dSprite>());
+                    Wire(itemCard, "_titleTextMesh", Text(card, "Title"));
+                    Wire(itemCard, "_descriptionTextMesh", Text(card, "Description"));
+                    Wire(itemCard, "_newAdviseIcon", Child(card, "New", typeof(tk2dSprite), typeof(NewAdviseIcon)).GetComponent<NewAdviseIcon>());
+                    Wire(view, "_item" + item, itemCard);
+                }
+                var model = Child(slice, "Model", typeof(MainCharacterModel)).GetComponent<MainCharacterModel>();
+                foreach (string part in new[] { "_body", "_cape", "_head", "_line", "_lure", "_fishingRod" })
+                    Wire(model, part, Child(model.gameObject, part.Trim('_'), typeof(SpriteRenderer)).GetComponent<SpriteRenderer>());
+                Wire(view, "_model", model);
+                GameObject details = Child(slice, "Details", typeof(DetailsContainer));
+                for (int skin = 0; skin < 4; skin++) {
+                    Wire(Child(details, "Outfit" + skin, typeof(SkinDetails)).GetComponent<SkinDetails>(), "_targetSkin", (MainCharacterSkins)skin);
+                    Wire(Child(details, "Hook" + skin, typeof(HookDetails)).GetComponent<HookDetails>(), "_targetSkin", (HookSkins)skin);
+                    Wire(Child(details, "Rod" + skin, typeof(FishingRodDetails)).GetComponent<FishingRodDetails>(), "_targetSkin", (FishingRodSkins)skin);
+                }
+                Wire(view, "_recipeContainer", details.GetComponent<DetailsContainer>());
+            });
+            // The whale's dialog: the typed text, the next/OK button with its label, the skip button (the view spreads it over the screen), the text's background.
+            Prefab("Prefabs/Views/WhaleDialogView", p => {
+                p.AddComponent<Camera>().orthographic = true;
+                var view = p.AddComponent<WhaleDialogView>();
+                GameObject slice = Child(p, "Slice", typeof(LayerSlice));
+                Wire(view, "_text", Text(slice, "Text"));
+                Wire(view, "_typingBehaviour", Child(slice, "Typing", typeof(peldador.Utils.Typing.TypingBehaviour)).GetComponent<peldador.Utils.Typing.TypingBehaviour>());
+                GameObject button = Button(slice, "Button", 150f, -100f);
+                Wire(view, "_buttonText", Text(button, "ButtonText"));
+                Wire(view, "_button", button);
+                Wire(view, "_skipButton", Button(slice, "SkipButton", 0f, 0f));
+                Wire(view, "_backgroundText", Child(slice, "Background", typeof(tk2dSlicedSprite)).GetComponent<tk2dSlicedSprite>());
             });
             Prefab("Prefabs/MainCharacter", Prefabs.BuildMainCharacter);
             // Every pooled prefab carries a PoolElement, beside the game's class that the pool's alias names.

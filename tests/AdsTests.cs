@@ -29,7 +29,7 @@ namespace Tests
             return view;
         }
 
-        private static void Click(WatchVideoView view, string button) => view.InvokeButtonAction(button, InputManager.TouchPhases.Ended, null);
+        private static void Tap(WatchVideoView view, string button) => MenuTests.Tap(view.transform.FindChild(button, true).gameObject);
 
         private static bool Shown(WatchVideoView view, string child) => view.transform.FindChild(child, true).gameObject.activeSelf;
 
@@ -49,7 +49,7 @@ namespace Tests
             WatchVideoView view = Open(3, 1);
             Assert.True(Shown(view, "BtnWatch1"));
 
-            Click(view, "BtnWatch1");
+            Tap(view, "BtnWatch1");
             Assert.Equal(4, AdsMediator.Instance.BufferedNumberOfAvailableVideos);
             Assert.Equal(4, PlayerPrefs.GetInt("NumberOfAvailableVideos"));
             Assert.InRange(long.Parse(PlayerPrefs.GetString("MinuteStampVideoWatched")), AdsMediator.TicksToMinutes(DateTime.Now.Ticks) - 1, AdsMediator.TicksToMinutes(DateTime.Now.Ticks));
@@ -68,7 +68,7 @@ namespace Tests
             WatchVideoView view = Open(3, 1);
             Assert.False(Shown(view, "BtnWatch1"));
             Assert.True(Shown(view, "NoVideosAvailable"));
-            Click(view, "BtnWatch1");
+            Tap(view, "BtnWatch1");
             Assert.Null(UnityEngine.Object.FindObjectOfType<PleaseWaitView>());
 
             Recharge(650);
@@ -77,7 +77,7 @@ namespace Tests
             Assert.True(Shown(view, "BtnWatch1"));
             Recharge(AdsMediator.VIDEO_RECHARGING_TIME_MINUTES * 9);
             Assert.Equal(AdsMediator.VIDEO_LIMIT_QTT, AdsMediator.Instance.BufferedNumberOfAvailableVideos);
-            Click(view, "CloseButton");
+            Tap(view, "CloseButton");
             Engine.Run(60);
             Assert.Equal((false, false), mClosed);
         }
@@ -130,7 +130,7 @@ namespace Tests
             PurchaseManager.Instance.ItemPurchaseFinished += record;
             try {
                 WatchVideoView view = Open(3, 1);
-                Click(view, "BtnBuy1");
+                Tap(view, "BtnBuy1");
                 Engine.Run(60);
                 Assert.Equal(new[] { (PurchaseManager.FULL_GAME_PURCHASE_ID, false) }, finished);
                 Assert.Null(UnityEngine.Object.FindObjectOfType<PleaseWaitView>());
@@ -138,7 +138,7 @@ namespace Tests
                 Assert.Null(mClosed);
 
                 StandInStore.MarkPaidForTest(PurchaseManager.FULL_GAME_PURCHASE_ID);
-                Click(view, "BtnBuy1");
+                Tap(view, "BtnBuy1");
                 Engine.Run(60);
                 Assert.Equal((PurchaseManager.FULL_GAME_PURCHASE_ID, true), finished[1]);
                 Assert.Equal((false, true), mClosed);
@@ -157,7 +157,7 @@ namespace Tests
                 Assert.False(Shown(view, hidden), hidden);
             Assert.True(Shown(view, "PayWallBG"));
             Assert.Equal(-5f, view.transform.FindChild("BtnBuy1", true).localPosition.x);
-            Click(view, "CloseButton");
+            Tap(view, "CloseButton");
             Engine.Run(60);
             Assert.Equal((false, false), mClosed);
         }

@@ -18,7 +18,7 @@ namespace Tests
 {
     /// <summary>
     /// The menus and views, opened as the game opens them and driven through the layer system with
-    /// touches, Rewired commands and keys. Each view prefab is handed in with the objects it holds.
+    /// touches, Rewired commands and keys, from the view prefabs that the host hands in.
     /// </summary>
     public class MenuTests
     {
@@ -26,7 +26,7 @@ namespace Tests
 
         public MenuTests() => World.Boot();
 
-        // ---- Building what a prefab or scene holds ----
+        // ---- Building what a scene holds ----
 
         private static GameObject Child(GameObject parent, string name, float x = 0f, float y = 0f)
         {
@@ -43,17 +43,6 @@ namespace Tests
             button.AddComponent<ITouchable>();
             return button;
         }
-
-        private static tk2dTextMesh Text(GameObject parent, string name) => Child(parent, name).AddComponent<tk2dTextMesh>();
-
-        /// <summary>Hands in a view prefab: the view and its camera on the root, its content under one layer slice.</summary>
-        private static void ViewPrefab<T>(ViewsNames name, Action<T, GameObject> build) where T : IInputReceivable =>
-            Resources.AddPrefab("Prefabs/Views/" + name, root => {
-                root.AddComponent<Camera>().orthographic = true;
-                GameObject slice = Child(root, "Slice");
-                slice.AddComponent<LayerSlice>();
-                build(root.AddComponent<T>(), slice);
-            });
 
         /// <summary>Opens a view as its callers do, and lets its opening effect end.</summary>
         private static T Open<T>(ViewsNames name, object datapack = null) where T : IInputReceivable
@@ -80,7 +69,7 @@ namespace Tests
             (target.GetComponentInParent<Camera>() ?? UnityEngine.Object.FindObjectOfType<LevelSelectContainer>().GetComponent<Camera>())
                 .WorldToScreenPoint(target.transform.position + new Vector3(dx, 0f, 0f));
 
-        private static void Tap(GameObject target, float dx = 0f)
+        internal static void Tap(GameObject target, float dx = 0f)
         {
             Vector3 at = ScreenPoint(target, dx);
             Touch(at, TouchPhase.Began);
@@ -121,7 +110,6 @@ namespace Tests
         [Fact]
         public void QuitYesQuitsThroughApplicationNoAndBackClose()
         {
-            ViewPrefab<QuitView>(ViewsNames.QuitView, (view, slice) => { Button(slice, "NoButton", -10f); Button(slice, "YesButton", 10f); });
             try {
                 QuitView quit = Open<QuitView>(ViewsNames.QuitView);
                 Tap(quit, "NoButton");
@@ -141,45 +129,9 @@ namespace Tests
         }
         // ---- Settings ----
 
-        private static GameObject SliderObject(GameObject parent, string name, float x)
-        {
-            GameObject slider = Child(parent, name, x, -50f);
-            slider.AddComponent<BoxCollider>().size = new Vector3(80f, 8f, 1f);
-            peldador.tk2d.Slider component = slider.AddComponent<peldador.tk2d.Slider>();
-            Player.Prefabs.Wire(component, "_handle", Child(slider, "Handle").transform);
-            return slider;
-        }
-
-        private static void SettingsPrefab() =>
-            ViewPrefab<SettingsView>(ViewsNames.SettingsView, (view, slice) => {
-                GameObject otherGames = Button(slice, "OtherGamesButton", -100f, 100f);
-                otherGames.AddComponent<SelectableItem>();
-                GameObject positions = Child(slice, "Positions");
-                Child(positions, "WithoutJoystick").AddComponent<PositionSetterGroup>();
-                Player.Prefabs.Wire(view, "_closeButton", Button(slice, "CloseButton", -150f, 100f));
-                Player.Prefabs.Wire(view, "_lorriTecButtonBackground", Child(slice, "OtherGamesBackground"));
-                Player.Prefabs.Wire(view, "_lorriTecButton", otherGames);
-                Player.Prefabs.Wire(view, "_gameCenterButtonBackground", Child(slice, "GameCenterBackground"));
-                Player.Prefabs.Wire(view, "_gameCenterButton", Button(slice, "GameCenterButton", -50f, 100f));
-                Player.Prefabs.Wire(view, "_soundEffectSlider", SliderObject(slice, "SoundEffectSlider", -100f).GetComponent<peldador.tk2d.Slider>());
-                Player.Prefabs.Wire(view, "_musicSlider", SliderObject(slice, "MusicSlider", 100f).GetComponent<peldador.tk2d.Slider>());
-                Player.Prefabs.Wire(view, "_soundEffectSprite", Child(slice, "SoundEffectSprite").AddComponent<tk2dSprite>());
-                Player.Prefabs.Wire(view, "_musicSprite", Child(slice, "MusicSprite").AddComponent<tk2dSprite>());
-                Player.Prefabs.Wire(view, "_controlButtonBackground", Child(slice, "ControlBackground"));
-                Player.Prefabs.Wire(view, "_controlButton", Button(slice, "ControlButton", 0f, 100f));
-                Player.Prefabs.Wire(view, "_creditsButton", Button(slice, "CreditsButton", 50f, 100f));
-                Player.Prefabs.Wire(view, "_cinematicButton", Button(slice, "CinematicButton", 100f, 100f));
-                Player.Prefabs.Wire(view, "_controlSprite", Child(slice, "ControlSprite").AddComponent<tk2dSprite>());
-                Player.Prefabs.Wire(view, "_right", Child(slice, "Right"));
-                Player.Prefabs.Wire(view, "_multiplePositionsSetter", positions.AddComponent<MultiplePositionsSetter>());
-                Player.Prefabs.Wire(view, "_volumeControlsObj", Child(slice, "VolumeControls"));
-                Player.Prefabs.Wire(view, "_restorePurchasesObj", Button(slice, "RestoreBtn", 150f, 100f));
-            });
-
         [Fact]
         public void SettingsSaveTheVolumesCycleTheControlAndLoadCreditsAndIntro()
         {
-            SettingsPrefab();
             // A gamepad press saves Gamepad (LastInputOrigin): it shows as the first touch scheme.
             SaveManager.SetCurrentTouchMovementControllerType(TouchMovementControllerTypes.Gamepad);
             SettingsView settings = Open<SettingsView>(ViewsNames.SettingsView);
@@ -276,21 +228,6 @@ namespace Tests
             return map;
         }
 
-        private static void HudPrefab() =>
-            ViewPrefab<LevelSelectHUDView>(ViewsNames.LevelSelectHUDView, (view, slice) => {
-                Player.Prefabs.Wire(view, "_campaignNameTextMesh", Text(slice, "CampaignName"));
-                Player.Prefabs.Wire(view, "_settingsButton", Button(slice, "SettingsButton", -100f, 100f));
-                Player.Prefabs.Wire(view, "_quitButton", Button(slice, "QuitButton", -50f, 100f));
-                Player.Prefabs.Wire(view, "_backButton", Button(slice, "BackButton", -150f, 0f));
-                Player.Prefabs.Wire(view, "_advanceButton", Button(slice, "AdvanceButton", 150f, 0f));
-                Player.Prefabs.Wire(view, "_playButton", Button(slice, "PlayButton", 0f, -100f));
-                Player.Prefabs.Wire(view, "_pcPlayButton", Button(slice, "PcPlayButton", 50f, -100f));
-                Player.Prefabs.Wire(view, "_settingsHint", Text(slice, "SettingsHint"));
-                Player.Prefabs.Wire(view, "_quitHint", Text(slice, "QuitHint"));
-                Player.Prefabs.Wire(view, "_tabBackHint", Text(slice, "TabBackHint"));
-                Player.Prefabs.Wire(view, "_tabNextHint", Text(slice, "TabNextHint"));
-            });
-
         /// <summary>A fresh save of a player who has played level 1_1 and seen the first world's dialog.</summary>
         private static void FreshMapSave(bool dialogSeen = true)
         {
@@ -302,7 +239,6 @@ namespace Tests
             // As the ads' first launch does.
             PlayerPrefs.SetInt("NumberOfAvailableVideos", AdsMediator.VIDEO_LIMIT_QTT);
             PlayerPrefs.SetString("MinuteStampVideoWatched", "0");
-            HudPrefab();
         }
 
         private static LevelSelectHUDView Hud() => UnityEngine.Object.FindObjectOfType<LevelSelectHUDView>();
@@ -311,8 +247,6 @@ namespace Tests
         public void LevelSelectHudShowsTheCampaignTheNextArrowOnceItsLastLevelIsBeatenAndOpensViews()
         {
             FreshMapSave();
-            SettingsPrefab();
-            ViewPrefab<QuitView>(ViewsNames.QuitView, (view, slice) => { });
             SaveManager.SetIsLevelUnlocked(new LevelIdentification(1, 2), true);
             Map map = BuildMap();
             LevelSelectHUDView hud = Hud();
@@ -432,7 +366,7 @@ namespace Tests
                 Tap(Hud(), "PlayButton");
                 Engine.Run(5);
                 StandInStore.MarkPaidForTest(PurchaseManager.FULL_GAME_PURCHASE_ID, button == "BtnBuy1");
-                UnityEngine.Object.FindObjectOfType<WatchVideoView>().InvokeButtonAction(button, InputManager.TouchPhases.Ended, null);
+                Tap(UnityEngine.Object.FindObjectOfType<WatchVideoView>(), button);
                 StandInStore.MarkPaidForTest(PurchaseManager.FULL_GAME_PURCHASE_ID, false);
                 RunUntilScene("1_3");
                 Assert.Equal(button == "BtnWatch1", SaveManager.GetAlreadyWatchedLevelVideo(level));
@@ -441,41 +375,10 @@ namespace Tests
             }
         }
 
-        private static void ItemsPrefab() =>
-            ViewPrefab<ItemsView>(ViewsNames.ItemsView, (view, slice) => {
-                Player.Prefabs.Wire(view, "_closeButton", Button(slice, "CloseButton", 150f, 100f));
-                Player.Prefabs.Wire(view, "_selector", Child(slice, "Selector").AddComponent<tk2dSlicedSprite>());
-                Player.Prefabs.Wire(view, "_categoryTextMesh", Text(slice, "Category"));
-                for (int item = 1; item <= 4; item++) {
-                    GameObject card = Button(slice, "Item" + item, -150f + 60f * item, 0f);
-                    LockableItemCard itemCard = card.AddComponent<LockableItemCard>();
-                    Player.Prefabs.Wire(itemCard, "_iconSprite", Child(card, "Icon").AddComponent<tk2dSprite>());
-                    Player.Prefabs.Wire(itemCard, "_titleTextMesh", Text(card, "Title"));
-                    Player.Prefabs.Wire(itemCard, "_descriptionTextMesh", Text(card, "Description"));
-                    GameObject advise = Child(card, "New");
-                    advise.AddComponent<tk2dSprite>();
-                    Player.Prefabs.Wire(itemCard, "_newAdviseIcon", advise.AddComponent<NewAdviseIcon>());
-                    Player.Prefabs.Wire(view, "_item" + item, itemCard);
-                }
-                GameObject model = Child(slice, "Model");
-                MainCharacterModel characterModel = model.AddComponent<MainCharacterModel>();
-                foreach (string part in new[] { "_body", "_cape", "_head", "_line", "_lure", "_fishingRod" })
-                    Player.Prefabs.Wire(characterModel, part, Child(model, part).AddComponent<SpriteRenderer>());
-                Player.Prefabs.Wire(view, "_model", characterModel);
-                GameObject details = Child(slice, "Details");
-                for (int skin = 0; skin < 4; skin++) {
-                    Player.Prefabs.Wire(Child(details, "Outfit" + skin).AddComponent<SkinDetails>(), "_targetSkin", (MainCharacterSkins)skin);
-                    Player.Prefabs.Wire(Child(details, "Hook" + skin).AddComponent<HookDetails>(), "_targetSkin", (HookSkins)skin);
-                    Player.Prefabs.Wire(Child(details, "Rod" + skin).AddComponent<FishingRodDetails>(), "_targetSkin", (FishingRodSkins)skin);
-                }
-                Player.Prefabs.Wire(view, "_recipeContainer", details.AddComponent<DetailsContainer>());
-            });
-
         [Fact]
         public void ItemsChoosingAHookSelectsSavesAndMarksItSeenALockedOneCannotBeChosen()
         {
             FreshMapSave();
-            ItemsPrefab();
             SaveManager.SetIsHookSkinUnlocked(HookSkins.Range, true);
             SaveManager.SetIsHookSkinVisualized(HookSkins.Range, false);
             BuildMap();
@@ -512,22 +415,10 @@ namespace Tests
             }
         }
 
-        private static void WhaleDialogPrefab() =>
-            ViewPrefab<WhaleDialogView>(ViewsNames.WhaleDialogView, (view, slice) => {
-                Player.Prefabs.Wire(view, "_text", Text(slice, "Text"));
-                Player.Prefabs.Wire(view, "_typingBehaviour", Child(slice, "Typing").AddComponent<peldador.Utils.Typing.TypingBehaviour>());
-                GameObject button = Button(slice, "Button", 150f, -100f);
-                Player.Prefabs.Wire(view, "_buttonText", Text(button, "ButtonText"));
-                Player.Prefabs.Wire(view, "_button", button);
-                Player.Prefabs.Wire(view, "_skipButton", Button(slice, "SkipButton", 0f, 0f));
-                Player.Prefabs.Wire(view, "_backgroundText", Child(slice, "Background").AddComponent<tk2dSlicedSprite>());
-            });
-
         [Fact]
         public void WhaleDialogTypesTheWorldsTalksATouchFinishesOrSkipsItAndItShowsOncePerWorld()
         {
             FreshMapSave(dialogSeen: false);
-            WhaleDialogPrefab();
             BuildMap();
             WhaleDialogView dialog = UnityEngine.Object.FindObjectOfType<WhaleDialogView>();
             Assert.True(IsOpen(dialog));
@@ -585,33 +476,42 @@ namespace Tests
         // ---- Item unlocked ----
 
         [Fact]
-        public void ItemUnlockedEquipSavesTheNewSkinSkipCloses()
+        public void ItemUnlockedEquipSavesTheNewSkinSkipClosesAndAGamepadsCommitEquips()
         {
-            ViewPrefab<ItemUnlockedView>(ViewsNames.ItemUnlockedView, (view, slice) => {
-                Player.Prefabs.Wire(view, "_itemIconSprite", Child(slice, "Icon").AddComponent<tk2dSprite>());
-                Player.Prefabs.Wire(view, "_itemNameTextMesh", Text(slice, "Name"));
-                Player.Prefabs.Wire(view, "_itemDescriptionTextMesh", Text(slice, "Description"));
-                Player.Prefabs.Wire(view, "_equipButton", Button(slice, "EquipButton", -30f, -50f));
-                Player.Prefabs.Wire(view, "_skipButton", Button(slice, "SkipButton", 30f, -50f));
-            });
             SaveManager.SetIsFishingRodSkinUnlocked(FishingRodSkins.Ice, true);
             SaveManager.SetIsFishingRodSkinVisualized(FishingRodSkins.Ice, false);
             int closed = 0;
             ItemUnlockedView unlocked = Open<ItemUnlockedView>(ViewsNames.ItemUnlockedView, new ItemUnlockedDatapack(FishingRodSkins.Ice));
             unlocked.Closed += view => closed++;
-            Assert.Equal("Ice rod", unlocked.transform.FindChild("Name", true).GetComponent<tk2dTextMesh>().text);
-            Assert.Equal("IceFishingRodIcon", unlocked.transform.FindChild("Icon", true).GetComponent<tk2dBaseSprite>().spriteName);
-            Tap(unlocked, "EquipButton");
+            Assert.Equal("Ice rod", unlocked.transform.FindChild("ItemName", true).GetComponent<tk2dTextMesh>().text);
+            Assert.Equal("IceFishingRodIcon", unlocked.transform.FindChild("ItemIcon", true).GetComponent<tk2dBaseSprite>().spriteName);
+            Tap(unlocked, "EquipBtn");
             Assert.Equal(FishingRodSkins.Ice, SaveManager.GetSelectedFishingRodSkin());
             Assert.True(SaveManager.IsFishingRodSkinVisualized(FishingRodSkins.Ice));
             Assert.False(IsOpen(unlocked));
             Assert.Equal(1, closed);
 
             unlocked = Open<ItemUnlockedView>(ViewsNames.ItemUnlockedView, new ItemUnlockedDatapack(HookSkins.Area));
-            Tap(unlocked, "SkipButton");
+            Tap(unlocked, "SkipBtn");
             Assert.False(IsOpen(unlocked));
             Assert.Equal(HookSkins.Normal, SaveManager.GetSelectedHookSkin());
-            SaveManager.SetSelectedFishingRodSkin(FishingRodSkins.Common);
+
+            // With a gamepad, COMMIT presses the item its selector starts on: equip.
+            TouchMovementControllerTypes control = SaveManager.GetCurrentTouchMovementControllerType();
+            SaveManager.SetCurrentTouchMovementControllerType(TouchMovementControllerTypes.Gamepad);
+            Rewired.Joystick gamepad = Rewired.ReInput.ConnectJoystick("Gamepad");
+            try {
+                unlocked = Open<ItemUnlockedView>(ViewsNames.ItemUnlockedView, new ItemUnlockedDatapack(HookSkins.Area));
+                Command(COMMIT);
+                Assert.False(IsOpen(unlocked));
+                Assert.Equal(HookSkins.Area, SaveManager.GetSelectedHookSkin());
+            } finally {
+                Rewired.ReInput.DisconnectController(gamepad);
+                SaveManager.SetCurrentTouchMovementControllerType(control);
+                SaveManager.SetSelectedFishingRodSkin(FishingRodSkins.Common);
+                SaveManager.SetSelectedHookSkin(HookSkins.Normal);
+                InventoryManager.SaveChanges();
+            }
         }
 
         // ---- Level and boss intros ----
@@ -622,11 +522,6 @@ namespace Tests
         [Fact]
         public void LevelAndBossIntrosShowTheirNamesThenCloseAndTellTheirListeners()
         {
-            ViewPrefab<LevelIntroView>(ViewsNames.LevelIntroView, (view, slice) => {
-                Player.Prefabs.Wire(view, "_levelNameTextMesh", Text(slice, "LevelName"));
-                Player.Prefabs.Wire(view, "_chapterNameTextMesh", Text(slice, "ChapterName"));
-            });
-            ViewPrefab<BossFightIntroView>(ViewsNames.BossFightIntroView, (view, slice) => Player.Prefabs.Wire(view, "_bossNameTextMesh", Text(slice, "BossName")));
             string events = "";
             LevelIntroView levelIntro = Open<LevelIntroView>(ViewsNames.LevelIntroView, new LevelIdentification(2, 3));
             levelIntro.Closed += view => events += "closed ";
@@ -656,17 +551,6 @@ namespace Tests
         [Fact]
         public void OnScreenControllerShowsAndHidesWithVisibilityChangedAndTheSavedJoystickType()
         {
-            Resources.AddPrefab("Controllers/Controller", root => {
-                OnScreenController controller = root.AddComponent<OnScreenController>();
-                Child(root, "AttackButton").AddComponent<AttackButton>();
-                Child(root, "CastButton").AddComponent<CastButton>();
-                foreach (string part in new[] { "_moveTutorialHand", "_moveTutorialText", "_hookGamepadTutorialObj", "_attackGamepadTutorialObj",
-                                                "_hookSiriRemoteTutorialObj", "_attackSiriRemoteTutorialObj", "_mouseHookTutorial", "_mouseAttackTutorial" }) {
-                    GameObject tutorial = Child(root, part);
-                    tutorial.SetActive(false);
-                    Player.Prefabs.Wire(controller, part, tutorial);
-                }
-            });
             string visibility = "";
             OnScreenController.VisibilityChangedHandler onVisibilityChanged = showing => visibility += showing ? "shown " : "hidden ";
             OnScreenController.VisibilityChanged += onVisibilityChanged;
@@ -676,7 +560,7 @@ namespace Tests
                 OnScreenController.SetMovementTutorialActivation(true);
                 OnScreenController.Create();
                 OnScreenController controller = UnityEngine.Object.FindObjectOfType<OnScreenController>();
-                Assert.True(controller.transform.FindChild("_moveTutorialHand", true).gameObject.activeSelf);
+                Assert.True(controller.transform.FindChild("moveTutorialHand", true).gameObject.activeSelf);
                 OnScreenController.Hide();
                 Assert.False(controller.gameObject.activeSelf);
                 OnScreenController.Show();
@@ -688,7 +572,7 @@ namespace Tests
                 SaveManager.SetCurrentTouchMovementControllerType(TouchMovementControllerTypes.DPad);
                 OnScreenController.Create();
                 controller = UnityEngine.Object.FindObjectOfType<OnScreenController>();
-                Assert.False(controller.transform.FindChild("_moveTutorialHand", true).gameObject.activeSelf);
+                Assert.False(controller.transform.FindChild("moveTutorialHand", true).gameObject.activeSelf);
             } finally {
                 OnScreenController.VisibilityChanged -= onVisibilityChanged;
                 OnScreenController.SetMovementTutorialActivation(false);
