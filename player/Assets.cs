@@ -108,19 +108,18 @@ namespace Player
                 p.AddComponent<Camera>().orthographic = true;
                 var view = p.AddComponent<PauseView>();
                 GameObject slice = Child(p, "Slice", typeof(LayerSlice));
-                foreach (var (field, x) in new[] { ("_quitLevel", -40f), ("_restart", 0f), ("_resume", 40f) }) {
-                    GameObject button = Child(slice, field.Trim('_'), typeof(BoxCollider), typeof(ITouchable));
-                    button.transform.localPosition = new Vector3(x, 40f, 10f);
-                    button.GetComponent<BoxCollider>().size = new Vector3(20f, 20f, 1f);
-                    Wire(view, field, button);
-                }
+                // The sliders' handles are the items 0 and 1 that the view hands its volume control; the buttons follow.
+                foreach (var (field, x, index) in new[] { ("_quitLevel", -40f, 2), ("_restart", 0f, 3), ("_resume", 40f, 4) })
+                    Wire(view, field, Button(slice, field.Trim('_'), x, 40f, index));
                 Wire(view, "_audioOptions", Child(slice, "AudioOptions"));
                 Wire(view, "_levelOptions", Child(slice, "LevelOptions"));
                 foreach (string name in new[] { "SoundEffect", "Music" }) {
                     GameObject slider = Child(slice, name + "Slider", typeof(BoxCollider));
                     slider.transform.localPosition = new Vector3(0f, name == "Music" ? -60f : -30f, 10f);
                     slider.GetComponent<BoxCollider>().size = new Vector3(80f, 8f, 1f);
-                    Wire(slider.AddComponent<peldador.tk2d.Slider>(), "_handle", Child(slider, "Handle").transform);
+                    GameObject handle = Child(slider, "Handle");
+                    handle.AddComponent<SelectableItem>().Index = name == "Music" ? 1 : 0;
+                    Wire(slider.AddComponent<peldador.tk2d.Slider>(), "_handle", handle.transform);
                     Wire(view, "_" + char.ToLower(name[0]) + name.Substring(1) + "Slider", slider.GetComponent<peldador.tk2d.Slider>());
                     Wire(view, "_" + char.ToLower(name[0]) + name.Substring(1) + "Sprite", Child(slice, name + "Sprite", typeof(tk2dSprite)).GetComponent<tk2dSprite>());
                 }
