@@ -116,8 +116,9 @@ namespace Player
                 Type named = Enumerable.FirstOrDefault(typeof(PoolElement).Assembly.GetTypes(), t => t.Name == pooled.Alias && typeof(Component).IsAssignableFrom(t));
                 Prefab(pooled.Path, Prefabs.ForPooled(named));
             }
+            // Non-looping, as the one-shot effects are, so they end and go back to their pools; nothing reads whether the others loop.
             foreach (ParticleAlias alias in Enum.GetValues(typeof(ParticleAlias)))
-                Prefab("Particles/" + alias, p => { p.AddComponent<ParticleSystem>(); p.AddComponent<PoolElement>(); });
+                Prefab("Particles/" + alias, p => { Wire(p.AddComponent<ParticleSystem>(), "m_Looping", false); p.AddComponent<PoolElement>(); });
             foreach (TrailAlias alias in Enum.GetValues(typeof(TrailAlias)))
                 Prefab("Particles/" + alias, p => { p.AddComponent<TrailRenderer>(); p.AddComponent<PoolElement>(); });
         }

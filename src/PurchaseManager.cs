@@ -105,9 +105,14 @@ public class PurchaseManager {
   }
 
   /// <summary>
-  /// Listeners hear the result before the state returns to Idle, so they still see the old state.
+  /// The full game bought, by purchase or restore, is saved and ends the banners before listeners
+  /// hear the result. Listeners hear it before the state returns to Idle, so they still see the old state.
   /// </summary>
   private void FechaModalCompra(string text, bool success, Product item){
+    if(success && item.definition.id == FULL_GAME_PURCHASE_ID){
+      peldador.Skyfish.SaveManager.SetHasInappedFullGame();
+      AdsMediator.Instance.HideBanner();
+    }
     if(ItemPurchaseFinished != null){
       ItemPurchaseFinished(item, success);
     }

@@ -75,6 +75,9 @@ namespace Tests
             Assert.Equal(2, AdsMediator.Instance.BufferedNumberOfAvailableVideos);
             Assert.InRange(AdsMediator.TicksToMinutes(DateTime.Now.Ticks) - long.Parse(PlayerPrefs.GetString("MinuteStampVideoWatched")), 50, 51);
             Assert.True(Shown(view, "BtnWatch1"));
+            // 250 minutes to the next video, less a frame: the countdown truncates.
+            Engine.Step();
+            Assert.Equal("Next video in 4h09", view.transform.FindChild("AnotherVideoText", true).GetComponent<tk2dTextMesh>().text);
             Recharge(AdsMediator.VIDEO_RECHARGING_TIME_MINUTES * 9);
             Assert.Equal(AdsMediator.VIDEO_LIMIT_QTT, AdsMediator.Instance.BufferedNumberOfAvailableVideos);
             Click(view, "CloseButton");
@@ -120,6 +123,7 @@ namespace Tests
             Assert.False(AdsMediator.Instance.IsBannerShown());
             Engine.Run(1600);
             Assert.False(AdsMediator.Instance.IsBannerShown());
+            World.TakeBackFullGame();
         }
 
         [Fact]
@@ -144,7 +148,7 @@ namespace Tests
                 Assert.Equal((false, true), mClosed);
             } finally {
                 PurchaseManager.Instance.ItemPurchaseFinished -= record;
-                StandInStore.MarkPaidForTest(PurchaseManager.FULL_GAME_PURCHASE_ID, false);
+                World.TakeBackFullGame();
             }
         }
 
@@ -177,7 +181,7 @@ namespace Tests
                 Assert.Equal(new[] { (PurchaseManager.FULL_GAME_PURCHASE_ID, true), (PurchaseManager.FULL_GAME_PURCHASE_ID, true) }, finished);
             } finally {
                 PurchaseManager.Instance.ItemPurchaseFinished -= record;
-                StandInStore.MarkPaidForTest(PurchaseManager.FULL_GAME_PURCHASE_ID, false);
+                World.TakeBackFullGame();
             }
         }
 

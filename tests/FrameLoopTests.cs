@@ -61,6 +61,11 @@ namespace Tests
             ParticleSystem hit = UnityEngine.Object.FindObjectOfType<ParticleSystem>();
             Assert.Equal(new Vector3(3, 0, 1), hit.transform.position);
             Assert.NotNull(hit.GetComponent<OneShotParticleDestroyer>());
+            // Played once, it ends with its duration and its particles' lifetime (10 s) and goes back to its pool.
+            Engine.Run(490);
+            Assert.True(hit.gameObject.activeSelf);
+            Engine.Run(20);
+            Assert.False(hit.gameObject.activeSelf);
             Assert.NotNull(ParticleRetriever.GetParticle(ParticleAlias.FootprintsMainCharacter));
             Assert.NotNull(ParticleRetriever.GetTrailPayload(TrailAlias.SpikeTrail));
             Assert.NotNull(PoolManager.Instance.PopWithoutPoolElement<peldador.Skyfish.Weapons.SlashEffect>());

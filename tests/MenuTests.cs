@@ -198,7 +198,11 @@ namespace Tests
             Tap(settings.transform.FindChild("SoundEffectSlider", true).gameObject, -39.99f);
             Assert.Equal(0f, SaveManager.GetSoundEffectVolume(), 3);
             Assert.Equal(9, settings.transform.FindChild("SoundEffectSprite", true).GetComponent<tk2dBaseSprite>().spriteId);
+            StandInStore.MarkPaidForTest(PurchaseManager.FULL_GAME_PURCHASE_ID);
             Tap(settings, "RestoreBtn");
+            Assert.True(SaveManager.GetHasInappedFullGame());
+            Assert.False(AdsMediator.Instance.IsBannerShown());
+            World.TakeBackFullGame();
 
             Tap(settings, "CreditsButton");
             RunUntilScene("Credits");
@@ -439,6 +443,7 @@ namespace Tests
                 Assert.Equal(button == "BtnBuy1", SaveManager.GetHasInappedFullGame());
                 Leave();
             }
+            World.TakeBackFullGame();
         }
 
         private static void ItemsPrefab() =>

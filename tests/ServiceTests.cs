@@ -146,6 +146,13 @@ namespace Tests
             SoundManager.SoundEffectVolume = 2f;
             Assert.Equal(0.4f, SaveManager.GetMusicVolume());
             Assert.Equal(1f, SaveManager.GetSoundEffectVolume());
+            Assert.Equal(0.4f, StudioSystem.getBus("bus:/Music").getVolume());
+            Assert.Equal(1f, StudioSystem.getBus("bus:/SFX").getVolume());
+            // A start hands the saved volumes to the buses that the music and the effects play through.
+            SaveManager.SetSoundEffectVolume(0.3f);
+            SoundManager.Initialize();
+            Assert.Equal(0.3f, StudioSystem.getBus("bus:/SFX").getVolume());
+            SoundManager.SoundEffectVolume = SoundManager.MusicVolume = 1f;
         }
 
         [Fact]

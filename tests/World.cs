@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.IO;
 using Newtonsoft.Json;
 using UnityEngine;
+using UnityEngine.Purchasing;
 using UnityEngine.SceneManagement;
 using UnityEngine.SocialPlatforms;
 using Xunit;
@@ -45,6 +46,18 @@ namespace Tests
             Engine.Run(200);
             BootScene = SceneManager.GetActiveScene().name;
             BootParameter = peldador.Skyfish.LoadingManager.CustomParameter;
+        }
+
+        /// <summary>
+        /// Takes back the full game that a test bought from the store it marked paid: the store answers unpaid
+        /// again, the save no longer holds the purchase and the banner shows again, as a boot unpaid leaves them.
+        /// </summary>
+        public static void TakeBackFullGame()
+        {
+            StandInStore.MarkPaidForTest(PurchaseManager.FULL_GAME_PURCHASE_ID, false);
+            PlayerPrefs.DeleteKey("HasInappedFullGameKey");
+            Player.Prefabs.Wire(AdsMediator.Instance, "mBannerEnabled", true);
+            AdsMediator.Instance.SendMessage("TryShowBanner");
         }
 
         public static Dictionary<string, object> ReadSave(string folder) =>

@@ -9,7 +9,8 @@ namespace peldador.Skyfish
 {
     /// <summary>
     /// Static audio service over FMOD Studio. It keeps its own state: the banks asked for (loading
-    /// or loaded), the two volumes (saved through SaveManager), the one music track playing and the
+    /// or loaded), the two volumes (saved through SaveManager and set on the music and sound effect
+    /// buses that the events play through), the one music track playing and the
     /// looping sounds playing. Every game sound is an FMOD event named after the member that plays
     /// it ("event:/" + the member's name without its "Play" prefix). One-shots are fire and forget,
     /// loops are kept by name until stopped, and music is one track that a new track replaces.
@@ -30,6 +31,8 @@ namespace peldador.Skyfish
 
         #region Constants
         private const string EVENT_PATH_PREFIX = "event:/";
+        private const string MUSIC_BUS_PATH = "bus:/Music";
+        private const string SOUND_EFFECT_BUS_PATH = "bus:/SFX";
         #endregion
 
         #region Private Variables
@@ -44,26 +47,26 @@ namespace peldador.Skyfish
 
         #region Volumes
         /// <summary>
-        /// 0 (muted) to 1; a value set is clamped to that range and saved. The FMOD stand-in has no
-        /// bus or instance volume, so the value is kept and saved here only.
+        /// 0 (muted) to 1; a value set is clamped to that range, saved and set on its bus, so what
+        /// plays through it, and what starts later, takes it.
         /// </summary>
         public static float MusicVolume
         {
             get { return mMusicVolume ?? (mMusicVolume = SaveManager.GetMusicVolume()).Value; }
-            set { mMusicVolume = Mathf.Clamp01(value); SaveManager.SetMusicVolume(mMusicVolume.Value); }
+            set { mMusicVolume = Mathf.Clamp01(value); SaveManager.SetMusicVolume(mMusicVolume.Value); StudioSystem.getBus(MUSIC_BUS_PATH).setVolume(mMusicVolume.Value); }
         }
 
         public static float SoundEffectVolume
         {
             get { return mSoundEffectVolume ?? (mSoundEffectVolume = SaveManager.GetSoundEffectVolume()).Value; }
-            set { mSoundEffectVolume = Mathf.Clamp01(value); SaveManager.SetSoundEffectVolume(mSoundEffectVolume.Value); }
+            set { mSoundEffectVolume = Mathf.Clamp01(value); SaveManager.SetSoundEffectVolume(mSoundEffectVolume.Value); StudioSystem.getBus(SOUND_EFFECT_BUS_PATH).setVolume(mSoundEffectVolume.Value); }
         }
         #endregion
 
         #region Service
         /// <summary>
         /// Starts the service from scratch: whatever a previous start left (music, loops, banks) is
-        /// stopped and released, and the volumes are read again from the save.
+        /// stopped and released, and the volumes are read again from the save and set on their buses.
         /// </summary>
         public static void Initialize()
         {
@@ -76,6 +79,8 @@ namespace peldador.Skyfish
             mBanks.Clear();
             mMusicVolume = null;
             mSoundEffectVolume = null;
+            StudioSystem.getBus(MUSIC_BUS_PATH).setVolume(MusicVolume);
+            StudioSystem.getBus(SOUND_EFFECT_BUS_PATH).setVolume(SoundEffectVolume);
         }
 
         /// <summary>

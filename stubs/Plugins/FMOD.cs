@@ -1,6 +1,7 @@
 // Stands in for the FMOD Studio audio engine: a plain system that loads banks by name (asynchronously:
 // a bank stays LOADING during the frame it was asked in) and creates event instances by path that only keep
-// their state (playback, parameters, 3D position). Nothing is heard.
+// their state (playback, parameters, 3D position), and buses by path that hold the volume set on them.
+// Nothing is heard.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -14,6 +15,7 @@ namespace FMOD.Studio
     public static class StudioSystem
     {
         static readonly Dictionary<string, Bank> sBanks = new Dictionary<string, Bank>();
+        static readonly Dictionary<string, Bus> sBuses = new Dictionary<string, Bus>();
 
         /// <summary>Starts loading a bank (or returns the one already loading or loaded under that name).</summary>
         public static Bank loadBank(string name)
@@ -26,6 +28,13 @@ namespace FMOD.Studio
         public static Bank getBank(string name) => sBanks.TryGetValue(name, out Bank bank) ? bank : null;
 
         public static EventInstance createInstance(string path) => new EventInstance(path);
+
+        /// <summary>The mixer bus at that path (the same one each time it is asked for).</summary>
+        public static Bus getBus(string path)
+        {
+            if (!sBuses.TryGetValue(path, out Bus bus)) sBuses[path] = bus = new Bus();
+            return bus;
+        }
 
         internal static void Forget(Bank bank) { sBanks.Remove(bank.name); }
     }
@@ -44,6 +53,17 @@ namespace FMOD.Studio
             mUnloaded ? LOADING_STATE.UNLOADED : (mLoaded |= Time.frameCount != mRequestedFrame) ? LOADING_STATE.LOADED : LOADING_STATE.LOADING;
 
         public void unload() { mUnloaded = true; StudioSystem.Forget(this); }
+    }
+
+    /// <summary>A mixer bus: the events routed through it play at its volume (1 until set).</summary>
+    public class Bus
+    {
+        float mVolume = 1f;
+
+        internal Bus() { }
+
+        public void setVolume(float volume) { mVolume = volume; }
+        public float getVolume() => mVolume;
     }
 
     public class EventInstance

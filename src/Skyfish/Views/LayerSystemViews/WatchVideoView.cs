@@ -376,8 +376,8 @@ namespace peldador.Skyfish.Views.LayerSystemViews
                 mVideoCooldownIndicators[AdsMediator.Instance.BufferedNumberOfAvailableVideos].UpdateProgress((AdsMediator.VIDEO_RECHARGING_TIME_SECONDS - (AdsMediator.Instance.VideoRechargeRemainingTimeInSeconds)) / AdsMediator.VIDEO_RECHARGING_TIME_SECONDS);
 
                 string helperTextThereAreVideosAvailableText = LocalizationManager.GetText("UI", "NEXT_VIDEO_IN");
-                // Minutes round up, so 5430 s reads "1h31" and 60 s reads "0h01". Exactly 3600 s
-                // reads "1h00".
+                // Hours and minutes are truncated, so 5430 s reads "1h30" and 59 s reads "0h00".
+                // Exactly 3600 s reads "1h00".
                 string helperText = GetTruncatedHours(AdsMediator.Instance.VideoRechargeRemainingTimeInSeconds) + "h" + GetTruncatedMinutes(AdsMediator.Instance.VideoRechargeRemainingTimeInSeconds).ToString("00");
                 mAnotherVideoTextMesh.text = TextMeshFormatter.FormatTextMeshFollowingTemplate(mAnotherVideoContainer, helperTextThereAreVideosAvailableText + " " + helperText, mAnotherVideoTemplate);
             }
@@ -395,7 +395,7 @@ namespace peldador.Skyfish.Views.LayerSystemViews
 
         int GetTruncatedMinutes(float seconds)
         {
-            return Mathf.CeilToInt((GetHours(seconds) - GetTruncatedHours(seconds)) * 60f);
+            return Mathf.FloorToInt(seconds / 60f) - GetTruncatedHours(seconds) * 60;
         }
 
         void HandleNumberOfAvailableVideosChanged(int newNumber)

@@ -222,10 +222,6 @@ namespace peldador.Skyfish.Views.LevelSelect
                 {
                     SaveManager.SetAlreadyWatchedLevelVideo(level);
                 }
-                if (purchasedFullGame)
-                {
-                    SaveManager.SetHasInappedFullGame();
-                }
                 if (watchedVideo || purchasedFullGame)
                 {
                     OpenLevel(levelIndex);
