@@ -201,8 +201,20 @@ namespace Tests
             Walk(1f, 0f, 20);
             Assert.True(hero.transform.position.x > start.x + 50f);
 
+            // An Escape that a view takes opens nothing: it closes the pause view, and skips the item-unlocked view as a chest opens it.
+            void Escape() { Input.SetKey(KeyCode.Escape, true); Engine.Step(); Input.SetKey(KeyCode.Escape, false); }
+            pause = OpenPause(Escape);
+            Escape();
+            Engine.Run(30);
+            Assert.Null(LayerManager.Instance.GetCurrentTopLayer());
+            LayerManager.Instance.AddLayerOnTop(ViewLoader.Instance.LoadView(ViewsNames.ItemUnlockedView), true, new ItemUnlockedDatapack(FishingRodSkins.Ice));
+            Engine.Run(30);
+            Escape();
+            Engine.Run(30);
+            Assert.Null(LayerManager.Instance.GetCurrentTopLayer());
+
             LoadingManager.Checkpoint = 1;
-            pause = OpenPause(() => { Input.SetKey(KeyCode.Escape, true); Engine.Step(); Input.SetKey(KeyCode.Escape, false); });
+            pause = OpenPause(Escape);
             Tap(pause.transform.Find("Slice/restart").gameObject);
             Assert.Null(LoadingManager.Checkpoint);
             // While the reloaded level's intro is up, PAUSE opens nothing.

@@ -143,8 +143,9 @@ namespace peldador.Skyfish.LevelManagement
 
         private void Update()
         {
-            // PAUSE or Escape opens the pause view while no other view is up; it goes once closed.
-            if ((mRewiredController.IsMakingCommandDown(CommandTags.PAUSE) || Input.GetKeyDown(KeyCode.Escape)) && LayerManager.Instance.GetCurrentTopLayer() == null)
+            // PAUSE or Escape opens the pause view while no other view is up and no view took the
+            // input this frame (an Escape that closed one); it goes once closed.
+            if ((mRewiredController.IsMakingCommandDown(CommandTags.PAUSE) || Input.GetKeyDown(KeyCode.Escape)) && LayerManager.Instance.GetCurrentTopLayer() == null && !LayerManager.Instance.IsInputTakenThisFrame)
             {
                 PauseView pauseView = ViewLoader.Instance.LoadView(ViewsNames.PauseView).GetComponent<PauseView>();
                 pauseView.RemovedTotally += view => Destroy(view.gameObject);

@@ -80,6 +80,10 @@ namespace peldador.Utils.LayerSystem
 
         List<ReceivablePriorityPair> mReceivablesList = new List<ReceivablePriorityPair>();
         public bool IsInputBlocked;
+        /// <summary>
+        /// The frame in which a layer last took input (its test returned true).
+        /// </summary>
+        public int InputTakenFrame = -1;
 
         public void RegisterInputReceivableOnTop(
             IInputReceivable receivable, bool inputShallNotPass, bool listenOnEffects = false)
@@ -207,7 +211,12 @@ namespace peldador.Utils.LayerSystem
         {
             // While IsInputBlocked is set, layers without ListenOnEffects are skipped and count as
             // not having handled the input.
-            return (!IsInputBlocked || receivablePriorityPair.ListenOnEffects) && testMethod(receivablePriorityPair);        
+            bool taken = (!IsInputBlocked || receivablePriorityPair.ListenOnEffects) && testMethod(receivablePriorityPair);
+            if (taken)
+            {
+                InputTakenFrame = Time.frameCount;
+            }
+            return taken;
         }
 
         void ProcessTouchPhase(int fingerId, 

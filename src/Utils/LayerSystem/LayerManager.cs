@@ -154,6 +154,14 @@ namespace peldador.Utils.LayerSystem
             mInputManager.UnregisterInputReceivable(receivable);
         }
 
+        /// <summary>
+        /// True once a layer has taken input (a touch, Escape or a command) in this frame.
+        /// </summary>
+        public bool IsInputTakenThisFrame
+        {
+            get { return mInputManager.InputTakenFrame == Time.frameCount; }
+        }
+
         public bool IsLayerAdded(GameObject layer)
         {
             return mLayersList.Contains(layer);
