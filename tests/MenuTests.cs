@@ -562,6 +562,10 @@ namespace Tests
         public void TitleLoadsTheLevelSelectOfTheLastPlayedLevelOnATouch()
         {
             SaveManager.SetLastPlayedLevel(new LevelIdentification(2, 3));
+            // The title is loaded from a scene with a view still open, which the load clears.
+            SettingsPrefab();
+            Open<SettingsView>(ViewsNames.SettingsView);
+            Leave();
             var title = new GameObject("Title");
             title.SetActive(false);
             GameObject touchText = Child(title, "TouchToPlay"), pressText = Child(title, "PressAnyButtonToPlay");

@@ -295,8 +295,8 @@ namespace peldador.Utils.LayerSystem
 
         /// <summary>
         /// Removes only layers whose ShouldRemoveOnClean is true, destroying them. It also drops
-        /// their pending transitions. The whole removal queue is cleared, not only the entries for
-        /// cleaned layers.
+        /// their pending transitions and evaluates the input blockade again. The whole removal
+        /// queue is cleared, not only the entries for cleaned layers.
         /// </summary>
         public void ClearAllLayers()
         {
@@ -336,6 +336,7 @@ namespace peldador.Utils.LayerSystem
                 }
 
                 mRemovalQueue.Clear();
+                EvaluateInputManagerBlockade();
             }
         }
 
