@@ -81,12 +81,13 @@ namespace Tests
             throw new MissingFieldException(field);
         }
 
-        /// <summary>A floor switch: the switch's trigger under the object that holds its sprite.</summary>
+        /// <summary>A floor switch: the switch's trigger, with its trap's and gate's on and off sprites, under the object that holds its sprite.</summary>
         private static GameObject BuildFloorSwitch(Vector3 position)
         {
             GameObject root = Root("FloorSwitch");
             Child(root, "Sprite", typeof(SpriteRenderer));
             GameObject floorSwitch = Child(root, "Switch", typeof(BoxCollider), typeof(Switch));
+            foreach (string sprite in new[] { "_trapSpriteOff", "_trapSpriteOn", "_gateSpriteOff", "_gateSpriteOn" }) Wire(floorSwitch.GetComponent<Switch>(), sprite, new Sprite());
             floorSwitch.GetComponent<BoxCollider>().isTrigger = true;
             At(root.transform, position);
             return floorSwitch;
@@ -298,9 +299,13 @@ namespace Tests
             turretReceiver.OnReceiveWithOnCollisionEnter(null, 1);
             Assert.True(IsOpened(turretGate));
 
+            // The gate's floor switch shows the gate's off sprite, and its on sprite once pressed.
+            SpriteRenderer switchSprite = floorSwitch.transform.parent.GetComponentInChildren<SpriteRenderer>();
+            Assert.Same(Get<Sprite>(floorSwitch.GetComponent<Switch>(), "_gateSpriteOff"), switchSprite.sprite);
             box.transform.position = floorSwitch.transform.position;
             Engine.Run(2);
             Assert.True(IsOpened(switchGate));
+            Assert.Same(Get<Sprite>(floorSwitch.GetComponent<Switch>(), "_gateSpriteOn"), switchSprite.sprite);
             box.transform.position = new Vector3(100, 0, 900);
             // The camera goes to the gate that opened, and back to the hero.
             Engine.Run(70);

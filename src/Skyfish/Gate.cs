@@ -77,6 +77,11 @@ namespace peldador.Skyfish
 			}
 
 			this.AssertAndListenWarnable(this.mWarnable);
+			// Floor switches that open the gate show the gate's sprites.
+			if (this.GetGateOpeningMode() == eGateOpeningMode.Button)
+			{
+				this.mWarnable.SetSwitchActivationTarget(Objects.Switch.eSwitchActivationTargets.Gate);
+			}
 
 			this.SetOpened(this.TryOverrideGetOpened(this.TryOverrideInitiallyOpenedValue()), false);
 		}
