@@ -421,6 +421,15 @@ namespace Tests
                 Assert.Equal(3, Array.FindAll(shamans, shaman => shaman.IsCopy).Length);
                 Assert.All(shamans, shaman => Assert.True(OnAPlace(shaman)));
                 Assert.Equal(4, new System.Collections.Generic.HashSet<Vector3>(Array.ConvertAll(shamans, shaman => shaman.transform.position)).Count);
+
+                // The level left while an area explodes takes the area's removal with it.
+                ShamanBoss caster = null;
+                for (int i = 0; i < 900 && (caster = Array.Find(shamans, shaman => State(shaman) == "Attacking")) == null; i++) Engine.Step();
+                Event<ShamanBossAnimationBridge>(caster, "OnStartConjuring");
+                Event<ShamanBossAnimationBridge>(caster, "OnConjurationEffect");
+                LoadingManager.LoadAnotherScene("Empty");
+                for (int i = 0; i < 300 && UnityEngine.SceneManagement.SceneManager.GetActiveScene().name != "Empty"; i++) Engine.Step();
+                Engine.Run(30);
             } finally {
                 (configuration.RangedAttackChance, configuration.AreaAttackChance, configuration.MaxAttacksBeforeMultiply) = (ranged, areaChance, most);
                 (configuration.ChanceToChangeClockMovementWay, configuration.ChanceToMoveNQuadrants) = (turn, quadrants);

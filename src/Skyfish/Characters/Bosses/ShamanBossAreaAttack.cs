@@ -139,6 +139,18 @@ namespace peldador.Skyfish.Characters.Bosses
             }
         }
 
+        /// <summary>
+        /// Pushed back to its pool (as the level is left), the attack drops its pending removal.
+        /// </summary>
+        private void OnDisable()
+        {
+            if (mRemoveSchedule != null)
+            {
+                mRemoveSchedule.Stop();
+                mRemoveSchedule = null;
+            }
+        }
+
         private void OnPauseStateChanged(PausableBehaviour pausableBehaviour)
         {
             if (mRemoveSchedule != null)
