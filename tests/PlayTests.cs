@@ -447,7 +447,12 @@ namespace Tests
             SimpleFishEnemy fish = null;
             CollectableHeart heart = null;
             ScriptedBox box = null;
+            GameObject wall = null;
             LevelScene level = Play(scene => {
+                // A wall 30 units north of the hero: clear of the room that a fish pulled in needs beside him.
+                wall = new GameObject("Wall", typeof(BoxCollider)) { layer = LayerMask.NameToLayer("Scene") };
+                wall.transform.position = LevelScene.MainSpawn + new Vector3(0f, 0f, 40f);
+                wall.GetComponent<BoxCollider>().size = new Vector3(120f, 100f, 20f);
                 var enemy = new GameObject("Fish");
                 enemy.SetActive(false);
                 fish = Player.EnemyPrefabs.Enemy<SimpleFishEnemy>(enemy);
@@ -465,11 +470,15 @@ namespace Tests
             SaveManager.SetNumberOfHookPulls(99);
             using (RecordingPlatform platform = RecordingPlatform.SignIn())
             {
+                // Hooked 300 units west, the fish comes all the way in.
+                fish.transform.position = level.Hero.transform.position + new Vector3(-300f, 0f, 0f);
                 Cast(-1f, 0f);
-                Engine.Run(40);
-                Assert.InRange((fish.transform.position - level.Hero.transform.position).magnitude, 0f, 150f);
+                float nearest = 300f;
+                for (int frame = 0; frame < 60; frame++, Engine.Step()) nearest = Mathf.Min(nearest, (fish.transform.position - level.Hero.transform.position).magnitude);
+                Assert.InRange(nearest, 0f, 40f);
                 Assert.Equal(100, SaveManager.GetNumberOfHookPulls());
                 Assert.Equal(new[] { "Achievement12", "Achievement13" }, platform.Reported);
+                Object.Destroy(wall);
             }
             Cast(0f, 1f);
             Engine.Run(40);

@@ -362,9 +362,8 @@ namespace peldador.Skyfish.Weapons
 				size = new Vector3(PULL_TEST_COLLIDER_WIDTH, PULL_TEST_COLLIDER_HEIGHT, 42.42f);
 			}
 
-			// OverlapBox takes half extents, so passing the full size tests a box twice as large
-			// in each axis.
-			Collider[] collidersFound = Physics.OverlapBox(position, size, Quaternion.identity, mPullTestMask, QueryTriggerInteraction.Ignore);
+			// OverlapBox takes half extents.
+			Collider[] collidersFound = Physics.OverlapBox(position, size * 0.5f, Quaternion.identity, mPullTestMask, QueryTriggerInteraction.Ignore);
 			if (collidersFound.Length > 0)
 			{
 				return false;
