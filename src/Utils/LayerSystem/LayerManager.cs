@@ -154,6 +154,14 @@ namespace peldador.Utils.LayerSystem
             mInputManager.UnregisterInputReceivable(receivable);
         }
 
+        /// <summary>
+        /// True once a layer has taken input (a touch, Escape or a command) in this frame.
+        /// </summary>
+        public bool IsInputTakenThisFrame
+        {
+            get { return mInputManager.InputTakenFrame == Time.frameCount; }
+        }
+
         public bool IsLayerAdded(GameObject layer)
         {
             return mLayersList.Contains(layer);
@@ -287,8 +295,8 @@ namespace peldador.Utils.LayerSystem
 
         /// <summary>
         /// Removes only layers whose ShouldRemoveOnClean is true, destroying them. It also drops
-        /// their pending transitions. The whole removal queue is cleared, not only the entries for
-        /// cleaned layers.
+        /// their pending transitions and evaluates the input blockade again. The whole removal
+        /// queue is cleared, not only the entries for cleaned layers.
         /// </summary>
         public void ClearAllLayers()
         {
@@ -328,6 +336,7 @@ namespace peldador.Utils.LayerSystem
                 }
 
                 mRemovalQueue.Clear();
+                EvaluateInputManagerBlockade();
             }
         }
 
