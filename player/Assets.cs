@@ -18,6 +18,7 @@ namespace Player
     {
         public static void Add()
         {
+            Prefabs.Layers();
             var given = new HashSet<string>();
             void Prefab(string path, Action<GameObject> build) { given.Add(path); Resources.AddPrefab(path, build); }
 

@@ -37,7 +37,7 @@ namespace Player
         /// <summary>
         /// The body every Character needs, then the class and the given components after it (in that
         /// order, as their Awake reads the class): the "SceneCollider" and "CombatCollider" children with
-        /// their ColliderContainer, the "Body" child with the Animator and a sprite, the pausable and, for
+        /// their ColliderContainer, the "Body" child with the Animator (the hero's on its root) and a sprite, the pausable and, for
         /// a character with a lifetime, the area's lifetime controller unless the caller added another.
         /// </summary>
         public static T BuildCharacter<T>(GameObject p, params Type[] after) where T : Character => (T)BuildCharacter(p, typeof(T), after);
@@ -49,7 +49,9 @@ namespace Player
                 p.AddComponent<AreaObjectLifetimeController>();
             Child(p, "SceneCollider", typeof(BoxCollider), typeof(ColliderContainer)).layer = LayerMask.NameToLayer("Scene");
             Child(p, "CombatCollider", typeof(BoxCollider), typeof(ColliderContainer)).GetComponent<BoxCollider>().isTrigger = true;
-            Animator animator = Child(p, "Body", typeof(Animator), typeof(SpriteRenderer)).GetComponent<Animator>();
+            // The hero's Animator sits on its root: src has no animation bridge for it, so its clip events go to MainCharacter's object.
+            GameObject body = Child(p, "Body", typeof(SpriteRenderer));
+            Animator animator = (type == typeof(MainCharacter) ? p : body).AddComponent<Animator>();
             for (Type t = type; t != typeof(Character); t = t.BaseType)
                 if (t.GetNestedType("Animations", BindingFlags.NonPublic | BindingFlags.Public) is Type animations) Clips(animator, Enum.GetNames(animations));
             var character = (Character)p.AddComponent(type);
@@ -58,15 +60,22 @@ namespace Player
         }
 
         /// <summary>
-        /// The hero: the character's body (its scene collider on the hero's own layer) with the skin's sprites, the fishing rod (caster, slasher,
-        /// indicator, aim and line renderers, curves) and the tiny flying fish that follows it.
+        /// The hero: the character's body (its colliders on the hero's own layer, its feet on the scene and its body for combat, its
+        /// sprites sorted by depth) with the skin's sprites, the fishing rod (caster, slasher, indicator, aim and line renderers, curves)
+        /// and the tiny flying fish that follows it.
         /// </summary>
         public static void BuildMainCharacter(GameObject p)
         {
             var skin = p.AddComponent<MainCharacterSkinReceiver>();
             var hero = BuildCharacter<MainCharacter>(p, typeof(KnockbackReceiver));
-            p.transform.Find("SceneCollider").gameObject.layer = LayerMask.NameToLayer("MainCharScene");
+            foreach (var (name, size) in new[] { ("SceneCollider", new Vector3(40f, 40f, 30f)), ("CombatCollider", new Vector3(50f, 100f, 40f)) }) {
+                BoxCollider box = p.transform.Find(name).GetComponent<BoxCollider>();
+                box.gameObject.layer = LayerMask.NameToLayer("MainCharScene");
+                box.size = size;
+                box.center = new Vector3(0f, size.y / 2f, 0f);
+            }
             Transform body = p.transform.Find("Body");
+            body.gameObject.AddComponent<peldador.Skyfish.Sorting.DynamicLayerSorter>();
             SpriteRenderer Sprite(string name) => Child(body.gameObject, name, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
             foreach (string part in new[] { "BodyIdle", "BodyRoll", "BodyRun", "BodyRunBack", "BodyWalk", "CapeIdle", "CapeRoll", "CapeRun", "CapeWalk", "Head", "RunBack" })
                 Wire(skin, "_" + char.ToLower(part[0]) + part.Substring(1), Sprite(part));
@@ -82,10 +91,16 @@ namespace Player
         {
             Wire(p.AddComponent<FishingRodSkinReceiver>(), "_indicatorSpriteRenderer", Child(p, "Indicator", typeof(SpriteRenderer), typeof(FishingRodIndicator)).GetComponent<SpriteRenderer>());
             GameObject caster = Child(p, "Caster", typeof(PausableBehaviour), typeof(Rigidbody), typeof(FishingRodCaster));
+            caster.layer = LayerMask.NameToLayer("AlliedWeaponScene");
             Child(caster, "Sprite", typeof(SpriteRenderer));
             Wire(caster.GetComponent<FishingRodCaster>(), "_exitPoint", Child(caster, "ExitPoint").transform);
             Wire(caster.GetComponent<FishingRodCaster>(), "_sceneCollider", Child(caster, "SceneCollider", typeof(BoxCollider)).GetComponent<BoxCollider>());
+            caster.transform.Find("SceneCollider").gameObject.layer = caster.layer;
+            // The slasher's box (the rod's blade), off until a slash turns it on.
             GameObject slasher = Child(p, "Slasher", typeof(PausableBehaviour), typeof(BoxCollider), typeof(ColliderProjector), typeof(FishingRodSlasher));
+            slasher.layer = LayerMask.NameToLayer("AlliedWeapon");
+            slasher.GetComponent<BoxCollider>().size = new Vector3(20f, 60f, 20f);
+            slasher.GetComponent<BoxCollider>().enabled = false;
             Child(slasher, "Sprite", typeof(SpriteRenderer));
             var slash = slasher.GetComponent<FishingRodSlasher>();
             Wire(slash, "_sceneCollider", slasher.GetComponent<BoxCollider>());
@@ -149,6 +164,7 @@ namespace Player
             var main = Child(p, "MainCollider", typeof(BoxCollider), typeof(ColliderProjector)).GetComponent<BoxCollider>();
             main.isTrigger = true;
             var scene = Child(p, "SceneCollider", typeof(BoxCollider)).GetComponent<BoxCollider>();
+            foreach (Transform part in p.GetComponentsInChildren<Transform>()) part.gameObject.layer = LayerMask.NameToLayer("Hook");
             var hook = p.AddComponent<Hook>();
             Wire(hook, "_mainCollider", main);
             Wire(hook, "_sceneCollider", scene);
@@ -165,6 +181,7 @@ namespace Player
             var slash = p.AddComponent<SlashEffect>();
             Wire(slash, "_rotatableEmpty", rotatable.transform);
             Wire(slash, "_sceneCollider", Child(p, "SceneCollider", typeof(BoxCollider)).GetComponent<BoxCollider>());
+            p.layer = p.transform.Find("SceneCollider").gameObject.layer = LayerMask.NameToLayer("AlliedWeaponScene");
             Wire(slash, "_curve", Custom());
         }
 
@@ -177,6 +194,7 @@ namespace Player
             p.AddComponent<Animator>();
             GameObject rotatable = Child(p, "RotatableEmpty", typeof(SpriteRenderer));
             var scene = Child(p, "SceneCollider", typeof(BoxCollider), typeof(ColliderProjector)).GetComponent<BoxCollider>();
+            scene.size = new Vector3(20f, 20f, 20f);
             Component projectile = p.AddComponent(type);
             foreach (var (field, value) in new (string, object)[] { ("_sceneCollider", scene), ("_rotatableEmpty", rotatable.transform), ("_rotatableEmpty2", Child(p, "RotatableEmpty2").transform) })
                 if (Field(type, field) != null) Wire(projectile, field, value);
@@ -191,6 +209,19 @@ namespace Player
             var area = Child(p, "Area", typeof(SphereCollider)).GetComponent<SphereCollider>();
             area.isTrigger = true;
             Wire(p.AddComponent<peldador.Skyfish.Characters.Bosses.ShamanBossAreaAttack>(), "_areaCollider", area);
+        }
+
+        /// <summary>
+        /// The project's layer collision matrix: the hero's rod (its slasher, its cast and slash effect, its hook) never meets the hero's
+        /// own colliders, nor the slasher its slash effect; an enemy's feet on the scene do not meet what lies on Default (a floor trap, a
+        /// combat collider), so a trap finds the enemy once.
+        /// </summary>
+        public static void Layers()
+        {
+            foreach (string rod in new[] { "AlliedWeapon", "AlliedWeaponScene", "Hook" })
+                Physics.IgnoreLayerCollision(LayerMask.NameToLayer("MainCharScene"), LayerMask.NameToLayer(rod));
+            Physics.IgnoreLayerCollision(LayerMask.NameToLayer("AlliedWeapon"), LayerMask.NameToLayer("AlliedWeaponScene"));
+            Physics.IgnoreLayerCollision(LayerMask.NameToLayer("Default"), LayerMask.NameToLayer("EnemiesScene"));
         }
 
         public static GameObject Child(GameObject parent, string name, params Type[] components)

@@ -178,11 +178,8 @@ namespace Tests
                 Wire(level, "_startTrigger", Trigger(LevelScene.MainSpawn + new Vector3(150f, 0f, 0f)));
                 Wire(level, "_cameraFocusCurve", Custom());
             }, frames: 150);
-            // The hero's colliders and its rod's slashing box, sized as its art gives them (the host's prefab is blank).
-            MainCharacter hero = MainCharacter.Instance;
-            foreach (var (collider, size) in new[] { (hero.SceneColliderContainer.Collider, new Vector3(40f, 80f, 30f)), (hero.CombatColliderContainer.Collider, new Vector3(50f, 80f, 40f)),
-                (hero.GetComponentInChildren<peldador.Skyfish.Weapons.FishingRodSlasher>().GetComponent<Collider>(), new Vector3(80f, 80f, 60f)) })
-                ((BoxCollider)collider).size = size;
+            // The rod's slashing box as wide as its art gives it for the strikes of the ping-pong orb (not yet met by the host's prefab).
+            ((BoxCollider)MainCharacter.Instance.GetComponentInChildren<peldador.Skyfish.Weapons.FishingRodSlasher>().GetComponent<Collider>()).size = new Vector3(80f, 80f, 60f);
             return built;
         }
 

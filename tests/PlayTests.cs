@@ -82,7 +82,7 @@ namespace Tests
             Engine.Run(5);
         }
 
-        /// <summary>Job 2: the walk stick moves the hero at the configured speeds; the camera follows.</summary>
+        /// <summary>Job 2: the walk stick moves the hero at the configured speeds; the camera follows; the hero's sprites follow its depth.</summary>
         [Fact]
         public void TheWalkStickMovesTheHeroSlowerWhileAimingOrPoisonedAndTheCameraFollows()
         {
@@ -93,6 +93,12 @@ namespace Tests
             Walk(1f, 0f, 25);
             Assert.Equal(hero.Configuration.MaximumVelocity * HELD, hero.transform.position.x - start.x, 1);
             Assert.True(level.Camera.transform.position.x > camera.x + 100f);
+
+            // Farther up the ground, the hero is drawn behind what it was drawn in front of.
+            SpriteRenderer sprite = hero.transform.Find("Body/BodySprite").GetComponent<SpriteRenderer>();
+            int order = sprite.sortingOrder;
+            Walk(0f, 1f, 10);
+            Assert.True(sprite.sortingOrder < order);
 
             start = hero.transform.position;
             hero.ApplySlimyGroundPoisonEffect();
@@ -105,6 +111,7 @@ namespace Tests
             Walk(-1f, 0f, 25);
             Assert.Equal(-hero.Configuration.MaximumVelocityWhenFishing * HELD, hero.transform.position.x - start.x, 1);
             Pad.SetAxis(FISH_Z, 0f);
+
             Leave();
         }
 
@@ -271,6 +278,35 @@ namespace Tests
             Leave();
         }
 
+        /// <summary>A slash reaches a totem north or south of the hero; the rod at rest hurts nothing that the hero walks into.</summary>
+        [Fact]
+        public void ASlashReachesNorthAndSouthAndTheRodAtRestHurtsNothing()
+        {
+            var states = new[] { new Sprite(), new Sprite(), new Sprite(), new Sprite() };
+            Totem totem = null;
+            LevelScene level = Play(scene => {
+                totem = BuildTotem(states);
+                totem.gameObject.AddComponent<BoxCollider>().size = new Vector3(40f, 100f, 60f);
+                totem.transform.position = LevelScene.MainSpawn + new Vector3(150f, 0f, 0f);
+            });
+            SpriteRenderer body = totem.GetComponentInChildren<SpriteRenderer>();
+            Sprite whole = body.sprite;
+            Press(ATTACK);
+            Engine.Run(30);
+            Walk(1f, 0f, 20);
+            Assert.Same(whole, body.sprite);
+            for (int slash = 1; slash <= 2; slash++)
+            {
+                float z = slash == 1 ? 1f : -1f;
+                Walk(0f, z, 1);
+                totem.transform.position = level.Hero.transform.position + new Vector3(0f, 0f, 38f * z);
+                Press(ATTACK);
+                Engine.Run(30);
+                Assert.Same(states[slash], body.sprite);
+            }
+            Leave();
+        }
+
         /// <summary>Job 7: the last totem's break beats the level and unlocks the next; the scene goes through the white fade to the level select.</summary>
         [Fact]
         public void BreakingTheLastTotemBeatsTheLevelUnlocksTheNextAndGoesToTheLevelSelect()
@@ -340,7 +376,8 @@ namespace Tests
             }
             Assert.True(hero.IsDead);
             LoadingManager.Checkpoint = 1;
-            hero.SendMessage("OnDeathAnimationFinished");
+            // The death clip's end event, sent where the hero's Animator is, as the clip sends it.
+            hero.GetComponentInChildren<Animator>().SendMessage("OnDeathAnimationFinished");
             Engine.Run(300);
             Assert.Equal(LevelScene.CheckpointSpawn, MainCharacter.Instance.transform.position);
             Assert.Equal(full, MainCharacter.Instance.CurrentLife);
@@ -428,7 +465,7 @@ namespace Tests
             Leave();
         }
 
-        /// <summary>Job 4 (and the hook highlight of job 12): the hook pulls a character, a heart and a box back to the hero; pulling a character counts and reports; aiming at the box highlights it.</summary>
+        /// <summary>Job 4 (and the hook highlight of job 12): the hook pulls a character, a heart (collected on arrival) and a box back to the hero; pulling a character counts and reports; aiming at the box highlights it.</summary>
         [Fact]
         public void TheHookPullsACharacterAHeartAndABoxBackAndCountsThePulls()
         {
@@ -459,9 +496,10 @@ namespace Tests
                 Assert.Equal(100, SaveManager.GetNumberOfHookPulls());
                 Assert.Equal(new[] { "Achievement12", "Achievement13" }, platform.Reported);
             }
+            fish.gameObject.SetActive(false);
             Cast(0f, 1f);
             Engine.Run(40);
-            Assert.InRange((heart.transform.position - level.Hero.transform.position).magnitude, 0f, 40f);
+            Assert.True(heart == null);
             // Aiming at the box highlights it; the cast clears the highlight.
             SpriteRenderer boxSprite = box.GetComponentInChildren<SpriteRenderer>();
             Material plain = boxSprite.sharedMaterial;

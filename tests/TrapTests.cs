@@ -148,9 +148,6 @@ namespace Tests
             return At(moving, position);
         }
 
-        /// <summary>The hero's combat collider as tall as the prefab's body, so that a shot at the turret's muzzle height meets it.</summary>
-        private static void Heighten(MainCharacter hero) => hero.transform.Find("CombatCollider").GetComponent<BoxCollider>().size = new Vector3(60, 150, 60);
-
         // Job 1: timed spikes rise and fall on their clock, and a chain of alternating spikes takes turns.
         [Fact]
         public void TimedSpikesRiseAndFallOnTheirClockAndAlternatingSpikesTakeTurns()
@@ -205,7 +202,6 @@ namespace Tests
                 BuildTurret<TimedFireballShootingTrap_Remote>(new Vector3(1000, 0, 150), Facing.North, 100f, floorSwitch);
                 box = Toucher("Box", 0);
             }, 2);
-            Heighten(mLevel.Hero);
             int life = mLevel.Hero.CurrentLife;
             SpikeProjectile shot = Object.FindObjectsOfType<SpikeProjectile>().Single();
             float x = shot.transform.position.x;
@@ -265,22 +261,19 @@ namespace Tests
         [Fact]
         public void ABrokenEnergyTurretOrAFloorSwitchOpensItsGateForGoodAndATimedLeverForItsTime()
         {
-            GameObject floorSwitch = null, lever = null, rotatable = null, box = null, hook = null, turret = null;
+            GameObject floorSwitch = null, lever = null, rotatable = null, box = null, turret = null;
             Gate switchGate = null, leverGate = null, turretGate = null;
             var deactivatedSprite = new Sprite();
             LevelScene level = Play(() => {
                 floorSwitch = BuildFloorSwitch(new Vector3(200, 0, 200));
                 switchGate = BuildGate<Gate>(new Vector3(1000, 0, 800), floorSwitch);
-                lever = Root("Lever", typeof(BoxCollider));
-                lever.GetComponent<BoxCollider>().isTrigger = true;
-                rotatable = Child(lever, "Rotatable", typeof(SpriteRenderer));
-                Wire(lever.AddComponent<LeverSwitch>(), "_rotatableLever", rotatable);
+                lever = BuildLever();
+                rotatable = lever.transform.Find("Rotatable").gameObject;
                 Wire(lever.GetComponent<LeverSwitch>(), "DeactivatedLeverSprite", deactivatedSprite);
-                At(lever.transform, new Vector3(300, 0, 200));
+                At(lever.transform, LevelScene.MainSpawn + new Vector3(200, 0, 0));
                 leverGate = BuildGate<Gate>(new Vector3(400, 0, 800), lever);
                 Wire(leverGate, "_hasCameraAnimation", false);
                 box = Toucher("Box", 0);
-                hook = Toucher("Hook", LayerMask.NameToLayer("Hook"));
                 turret = Root("EnergyTurret");
                 Child(turret, "Body", typeof(Animator), typeof(SpriteRenderer));
                 turret.AddComponent<EnergyTurret>();
@@ -309,14 +302,13 @@ namespace Tests
             Assert.True(IsOpened(switchGate));
             Assert.True(level.Camera.transform.position.z < 600);
 
-            hook.transform.position = lever.transform.position;
-            Engine.Run(2);
-            Assert.False(IsOpened(leverGate));
-            Engine.Run(20);
+            // The hero's hook, cast at the lever, presses it.
+            Cast(1f, 0f);
+            for (int i = 0; i < 40 && !IsOpened(leverGate); i++) Engine.Step();
             Assert.True(IsOpened(leverGate));
             Engine.Run(200);
             Assert.True(IsOpened(leverGate));
-            Engine.Run(60);
+            Engine.Run(80);
             Assert.False(IsOpened(leverGate));
             Assert.Same(deactivatedSprite, rotatable.GetComponent<SpriteRenderer>().sprite);
             AssertNoException();
@@ -325,23 +317,23 @@ namespace Tests
         [Fact]
         public void TheRedYellowSwitchTurnsEveryGateToItsColour()
         {
-            GameObject lever = null, slash = null;
+            GameObject lever = null;
             RedYellowGate yellowGate = null, redGate = null;
             Play(() => {
                 lever = Root("ColouredLever", typeof(BoxCollider));
                 lever.GetComponent<BoxCollider>().isTrigger = true;
-                Wire(At(lever.AddComponent<RedYellowSwitch>(), new Vector3(200, 0, 200)), "_rotatableLever", Child(lever, "Rotatable", typeof(SpriteRenderer)));
+                Wire(At(lever.AddComponent<RedYellowSwitch>(), LevelScene.MainSpawn + new Vector3(0, 0, 25)), "_rotatableLever", Child(lever, "Rotatable", typeof(SpriteRenderer)));
                 yellowGate = BuildGate<RedYellowGate>(new Vector3(500, 0, 800));
                 redGate = BuildGate<RedYellowGate>(new Vector3(1000, 0, 800));
                 Wire(redGate, "_gateColor", RedYellowSwitch.eColoredGateColors.Red);
                 new GameObject("ColoredGatesManager", typeof(ColoredGatesManager));
-                slash = Toucher("Slash", LayerMask.NameToLayer("AlliedWeapon"));
             });
             Assert.True(IsOpened(yellowGate));
             Assert.False(IsOpened(redGate));
 
-            slash.transform.position = lever.transform.position;
-            Engine.Run(20);
+            // The hero, beside it, slashes it.
+            Slash();
+            Engine.Run(30);
             Assert.Equal(RedYellowSwitch.eColoredGateColors.Red, lever.GetComponent<RedYellowSwitch>().CurrentColor);
             Assert.False(IsOpened(yellowGate));
             Assert.True(IsOpened(redGate));
@@ -456,6 +448,7 @@ namespace Tests
         {
             GameObject lever = Root("Lever", typeof(BoxCollider));
             lever.GetComponent<BoxCollider>().isTrigger = true;
+            lever.GetComponent<BoxCollider>().size = new Vector3(30, 60, 30);
             Wire(lever.AddComponent<LeverSwitch>(), "_rotatableLever", Child(lever, "Rotatable", typeof(SpriteRenderer)));
             return lever;
         }
@@ -466,16 +459,13 @@ namespace Tests
         {
             World.UseFreshSave();
             var hints = new List<(GameObject hint, string icon, Action<GameObject> objective)>();
-            GameObject hook = null, pusher = null;
+            GameObject pusher = null;
             MainCharacter hero = null;
             LevelScene level = Play(() => {
                 hints.Add((BuildHint<TinyFishHighlightable_Totem>(new Vector3(200, 0, 200), BuildTotem()), "_balloonSwordSprite",
                     hint => { for (int i = 0; i < 4; i++) hint.GetComponentInChildren<SlashReceiver>().OnReceiveWithOnCollisionEnter(null, 1); }));
                 BuildTotem();
-                hints.Add((BuildHint<TinyFishHighlightable_TimedLeverAttack>(new Vector3(400, 0, 200), BuildLever()), "_balloonSwordSprite",
-                    hint => hook.transform.position = hint.transform.position));
-                hints.Add((BuildHint<TinyFishHighlightable_TimedLeverHook>(new Vector3(600, 0, 200), BuildLever()), "_balloonHookSprite",
-                    hint => hook.transform.position = hint.transform.position));
+                hints.Add((BuildHint<TinyFishHighlightable_TimedLeverAttack>(new Vector3(400, 0, 200), BuildLever()), "_balloonSwordSprite", hint => { Slash(); Engine.Run(30); }));
                 GameObject box = Root("ScriptedBox", typeof(BoxCollider), typeof(ScriptedBox));
                 hints.Add((BuildHint<TinyFishHighlightable_ScriptedBox>(new Vector3(800, 0, 200), box), "_balloonHookSprite",
                     hint => hint.GetComponentInChildren<ScriptedBox>().OnBeganPulling()));
@@ -496,6 +486,7 @@ namespace Tests
                     Engine.Run(40);
                 };
                 hints.Add((BuildHint<TinyFishHighlightable_Heart>(new Vector3(200, 0, 450), heart), "_balloonHookSprite", castAt));
+                hints.Add((BuildHint<TinyFishHighlightable_TimedLeverHook>(new Vector3(600, 0, 200), BuildLever()), "_balloonHookSprite", castAt));
                 GameObject hatch = At(Root("Hatch", typeof(BoxCollider), typeof(Anchor)).transform, new Vector3(250, 0, -20)).gameObject;
                 hatch.GetComponent<BoxCollider>().size = new Vector3(40, 40, 40);
                 hints.Add((BuildHint<TinyFishHighlightable_Hatch>(new Vector3(400, 0, 950), hatch), "_balloonHookSprite", castAt));
@@ -514,7 +505,6 @@ namespace Tests
                 BuildCharacter<SimpleFishEnemy>(armorfish);
                 hints.Add((BuildHint<TinyFishHighlightable_Armorfish>(new Vector3(1100, 0, 900), armorfish), "_balloonSwordSprite",
                     hint => ((Character)hint.GetComponentInChildren<SimpleFishEnemy>()).OnCharacterHit(hero.transform, null, 2)));
-                hook = Toucher("Hook", LayerMask.NameToLayer("Hook"));
             });
             hero = level.Hero;
             TinyFlyingFish fish = Object.FindObjectOfType<TinyFlyingFish>();
@@ -532,7 +522,7 @@ namespace Tests
             Assert.Same(Get<Sprite>(fish, "_balloonSwordSprite"), icon.sprite);
             Assert.InRange((fish.transform.position - orb.transform.position).magnitude, 100f, 200f);
             orb.Launch(400, Vector3.left, 1, exit, exit);
-            // The rod's swing as wide as the prefab's for this strike (the slasher keeps its colliders after it), and the hero facing the orb.
+            // The rod's swing as wide as its art gives it for this strike (not yet met by the host's prefab), and the hero facing the orb.
             BoxCollider swing = hero.FishingRod.Slasher.GetComponent<BoxCollider>();
             Vector3 blank = swing.size;
             swing.size = new Vector3(100, 60, 60);
@@ -598,17 +588,23 @@ namespace Tests
             AssertNoException();
         }
 
-        // Job 7: a trap that kills an enemy counts it; the thirtieth kill reports the achievement.
+        // Job 7: one rise of spikes hits an enemy once; a trap that kills an enemy counts it; the thirtieth kill reports the achievement.
         [Fact]
         public void ATrapThatKillsAnEnemyCountsItAndTheThirtiethReportsTheAchievement()
         {
             SaveManager.SetNumberOfTrapKills(29);
             SimpleFishEnemy enemy = null;
-            Play(() => {
-                TimedSpikedTrap trap = BuildSpikes<TimedSpikedTrap>(new Vector3(100, 0, 100));
+            TimedSpikedTrap trap = null;
+            mLevel = LevelScene.Load("1_2", scene => {
+                trap = BuildSpikes<TimedSpikedTrap>(new Vector3(100, 0, 100));
                 trap.SetConfigs(0.2f, 0.2f, 0.2f);
-                enemy = At(BuildCharacter<SimpleFishEnemy>(Root("SimpleFishEnemy")), new Vector3(100, 0, 100));
-            });
+                enemy = At(Player.EnemyPrefabs.Enemy<SimpleFishEnemy>(Root("SimpleFishEnemy")), new Vector3(100, 0, 100));
+            }, 2);
+            int life = enemy.CurrentLife;
+            for (int i = 0; i < 30 && !IsSpiked(trap); i++) Engine.Step();
+            Engine.Run(2);
+            Assert.Equal(life - trap.Damage, enemy.CurrentLife);
+            Engine.Run(150);
             Assert.Equal(0, enemy.CurrentLife);
             Assert.Equal(30, SaveManager.GetNumberOfTrapKills());
             Assert.Contains("Achievement20", mPlatform.Reported);
@@ -624,6 +620,8 @@ namespace Tests
             LevelScene level = Play(() => {
                 turret = BuildTurret<TimedSpikeTurret>(new Vector3(300, 0, 900), Facing.South, 0.5f);
                 spikes = BuildSpikes<TimedSpikedTrap>(LevelScene.CheckpointSpawn + new Vector3(300, 0, 300));
+                // Up for 10 s once risen, so that it stands up at the check whatever the frame the area was entered on.
+                Wire(spikes, "_activatedTime", 10f);
             });
             SpriteRenderer turretSprite = turret.GetComponent<SpriteRenderer>(), spikesSprite = spikes.GetComponentInChildren<SpriteRenderer>();
             Assert.True(turretSprite.enabled);
@@ -656,6 +654,15 @@ namespace Tests
             Engine.Run(3);
             Pad.SetAxis(2, 0f);
             Pad.SetAxis(3, 0f);
+            Engine.Step();
+        }
+
+        /// <summary>Presses ATTACK: the hero slashes where it faces.</summary>
+        private static void Slash()
+        {
+            Pad.SetButton(4, true);
+            Engine.Step();
+            Pad.SetButton(4, false);
             Engine.Step();
         }
 

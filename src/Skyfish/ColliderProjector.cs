@@ -6,8 +6,8 @@ namespace peldador.Skyfish
     /// Projects the box collider of its object onto the ground plane of the tilted view: the
     /// created collider, added beside it, keeps the box's width and height and takes the height as
     /// its depth (z) too, so that an upright sprite's box also covers the ground it stands on. It
-    /// follows the source box's centre, size and trigger flag every physics step; whether it is
-    /// enabled is left to its users.
+    /// follows the source box's centre, size and trigger flag every physics step; it starts enabled
+    /// as the source is, and after that whether it is enabled is left to its users.
     /// </summary>
     [RequireComponent(typeof(BoxCollider))]
     public class ColliderProjector : MonoBehaviour
@@ -20,6 +20,7 @@ namespace peldador.Skyfish
         {
             mSourceCollider = GetComponent<BoxCollider>();
             CreatedCollider = gameObject.AddComponent<BoxCollider>();
+            CreatedCollider.enabled = mSourceCollider.enabled;
             Project();
         }
 

@@ -321,6 +321,7 @@ namespace peldador.Skyfish.Weapons
 		protected override void Finish(bool canceled)
 		{
 			_mIsSlashing = false;
+			SetCollision(false);
 			
 			base.Finish(canceled);
 		}

@@ -1,5 +1,6 @@
 // Stand-in for Unity's physics (no forces, no solver): queries (Raycast, RaycastAll, OverlapBox) over the
-// colliders' world AABBs, collision ignoring per pair and per layer pair, and a fixed step that moves
+// colliders' world AABBs, collision ignoring per pair and per layer pair (the layer pairs, as in Unity,
+// apply to the step's contacts; queries take their layer mask alone), and a fixed step that moves
 // non-kinematic bodies by their velocity and sends OnTrigger/OnCollision Enter and Exit when two
 // colliders' bounds start or stop overlapping. Nothing pushes colliders apart.
 using System;
@@ -13,7 +14,7 @@ namespace UnityEngine
     {
         const int DefaultRaycastLayers = ~(1 << 2), AllLayers = ~0; // layer 2 is Unity's "Ignore Raycast"
 
-        // Unity's layer collision matrix (project settings); src only reads it, so every layer pair collides.
+        // Unity's layer collision matrix (project settings), which the host sets; a pair not set collides.
         static readonly bool[,] ignoredLayers = new bool[32, 32];
         static readonly HashSet<Pair> ignoredPairs = new HashSet<Pair>();
         static HashSet<Pair> touching = new HashSet<Pair>();
@@ -23,6 +24,9 @@ namespace UnityEngine
             if (ignore) ignoredPairs.Add(new Pair(collider1, collider2));
             else ignoredPairs.Remove(new Pair(collider1, collider2));
         }
+
+        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true) =>
+            ignoredLayers[layer1, layer2] = ignoredLayers[layer2, layer1] = ignore;
 
         public static bool GetIgnoreLayerCollision(int layer1, int layer2) => ignoredLayers[layer1, layer2];
 
