@@ -178,8 +178,6 @@ namespace Tests
                 Wire(level, "_startTrigger", Trigger(LevelScene.MainSpawn + new Vector3(150f, 0f, 0f)));
                 Wire(level, "_cameraFocusCurve", Custom());
             }, frames: 150);
-            // The rod's slashing box as wide as its art gives it for the strikes of the ping-pong orb (not yet met by the host's prefab).
-            ((BoxCollider)MainCharacter.Instance.GetComponentInChildren<peldador.Skyfish.Weapons.FishingRodSlasher>().GetComponent<Collider>()).size = new Vector3(80f, 80f, 60f);
             return built;
         }
 
@@ -454,11 +452,12 @@ namespace Tests
                 Walk(1f, 0f, 2);
                 Event<SkyfishBossAnimationBridge>(boss, "OnPingPongAttackEnd");
                 var orb = Object.FindObjectOfType<peldador.Skyfish.Projectiles.SkyfishBossPingPongProjectile>();
-                for (int i = 0; i < 100 && (orb.transform.position - hero.Position).RemoveY().magnitude > 150f; i++) Engine.Step();
+                // The hero swings ahead of the orb by the slash's windup (0.1 s, 70 units at the orb's speed), so that the swing meets it before it reaches the hero.
+                for (int i = 0; i < 100 && (orb.transform.position - hero.Position).RemoveY().magnitude > 200f; i++) Engine.Step();
                 Pad.SetButton(4, true);
                 Engine.Step();
                 Pad.SetButton(4, false);
-                Engine.Run(8);
+                Engine.Run(12);
                 float struck = orb.transform.position.x;
                 Engine.Step();
                 Assert.True(orb.transform.position.x > struck);

@@ -522,12 +522,9 @@ namespace Tests
             Assert.Same(Get<Sprite>(fish, "_balloonSwordSprite"), icon.sprite);
             Assert.InRange((fish.transform.position - orb.transform.position).magnitude, 100f, 200f);
             orb.Launch(400, Vector3.left, 1, exit, exit);
-            // The rod's swing as wide as its art gives it for this strike (not yet met by the host's prefab), and the hero facing the orb.
-            BoxCollider swing = hero.FishingRod.Slasher.GetComponent<BoxCollider>();
-            Vector3 blank = swing.size;
-            swing.size = new Vector3(100, 60, 60);
+            // The hero facing the orb swings ahead of it by the slash's windup (0.1 s, 40 units at its speed).
             Walk(1f, 1);
-            for (int i = 0; i < 100 && (orb.transform.position - hero.transform.position).magnitude > 150f; i++) Engine.Step();
+            for (int i = 0; i < 100 && (orb.transform.position - hero.transform.position).magnitude > 120f; i++) Engine.Step();
             Pad.SetButton(4, true); // ATTACK
             Engine.Step();
             Pad.SetButton(4, false);
@@ -535,7 +532,6 @@ namespace Tests
             Assert.False(balloon.activeSelf);
             // Struck, not spent on the hero.
             Assert.True(orb.gameObject.activeSelf);
-            swing.size = blank;
             foreach (var (hint, iconField, objective) in hints)
             {
                 hero.transform.position = hint.transform.position - new Vector3(0, 0, 20);
