@@ -19,6 +19,7 @@ namespace Player
     {
         public static void Add()
         {
+            Prefabs.Layers();
             var given = new HashSet<string>();
             void Prefab(string path, Action<GameObject> build) { given.Add(path); Resources.AddPrefab(path, build); }
             // A view's button: the collider that a touch through the view's orthographic camera meets at (x, y) and the

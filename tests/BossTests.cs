@@ -178,11 +178,6 @@ namespace Tests
                 Wire(level, "_startTrigger", Trigger(LevelScene.MainSpawn + new Vector3(150f, 0f, 0f)));
                 Wire(level, "_cameraFocusCurve", Custom());
             }, frames: 150);
-            // The hero's colliders and its rod's slashing box, sized as its art gives them (the host's prefab is blank).
-            MainCharacter hero = MainCharacter.Instance;
-            foreach (var (collider, size) in new[] { (hero.SceneColliderContainer.Collider, new Vector3(40f, 80f, 30f)), (hero.CombatColliderContainer.Collider, new Vector3(50f, 80f, 40f)),
-                (hero.GetComponentInChildren<peldador.Skyfish.Weapons.FishingRodSlasher>().GetComponent<Collider>(), new Vector3(80f, 80f, 60f)) })
-                ((BoxCollider)collider).size = size;
             return built;
         }
 
@@ -466,11 +461,12 @@ namespace Tests
                 Walk(1f, 0f, 2);
                 Event<SkyfishBossAnimationBridge>(boss, "OnPingPongAttackEnd");
                 var orb = Object.FindObjectOfType<peldador.Skyfish.Projectiles.SkyfishBossPingPongProjectile>();
-                for (int i = 0; i < 100 && (orb.transform.position - hero.Position).RemoveY().magnitude > 150f; i++) Engine.Step();
+                // The hero swings ahead of the orb by the slash's windup (0.1 s, 70 units at the orb's speed), so that the swing meets it before it reaches the hero.
+                for (int i = 0; i < 100 && (orb.transform.position - hero.Position).RemoveY().magnitude > 200f; i++) Engine.Step();
                 Pad.SetButton(4, true);
                 Engine.Step();
                 Pad.SetButton(4, false);
-                Engine.Run(8);
+                Engine.Run(12);
                 float struck = orb.transform.position.x;
                 Engine.Step();
                 Assert.True(orb.transform.position.x > struck);
