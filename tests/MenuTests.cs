@@ -459,7 +459,6 @@ namespace Tests
         {
             SaveManager.SetLastPlayedLevel(new LevelIdentification(2, 3));
             // The title is loaded from a scene with a view still open, which the load clears.
-            SettingsPrefab();
             Open<SettingsView>(ViewsNames.SettingsView);
             Leave();
             var title = new GameObject("Title");
