@@ -39,7 +39,7 @@ namespace Tests
             return totem;
         }
 
-        private const int WALK_X = 0, WALK_Z = 1, FISH_X = 2, FISH_Z = 3, ATTACK = 4, AIM = 6, PAUSE = 12, CANCEL_CAST = 23;
+        private const int WALK_X = 0, WALK_Z = 1, FISH_X = 2, FISH_Z = 3, ATTACK = 4, AIM = 6, PAUSE = 12, COMMIT = 10, DOWN = 14, CANCEL_CAST = 23;
 
         private static Rewired.Player Pad => Rewired.ReInput.players.GetPlayer(0);
 
@@ -232,10 +232,21 @@ namespace Tests
             Assert.Equal(LevelScene.MainSpawn, MainCharacter.Instance.transform.position);
             Assert.False(MainCharacter.Instance.PausableBehaviour.IsPaused);
 
-            pause = OpenPause(() => Press(PAUSE));
-            Tap(pause.transform.Find("Slice/quitLevel").gameObject);
-            for (int i = 0; i < 300 && SceneManager.GetActiveScene().name != "LevelSelect_1"; i++) Engine.Step();
-            Assert.Equal("LevelSelect_1", SceneManager.GetActiveScene().name);
+            // With a gamepad, the selector starts on the effects' volume; DOWN steps to the music's, then to quit, which COMMIT presses.
+            TouchMovementControllerTypes control = SaveManager.GetCurrentTouchMovementControllerType();
+            SaveManager.SetCurrentTouchMovementControllerType(TouchMovementControllerTypes.Gamepad);
+            Rewired.Joystick gamepad = Rewired.ReInput.ConnectJoystick("Gamepad");
+            try {
+                pause = OpenPause(() => Press(PAUSE));
+                Press(DOWN);
+                Press(DOWN);
+                Press(COMMIT);
+                for (int i = 0; i < 300 && SceneManager.GetActiveScene().name != "LevelSelect_1"; i++) Engine.Step();
+                Assert.Equal("LevelSelect_1", SceneManager.GetActiveScene().name);
+            } finally {
+                Rewired.ReInput.DisconnectController(gamepad);
+                SaveManager.SetCurrentTouchMovementControllerType(control);
+            }
             Leave();
         }
 
