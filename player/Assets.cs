@@ -33,6 +33,22 @@ namespace Player
                 return button;
             }
             tk2dTextMesh Text(GameObject parent, string name) => Child(parent, name, typeof(tk2dTextMesh)).GetComponent<tk2dTextMesh>();
+            // A view's two volume sliders (effects, music) and their icons; each handle is the SelectableItem of that index that the view's
+            // volume control moves.
+            void VolumeSliders(Component view, GameObject slice, params (string name, float x, float y, int index)[] sliders)
+            {
+                foreach (var (name, x, y, index) in sliders) {
+                    GameObject slider = Child(slice, name + "Slider", typeof(BoxCollider));
+                    slider.transform.localPosition = new Vector3(x, y, 10f);
+                    slider.GetComponent<BoxCollider>().size = new Vector3(80f, 8f, 1f);
+                    GameObject handle = Child(slider, "Handle");
+                    handle.AddComponent<SelectableItem>().Index = index;
+                    Wire(slider.AddComponent<peldador.tk2d.Slider>(), "_handle", handle.transform);
+                    string field = "_" + char.ToLower(name[0]) + name.Substring(1);
+                    Wire(view, field + "Slider", slider.GetComponent<peldador.tk2d.Slider>());
+                    Wire(view, field + "Sprite", Child(slice, name + "Sprite", typeof(tk2dSprite)).GetComponent<tk2dSprite>());
+                }
+            }
 
             Prefab("Prefabs/Views/LoadingView", p => {
                 p.AddComponent<Camera>();
@@ -109,21 +125,12 @@ namespace Player
                 p.AddComponent<Camera>().orthographic = true;
                 var view = p.AddComponent<PauseView>();
                 GameObject slice = Child(p, "Slice", typeof(LayerSlice));
-                // The sliders' handles are the items 0 and 1 that the view hands its volume control; the buttons follow.
+                // The sliders' handles are the items 0 and 1 that the view hands its volume control (below); the buttons follow.
                 foreach (var (field, x, index) in new[] { ("_quitLevel", -40f, 2), ("_restart", 0f, 3), ("_resume", 40f, 4) })
                     Wire(view, field, Button(slice, field.Trim('_'), x, 40f, index));
                 Wire(view, "_audioOptions", Child(slice, "AudioOptions"));
                 Wire(view, "_levelOptions", Child(slice, "LevelOptions"));
-                foreach (string name in new[] { "SoundEffect", "Music" }) {
-                    GameObject slider = Child(slice, name + "Slider", typeof(BoxCollider));
-                    slider.transform.localPosition = new Vector3(0f, name == "Music" ? -60f : -30f, 10f);
-                    slider.GetComponent<BoxCollider>().size = new Vector3(80f, 8f, 1f);
-                    GameObject handle = Child(slider, "Handle");
-                    handle.AddComponent<SelectableItem>().Index = name == "Music" ? 1 : 0;
-                    Wire(slider.AddComponent<peldador.tk2d.Slider>(), "_handle", handle.transform);
-                    Wire(view, "_" + char.ToLower(name[0]) + name.Substring(1) + "Slider", slider.GetComponent<peldador.tk2d.Slider>());
-                    Wire(view, "_" + char.ToLower(name[0]) + name.Substring(1) + "Sprite", Child(slice, name + "Sprite", typeof(tk2dSprite)).GetComponent<tk2dSprite>());
-                }
+                VolumeSliders(view, slice, ("SoundEffect", 0f, -30f, 0), ("Music", 0f, -60f, 1));
             });
             // The level-select map's HUD: the campaign's title, the arrows between campaigns, the play, settings and quit buttons, the gamepad's hints.
             Prefab("Prefabs/Views/LevelSelectHUDView", p => {
@@ -155,16 +162,7 @@ namespace Player
                 Wire(view, "_controlSprite", Child(slice, "ControlSprite", typeof(tk2dSprite)).GetComponent<tk2dSprite>());
                 Wire(view, "_right", Child(slice, "Right"));
                 Wire(view, "_volumeControlsObj", Child(slice, "VolumeControls"));
-                foreach (var (name, x, index) in new[] { ("SoundEffect", -100f, 3), ("Music", 100f, 4) }) {
-                    GameObject slider = Child(slice, name + "Slider", typeof(BoxCollider));
-                    slider.transform.localPosition = new Vector3(x, -50f, 10f);
-                    slider.GetComponent<BoxCollider>().size = new Vector3(80f, 8f, 1f);
-                    GameObject handle = Child(slider, "Handle");
-                    handle.AddComponent<SelectableItem>().Index = index;
-                    Wire(slider.AddComponent<peldador.tk2d.Slider>(), "_handle", handle.transform);
-                    Wire(view, "_" + char.ToLower(name[0]) + name.Substring(1) + "Slider", slider.GetComponent<peldador.tk2d.Slider>());
-                    Wire(view, "_" + char.ToLower(name[0]) + name.Substring(1) + "Sprite", Child(slice, name + "Sprite", typeof(tk2dSprite)).GetComponent<tk2dSprite>());
-                }
+                VolumeSliders(view, slice, ("SoundEffect", -100f, -50f, 3), ("Music", 100f, -50f, 4));
                 GameObject positions = Child(slice, "Positions");
                 Child(positions, "WithoutJoystick", typeof(PositionSetterGroup));
                 Wire(view, "_multiplePositionsSetter", positions.AddComponent<MultiplePositionsSetter>());

@@ -111,7 +111,6 @@ namespace Tests
             Walk(-1f, 0f, 25);
             Assert.Equal(-hero.Configuration.MaximumVelocityWhenFishing * HELD, hero.transform.position.x - start.x, 1);
             Pad.SetAxis(FISH_Z, 0f);
-
             Leave();
         }
 
