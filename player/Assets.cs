@@ -206,8 +206,11 @@ namespace Player
                 Wire(view, "_recipeContainer", details.GetComponent<DetailsContainer>());
             });
             // The whale's dialog: the typed text, the next/OK button with its label, the skip button (the view spreads it over the screen), the text's background.
+            // Its camera holds the size that the views are made for (StartScript's 540, as the layer system gives it), which its Awake reads.
             Prefab("Prefabs/Views/WhaleDialogView", p => {
-                p.AddComponent<Camera>().orthographic = true;
+                Camera camera = p.AddComponent<Camera>();
+                camera.orthographic = true;
+                camera.orthographicSize = 540f;
                 var view = p.AddComponent<WhaleDialogView>();
                 GameObject slice = Child(p, "Slice", typeof(LayerSlice));
                 Wire(view, "_text", Text(slice, "Text"));

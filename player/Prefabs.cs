@@ -74,8 +74,9 @@ namespace Player
                 box.size = size;
                 box.center = new Vector3(0f, size.y / 2f, 0f);
             }
+            // The sorter on the root covers all of the hero's sprites: the body's, the rod's and its indicator's.
+            p.AddComponent<peldador.Skyfish.Sorting.DynamicLayerSorter>();
             Transform body = p.transform.Find("Body");
-            body.gameObject.AddComponent<peldador.Skyfish.Sorting.DynamicLayerSorter>();
             SpriteRenderer Sprite(string name) => Child(body.gameObject, name, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
             foreach (string part in new[] { "BodyIdle", "BodyRoll", "BodyRun", "BodyRunBack", "BodyWalk", "CapeIdle", "CapeRoll", "CapeRun", "CapeWalk", "Head", "RunBack" })
                 Wire(skin, "_" + char.ToLower(part[0]) + part.Substring(1), Sprite(part));

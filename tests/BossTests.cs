@@ -434,6 +434,45 @@ namespace Tests
         }
 
         [Fact]
+        public void TheShamanBeatenWithItsCopiesOutTakesThemAllAwayAndLeavesForTheMap()
+        {
+            int exceptions = Debug.Exceptions.Count;
+            var configuration = CharactersConfigurations.GetBossConfiguration<ShamanBossConfiguration>(typeof(ShamanBoss));
+            var (life, most) = (configuration.Life, configuration.MaxAttacksBeforeMultiply);
+            // As configured here: one life, and a multiplication as its first action.
+            (configuration.Life, configuration.MaxAttacksBeforeMultiply) = (1, 0);
+            BaseBoss boss = LoadBossLevel<ShamanBossfightLevel>("2_6", () => Shaman(LevelScene.MainSpawn + new Vector3(600f, 0f, 0f)));
+            configuration.Life = life;
+            MainCharacter hero = MainCharacter.Instance;
+            ShamanBoss[] shamans;
+            try {
+                Present<ShamanBossAnimationBridge>(boss);
+                for (int i = 0; i < 900 && State(boss) != "Multiplying"; i++) Engine.Step();
+                Engine.Run(80);
+                Event<ShamanBossAnimationBridge>(boss, "OnEndMultiplying");
+                shamans = Object.FindObjectsOfType<ShamanBoss>();
+                Assert.Equal(4, shamans.Length);
+                // The four walk the clock, then wait out their attacks' delay; meanwhile a hit, as the hero's slash gives it, ends the original.
+                for (int i = 0; i < 900 && Array.TrueForAll(shamans, shaman => State(shaman) != "WalkingAround"); i++) Engine.Step();
+                for (int i = 0; i < 900 && Array.Exists(shamans, shaman => State(shaman) == "WalkingAround"); i++) Engine.Step();
+                Assert.True(boss.OnCharacterHit(hero.transform, null, 1, null, false, null));
+            } finally {
+                configuration.MaxAttacksBeforeMultiply = most;
+            }
+            Assert.Equal("Dead", State(boss));
+            // The copies vanish and attack no more, past their attacks' delay.
+            for (int i = 0; i < 300; i++) {
+                Engine.Step();
+                Assert.DoesNotContain(shamans, shaman => State(shaman) == "Attacking");
+            }
+            Event<ShamanBossAnimationBridge>(boss, "OnEndDying");
+            for (int i = 0; i < 600 && UnityEngine.SceneManagement.SceneManager.GetActiveScene().name != "LevelSelect_2"; i++) Engine.Step();
+            Assert.Equal("LevelSelect_2", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+            Assert.Equal(exceptions, Debug.Exceptions.Count);
+            LevelScene.Leave();
+        }
+
+        [Fact]
         public void TheFinalBossRaisesItsSpikesMissesItsPingPongOrbSentBackBySlashesFallsRisesRaisesThemAgainDiesAndLeavesForTheFinalCinematic()
         {
             int exceptions = Debug.Exceptions.Count;

@@ -411,7 +411,16 @@ namespace Tests
                 Tap(items, "CloseButton");
                 Assert.False(IsOpen(items));
                 Assert.Equal(1, equipChanged);
+
+                // Once closed, the items take no more touches: the settings opened where they stood restore.
+                Engine.Run(30);
+                Tap(Hud(), "SettingsButton");
+                StandInStore.MarkPaidForTest(PurchaseManager.FULL_GAME_PURCHASE_ID);
+                Engine.Run(2);
+                Tap(UnityEngine.Object.FindObjectOfType<SettingsView>(), "RestoreBtn");
+                Assert.True(SaveManager.GetHasInappedFullGame());
             } finally {
+                World.TakeBackFullGame();
                 InventoryManager.EquipChanged -= onEquipChanged;
                 SaveManager.SetSelectedHookSkin(HookSkins.Normal);
                 // The long hook's range goes with it, so no later cast reaches farther.
@@ -434,7 +443,8 @@ namespace Tests
             Assert.InRange(text.text.Length, 1, first.Length - 1);
             Assert.StartsWith(text.text, first);
 
-            Tap(dialog, "SkipButton");
+            // A touch anywhere skips: 300 units left of the centre.
+            Tap(dialog.transform.FindChild("SkipButton", true).gameObject, -300f);
             Assert.Equal(first, text.text);
             Assert.Equal("Next", dialog.transform.FindChild("ButtonText", true).GetComponent<tk2dTextMesh>().text);
             Tap(dialog, "Button");

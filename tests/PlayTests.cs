@@ -95,10 +95,11 @@ namespace Tests
             Assert.True(level.Camera.transform.position.x > camera.x + 100f);
 
             // Farther up the ground, the hero is drawn behind what it was drawn in front of.
-            SpriteRenderer sprite = hero.transform.Find("Body/BodySprite").GetComponent<SpriteRenderer>();
-            int order = sprite.sortingOrder;
+            SpriteRenderer sprite = hero.transform.Find("Body/BodySprite").GetComponent<SpriteRenderer>(), rod = hero.transform.Find("FishingRod/Caster/Sprite").GetComponent<SpriteRenderer>();
+            int order = sprite.sortingOrder, rodOrder = rod.sortingOrder;
             Walk(0f, 1f, 10);
             Assert.True(sprite.sortingOrder < order);
+            Assert.True(rod.sortingOrder < rodOrder);
 
             start = hero.transform.position;
             hero.ApplySlimyGroundPoisonEffect();

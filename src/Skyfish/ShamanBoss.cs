@@ -494,11 +494,13 @@ namespace peldador.Skyfish
                 /// </summary>
                 public void Disappear()
                 {
-                    // Also removes any active area attack, so a vanished boss leaves no chasing
-                    // attack behind.
+                    // Also removes any active area attack and stops the pending delays, so a
+                    // vanished boss leaves no chasing attack behind and starts no later one.
                     StateMachine.SetState("Damaged");
 
                     TryRemoveAreaAttack();
+
+                    StopSchedules();
                 }
 
                 /// <summary>

@@ -197,6 +197,8 @@ namespace peldador.Skyfish.Views.LevelSelect
         private void OpenItems(Type itemsCategory)
         {
             ItemsView itemsView = ViewLoader.Instance.LoadView(ViewsNames.ItemsView).GetComponent<ItemsView>();
+            // Closing removes the view's layer only; its buttons would take the touches of the next view.
+            itemsView.ClosedAnimationEnded += view => Destroy(view.gameObject);
             LayerManager.Instance.AddLayerOnTop(itemsView.gameObject, true, new ItemsViewDatapack(itemsCategory, InventoryManager.SaveChanges));
         }
 
