@@ -443,7 +443,6 @@ namespace Tests
             (configuration.Life, configuration.MaxAttacksBeforeMultiply) = (1, 0);
             BaseBoss boss = LoadBossLevel<ShamanBossfightLevel>("2_6", () => Shaman(LevelScene.MainSpawn + new Vector3(600f, 0f, 0f)));
             configuration.Life = life;
-            MainCharacter hero = MainCharacter.Instance;
             ShamanBoss[] shamans;
             try {
                 Present<ShamanBossAnimationBridge>(boss);
@@ -455,7 +454,7 @@ namespace Tests
                 // The four walk the clock, then wait out their attacks' delay; meanwhile a hit, as the hero's slash gives it, ends the original.
                 for (int i = 0; i < 900 && Array.TrueForAll(shamans, shaman => State(shaman) != "WalkingAround"); i++) Engine.Step();
                 for (int i = 0; i < 900 && Array.Exists(shamans, shaman => State(shaman) == "WalkingAround"); i++) Engine.Step();
-                Assert.True(boss.OnCharacterHit(hero.transform, null, 1, null, false, null));
+                Assert.True(boss.OnCharacterHit(MainCharacter.Instance.transform, null, 1, null, false, null));
             } finally {
                 configuration.MaxAttacksBeforeMultiply = most;
             }
@@ -466,8 +465,7 @@ namespace Tests
                 Assert.DoesNotContain(shamans, shaman => State(shaman) == "Attacking");
             }
             Event<ShamanBossAnimationBridge>(boss, "OnEndDying");
-            for (int i = 0; i < 600 && UnityEngine.SceneManagement.SceneManager.GetActiveScene().name != "LevelSelect_2"; i++) Engine.Step();
-            Assert.Equal("LevelSelect_2", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+            MenuTests.RunUntilScene("LevelSelect_2", 600);
             Assert.Equal(exceptions, Debug.Exceptions.Count);
             LevelScene.Leave();
         }

@@ -89,7 +89,7 @@ namespace Tests
         private static bool IsOpen(Component view) => LayerManager.Instance.IsLayerAdded(view.gameObject);
 
         /// <summary>Loads a scene through the loading screen, as the game does, and waits for it.</summary>
-        private static void RunUntilScene(string scene, int frames = 300)
+        internal static void RunUntilScene(string scene, int frames = 300)
         {
             for (int i = 0; i < frames && SceneManager.GetActiveScene().name != scene; i++) Engine.Step();
             Assert.Equal(scene, SceneManager.GetActiveScene().name);

@@ -12,7 +12,6 @@ using peldador.Skyfish.Water;
 using peldador.Skyfish.Weapons;
 using peldador.Skyfish.Views.LayerSystemViews;
 using peldador.Utils.LayerSystem;
-using UnityEngine.SceneManagement;
 using UnityEngine;
 using Xunit;
 using Assert = Xunit.Assert;
@@ -241,8 +240,7 @@ namespace Tests
                 Press(DOWN);
                 Press(DOWN);
                 Press(COMMIT);
-                for (int i = 0; i < 300 && SceneManager.GetActiveScene().name != "LevelSelect_1"; i++) Engine.Step();
-                Assert.Equal("LevelSelect_1", SceneManager.GetActiveScene().name);
+                MenuTests.RunUntilScene("LevelSelect_1");
             } finally {
                 Rewired.ReInput.DisconnectController(gamepad);
                 SaveManager.SetCurrentTouchMovementControllerType(control);
@@ -357,8 +355,7 @@ namespace Tests
             Assert.Null(Object.FindObjectOfType<peldador.Skyfish.Views.WhiteFadeView>());
             Engine.Run(10);
             Assert.NotNull(Object.FindObjectOfType<peldador.Skyfish.Views.WhiteFadeView>());
-            for (int i = 0; i < 300 && SceneManager.GetActiveScene().name != "LevelSelect_1"; i++) Engine.Step();
-            Assert.Equal("LevelSelect_1", SceneManager.GetActiveScene().name);
+            MenuTests.RunUntilScene("LevelSelect_1");
             Leave();
         }
 
