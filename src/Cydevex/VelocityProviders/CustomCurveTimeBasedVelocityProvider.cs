@@ -40,9 +40,9 @@ namespace peldador.Skyfish.VelocityProviders
             _mDestinationPosition = finalPosition;
 
             Vector3 directionVector = _mDestinationPosition - initialPosition;
-            mDistance = directionVector.magnitude;
-            // The direction ignores Y, yet mDistance includes Y. A vertical offset therefore
-            // lengthens the flat path.
+            mDistance = new Vector3(directionVector.x, 0f, directionVector.z).magnitude;
+            // The direction ignores Y, and so does mDistance. A vertical offset therefore
+            // does not lengthen the flat path.
             mNormalizedDirection = directionVector.NormalizedIgnoringY();
 
             mCurrentTime = 0;
