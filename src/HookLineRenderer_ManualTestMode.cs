@@ -59,6 +59,10 @@ public class HookLineRenderer_ManualTestMode : MonoBehaviour
 		
 		// N segments span N-1 gaps. For example, a length of 100 with 5 segments gives 25 per gap.
 		var segmentSize = (this.mFinalPos - this.mInitialPos).magnitude / (this.mNumberOfSegments - 1);
+		if (this.mLineRenderer == null)
+		{
+			this.mLineRenderer = GetComponent<LineRenderer>();
+		}
 		mLineRenderer.SetVertexCount(this.mNumberOfSegments);
 		for (int i = 0; i < this.mNumberOfSegments; ++i)
 		{
