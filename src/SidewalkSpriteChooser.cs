@@ -45,6 +45,10 @@ public class SidewalkSpriteChooser : MonoBehaviour
 	private void OnValidate()
 	{
         // The selector is 1-based in the inspector. It is applied once, then reset to -1.
+        if (_spriteIndexSelector == -1)
+        {
+            return;
+        }
         _spriteIndexSelector = Mathf.Clamp(_spriteIndexSelector, 1, _sprites.Count);
         SelectSprite(_spriteIndexSelector - 1);
         _spriteIndexSelector = -1;
