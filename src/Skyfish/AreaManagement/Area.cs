@@ -79,9 +79,9 @@ namespace peldador.Skyfish.AreaManagement
 
 			if (currentSpawnPointOrNull != null)
 			{
-				// The cast throws InvalidCastException if the matching alias belongs to an
+				// Yields null if the matching alias belongs to an
 				// AnimationSpawnPoint.
-				return (SimpleSpawnPoint) currentSpawnPointOrNull;
+				return currentSpawnPointOrNull as SimpleSpawnPoint;
 			}
 
 			return null;
