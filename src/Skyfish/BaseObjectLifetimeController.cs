@@ -39,9 +39,9 @@ namespace peldador.Skyfish {
 					lBehaviour.enabled = mOriginalStateOfBehaviours [lBehaviour];
 				}
 				_mCurrentState = ObjectLifetimeState.Awoken;
-				// Throws NullReferenceException when no handler is subscribed; the same holds for
+				// Skipped when no handler is subscribed; the same holds for
 				// OnActivate and OnSleep.
-				OnAwake ();
+				if (OnAwake != null) OnAwake ();
 			}
 		}
 
@@ -53,7 +53,7 @@ namespace peldador.Skyfish {
 			}
 			if (_mCurrentState == ObjectLifetimeState.Awoken) {
 				_mCurrentState = ObjectLifetimeState.Activated;
-				OnActivate ();
+				if (OnActivate != null) OnActivate ();
 			}
 		}
 
@@ -61,7 +61,7 @@ namespace peldador.Skyfish {
 			// Sleep is skipped for an object that is only awoken.
 			if (_mCurrentState >= ObjectLifetimeState.Activated || _mCurrentState == ObjectLifetimeState.NotInitializedYet) {
 				_mCurrentState = ObjectLifetimeState.Slept;
-				OnSleep ();
+				if (OnSleep != null) OnSleep ();
 				foreach (Renderer lRenderer in mOriginalStateOfRenderers.Keys) {
 					lRenderer.enabled = false;
 				}
