@@ -78,7 +78,7 @@ namespace peldador.Skyfish.CameraManagement {
 		public void Attach(ICameraFollowable cameraFollowable, bool attachInstantly) {			
 			mIsAttached = true;
 			AttachedFollowable = cameraFollowable;
-			if (attachInstantly) {			
+			if (attachInstantly && AttachedFollowable != null) {			
 				// Follows the current area clamp, so the camera jumps straight to where following
 				// would settle.
 				transform.position = GetFocusedPosition (AttachedFollowable.Position);
