@@ -426,9 +426,8 @@ namespace peldador.Skyfish.Characters.Bosses
                     foreach (ContactPoint contact in contacts)
                     {
                         Collider thisCollider = contact.thisCollider;
-                        // Only the collider tied to the current attack deals damage. A melee hit
-                        // returns after the first matching contact. A charge hit can be applied
-                        // once for each matching contact.
+                        // Only the collider tied to the current attack deals damage. A melee or
+                        // charge hit returns after the first matching contact.
                         switch (_mCurrentAttackType)
                         {
                             case BlowfishBossAttackType.Melee:
@@ -442,6 +441,7 @@ namespace peldador.Skyfish.Characters.Bosses
                                 if (thisCollider.Equals(_chargeCollider))
                                 {
                                     CauseDamageToMainPlayer(_chargeCollider, ChargedAttackConfiguration.Damage, null, null);
+                                    return;
                                 }
                             break;
                         }
