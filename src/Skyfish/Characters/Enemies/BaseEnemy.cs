@@ -403,6 +403,8 @@ namespace peldador.Skyfish.Characters.Enemies
 		protected override void OnDestroy() {
 			base.OnDestroy();
             StopSchedules();
+            if (MainCharacter.Instance != null)
+                MainCharacter.Instance.FishingRod.HookCreated -= OnHookCreated;
 		}
 
 		/// <summary>
