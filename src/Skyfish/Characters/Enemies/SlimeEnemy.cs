@@ -271,9 +271,9 @@ namespace peldador.Skyfish.Characters.Enemies
 
             SoundManager.PlaySlimeDamageTaken(transform.position);
 
-            // Slimes above Small always split without taking damage. A Small slime splits only if
-            // ReceiveDamage returns true, and otherwise it dies.
-            if (Size > SlimeSizes.Small || ReceiveDamage(damage, true))
+            // Slimes above Small always split without taking damage. A Small slime is knocked back
+            // if ReceiveDamage returns true, and otherwise it dies.
+            if (Size > SlimeSizes.Small)
             {
                 SoundManager.PlaySlimeDivide(transform.position);
 
@@ -314,6 +314,10 @@ namespace peldador.Skyfish.Characters.Enemies
                 {
                     gameObject.SetActive(false);
                 }
+            }
+            else if (ReceiveDamage(damage, true))
+            {
+                SetDamagedState(normalizedDirection, applyStun, knockbackDistanceOverride, afterKnockbackAction);
             }
             else
             {
