@@ -32,9 +32,9 @@ namespace peldador.Skyfish.Configurations {
 
         public float HookVelocity {
             get {
-                // Uses the unscaled distance but the scaled time. With distance 300, time 0.5 and
-                // both multipliers 2: 300 / 1.0 = 300, not 600 / 1.0.
-                return _mHookDistance / HookTravelTime;
+                // Uses the scaled distance and the scaled time. With distance 300, time 0.5 and
+                // both multipliers 2: 600 / 1.0 = 600.
+                return HookDistance / HookTravelTime;
             }
         }
     }
