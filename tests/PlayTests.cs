@@ -359,6 +359,28 @@ namespace Tests
             Leave();
         }
 
+        [Fact]
+        public void TwoTotemsBrokenByOneSlashEndTheLevelOnce()
+        {
+            var totems = new Totem[2];
+            LevelScene level = Play(scene => {
+                for (int i = 0; i < totems.Length; i++)
+                {
+                    totems[i] = BuildTotem(new[] { new Sprite() });
+                    totems[i].gameObject.AddComponent<BoxCollider>().size = new Vector3(40f, 100f, 60f);
+                    totems[i].transform.position = LevelScene.MainSpawn + new Vector3(40f, 0f, 0f);
+                }
+            });
+            Press(ATTACK);
+            Engine.Run(30);
+            Assert.Equal(2, level.Level.NumberOfDestroyedTotems);
+            foreach (Totem totem in totems) totem.GetComponentInChildren<Animator>().SendMessage("OnDestroyedAnimationEnded");
+            Engine.Run(205);
+            Assert.Single(Object.FindObjectsOfType<peldador.Skyfish.Views.WhiteFadeView>());
+            MenuTests.RunUntilScene("LevelSelect_1");
+            Leave();
+        }
+
         /// <summary>
         /// Job 8 (and the hit's shake and slow-down of job 11): a hit takes life, knocks the hero back, shakes the camera and
         /// stops time a moment; invulnerability blinks for its time; at no life the end of the death animation reloads at the checkpoint.

@@ -119,7 +119,7 @@ namespace peldador.Skyfish.LevelManagement
         {
             // Every totem's animation end reaches here, but only those after the final destruction
             // start the end.
-            if (_mNumberOfDestroyedTotems == _mNumberOfTotems)
+            if (_mNumberOfDestroyedTotems == _mNumberOfTotems && mCommemorationEndSchedulePayload == null)
             {
                 CommemorateLevelEnd(mHasBeatenThisLevel, true);
             }
