@@ -169,7 +169,7 @@ namespace peldador.Skyfish.Objects
                     while (enumerator.MoveNext())
                     {
                         Collider current = enumerator.Current;
-                        if (!bounds.IntersectsXAndZOnly(current.bounds))
+                        if ((current == null) || !bounds.IntersectsXAndZOnly(current.bounds))
                         {
                             list.Add(current);
                         }
