@@ -48,11 +48,12 @@ namespace peldador.Skyfish
                 {
                     mIsRunning = false;
                     // Callbacks run before Resume, so they still see the paused time scale.
-                    foreach (Action action in mActionsToCall)
+                    List<Action> actions = new List<Action>(mActionsToCall);
+                    mActionsToCall.Clear();
+                    foreach (Action action in actions)
                     {
                         action();
                     }
-                    mActionsToCall.Clear();
                     TimeScalePauseManager.Instance.Resume();
                 }
             }
