@@ -226,10 +226,14 @@ namespace Tests
         [Fact]
         public void AMovingBlockWalksItsPathAndHurtsTheHeroAndATrapTrainRunsAlongItsSpikes()
         {
-            MovingSpikedBlock block = null;
+            MovingSpikedBlock block = null, late = null;
             var train = new TimedSpikedTrap[3];
             mLevel = LevelScene.Load("1_2", scene => {
                 block = BuildMovingElement<MovingSpikedBlock>(LevelScene.MainSpawn - new Vector3(200, 0, 0), new[] { 0f, 400f }, new[] { 2f, 2f });
+                // Half way along its first leg (1 s ahead of the other block), it waits 1 s first.
+                late = BuildMovingElement<MovingSpikedBlock>(LevelScene.MainSpawn - new Vector3(200, 0, -300), new[] { 0f, 400f }, new[] { 2f, 2f });
+                Wire(late, "_timeToBegin", 1f);
+                Wire(late, "_progressInFirstMovement", 0.5f);
                 GameObject chain = Root("TrapTrain");
                 for (int i = 0; i < train.Length; i++) train[i] = BuildSpikes<TimedSpikedTrap>(new Vector3(100 + 10 * i, 0, 900), chain);
                 TrapTrain trapTrain = chain.AddComponent<TrapTrain>();
@@ -240,14 +244,18 @@ namespace Tests
                 chain.SendMessage("OnValidate");
             }, 1);
             int life = mLevel.Hero.CurrentLife;
+            float waiting = late.transform.position.x;
             // A cycle of 1.5 s: each spike of the train rises half a second after the one before.
             Engine.Run(15);
+            Assert.Equal(waiting, late.transform.position.x);
             Assert.Equal(new[] { true, false, false }, train.Select(IsSpiked));
             Assert.Equal(LevelScene.MainSpawn.x - 144f, block.transform.position.x, 0);
             Engine.Run(25);
             Assert.Equal(new[] { false, true, false }, train.Select(IsSpiked));
             Engine.Run(25);
             Assert.Equal(new[] { false, false, true }, train.Select(IsSpiked));
+            // Its wait over, it goes on from where it waited: level with the other block again.
+            Assert.Equal(block.transform.position.x, late.transform.position.x, 0);
             // Past the hero, which it hurt on the way (the hit stopped time for a few frames).
             float outward = block.transform.position.x - LevelScene.MainSpawn.x;
             Assert.InRange(outward, 30f, 60f);

@@ -48,6 +48,7 @@ namespace peldador.Skyfish.Traps
         private Vector3 mCurrentDirectionVector;
         private Vector3 mInitialPosition;
         private bool mWaitingTimeToBegin;
+        private float mElapsedAtBegin;
         private bool _isActivated;
 
         protected enum eMovementSign
@@ -189,6 +190,7 @@ namespace peldador.Skyfish.Traps
             // Zero delta places the platform at its starting point on the curve without advancing
             // time.
             UpdateMovement(0);
+            mElapsedAtBegin = mElapsed;
         }
 
         private void RefreshActivatedState()
@@ -316,7 +318,7 @@ namespace peldador.Skyfish.Traps
                 if (mWaitingTimeToBegin)
                 {
                     mElapsed += Time.deltaTime;
-                    if (mElapsed.Compare(_timeToBegin, 0.001f) >= 0)
+                    if (mElapsed.Compare(mElapsedAtBegin + _timeToBegin, 0.001f) >= 0)
                     {
                         mElapsed -= _timeToBegin;
                         mWaitingTimeToBegin = false;
