@@ -586,6 +586,9 @@ namespace Tests
                 Assert.Equal("hidden shown ", visibility);
                 OnScreenController.Remove();
                 Engine.Step();
+                // Removed, it is no longer showing: a Hide before the next Create does nothing.
+                OnScreenController.Hide();
+                Assert.Equal("hidden shown ", visibility);
 
                 SaveManager.SetCurrentTouchMovementControllerType(TouchMovementControllerTypes.DPad);
                 OnScreenController.Create();

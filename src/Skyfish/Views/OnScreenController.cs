@@ -201,6 +201,7 @@ namespace peldador.Skyfish.Views
                 // Buttons default back to active for the next Create; the movement tutorial flag
                 // is kept.
                 sAttackButtonActivation = sCastButtonActivation = true;
+                _sIsShowing = false;
             }
         }
 
