@@ -156,8 +156,8 @@ namespace peldador.Skyfish.Views {
         }
 
         protected void SetSelectedIndex(int index) {
-            // Without a joystick the selection stays put.
-            if (ControllerManager.GetController<RewiredController>().HasJoystickAssigned) {
+            // Without a joystick or a shown cursor the selection stays put.
+            if (_mIsShowingSelector && ControllerManager.GetController<RewiredController>().HasJoystickAssigned) {
                 CurrentSelectedIndex = index;
                 MoveFlyingSelector();
             }
@@ -166,7 +166,9 @@ namespace peldador.Skyfish.Views {
         private void ClickCurrentItem() {
             SelectableItem item = mSelectableItems[CurrentSelectedIndex];
             mInputReceivable.InvokeButtonAction(item.name, InputManager.TouchPhases.Ended, item.gameObject);
-            mFlyingSelector.PlaySelectAnimation();
+            if (_mIsShowingSelector) {
+                mFlyingSelector.PlaySelectAnimation();
+            }
         }
 
         /// <summary>
