@@ -522,6 +522,7 @@ namespace peldador.Skyfish.Weapons
                     else
                     {
                         PulledElement.TryStunBecauseCouldNotPull(mStunTime);
+                        PulledElement = null;
                     }
                 }
                 else
