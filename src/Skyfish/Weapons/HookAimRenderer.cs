@@ -87,7 +87,10 @@ namespace peldador.Skyfish.Weapons
             mAnimator = GetComponent<TextureCollectionMaterialAnimator>();
             // The animator drives the line's own material instance, the same one whose texture
             // scale is set in UpdateTrajectory.
-            mAnimator.TargetMaterial = mLineRenderer.material;
+            if (mAnimator != null)
+            {
+                mAnimator.TargetMaterial = mLineRenderer.material;
+            }
             mEndingSprite = GetComponentInChildren<SpriteRenderer>();
         }
 
