@@ -38,6 +38,8 @@ namespace peldador.Utils
         
         public bool Move(bool upwards = true)
         {
+            if(!mIndex.HasValue)
+                Reset(upwards);
             if(upwards) 
             {
                 mIndex++;
