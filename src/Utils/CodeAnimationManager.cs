@@ -88,13 +88,14 @@ namespace peldador.Utils
 
         /// <summary>
         /// Calling this for an animation that is already active is ignored and does not restart it.
-        /// A paused one is reset and added as active while still remaining in the paused list.
+        /// A paused one is reset, taken out of the paused list and added as active.
         /// </summary>
         public void ActivateAnimation(AbstractCodeAnimation anim, object[] objs, bool ignoreIfBeingUsed = false, float speed = 1.0f)
         {
             if (!mActiveAnimationsList.Contains(anim))
             {
                 anim.ActivateAnimation(objs, speed);
+                mPausedAnimationsList.Remove(anim);
                 mActiveAnimationsList.Add(anim);
             }
         }
