@@ -50,6 +50,7 @@ namespace peldador.Utils.LayerSystem
         ITouchable mCurrentlyMouseOveredBtn;
 
         ScrollingArea mCurrentlyPressedScrollingArea;
+        Vector3 mLastScreenPosition;
         bool _mHasStarted;
 
         public bool HasStarted
@@ -96,8 +97,9 @@ namespace peldador.Utils.LayerSystem
         }
 
         /// <summary>
-        /// Forgets the finger and releases the pressed button's visual state without firing its
-        /// Ended action. A later Moved or Ended event from the old finger is then ignored.
+        /// Forgets the finger, releases the pressed button's visual state without firing its
+        /// Ended action and ends a scroll in progress. A later Moved or Ended event from the old
+        /// finger is then ignored.
         /// </summary>
         public virtual void ResetFingerId()
         {
@@ -106,6 +108,13 @@ namespace peldador.Utils.LayerSystem
             {
                 mCurrentlyPressedBtn.OnTouchEnded();
             }
+            if (mCurrentlyPressedScrollingArea != null)
+            {
+                mCurrentlyPressedScrollingArea.OnTouchEnded(mLastScreenPosition);
+                mCurrentlyPressedScrollingArea = null;
+            }
+            mCurrentlyPressedBtn = null;
+            mPreviouslyPressedBtn = null;
         }
 
         //-----------------------------------------
@@ -148,6 +157,7 @@ namespace peldador.Utils.LayerSystem
         //----------------
         bool OnTouchBegan (Vector3 screenPosition)
         {
+            mLastScreenPosition = screenPosition;
             bool returnValue = false;
             GameObject buttonObj, scrollObj;
             ITouchable buttonScript;
@@ -186,6 +196,7 @@ namespace peldador.Utils.LayerSystem
 
         bool OnTouchMoved (Vector3 screenPosition)
         {
+            mLastScreenPosition = screenPosition;
             GameObject buttonObj, scollObj;
             ITouchable buttonScript;
             ScrollingArea scrollScript;
@@ -267,6 +278,8 @@ namespace peldador.Utils.LayerSystem
                 {
                     mCurrentlyPressedScrollingArea.OnTouchEnded(screenPosition);
                     mCurrentlyPressedScrollingArea = null;
+                    mCurrentlyPressedBtn = null;
+                    mPreviouslyPressedBtn = null;
                     return true;
                 }	
                 //If we were pressing a button in the previous frame, return true
