@@ -31,6 +31,7 @@ namespace peldador.Utils.LayerSystem
         private const int SKIP_FRAME_COUNT = 0;
 
         private bool mOriginalFirulaValue;
+        private bool mFirulaValueSaved;
         private float mElapsedTime;
         private float mWidth;
         private float mHeight;
@@ -47,7 +48,11 @@ namespace peldador.Utils.LayerSystem
 
         protected override void CustomInit(bool removing)
         {
-            mOriginalFirulaValue = Firula;
+            if (!mFirulaValueSaved)
+            {
+                mOriginalFirulaValue = Firula;
+                mFirulaValueSaved = true;
+            }
 
             // The parent must be the layer Camera, so slices have to be direct children of the
             // layer object.
