@@ -29,6 +29,7 @@ namespace peldador.Utils.Pause
 		private Dictionary<Rigidbody2D, bool> mRigidBody2DKinematicCache = new Dictionary<Rigidbody2D, bool>();
 		private Dictionary<TrailRenderer, float> mTrailRendererTimeCache = new Dictionary<TrailRenderer, float>();
 		private Dictionary<Animator, bool> mAnimatorEnabledCache = new Dictionary<Animator, bool>();
+		private Dictionary<ParticleSystem, bool> mParticleSystemPlayingCache = new Dictionary<ParticleSystem, bool>();
 
 		private List<Rigidbody> mPausedRigidBodies = new List<Rigidbody>();
 		private List<Rigidbody2D> mPausedRigidBodies2D = new List<Rigidbody2D>();
@@ -113,9 +114,9 @@ namespace peldador.Utils.Pause
 						{
 							Type componentType = component.GetType();
 
-							// The check asks whether the plugin type is assignable to the
-							// component's runtime type, not the other way round.
-							if (componentType.IsAssignableFrom(type))
+							// The check asks whether the component's runtime type is assignable
+							// to the plugin type.
+							if (type.IsAssignableFrom(componentType))
 							{
 								mPausedGenericComponents[type].Add(component);
 							}
@@ -150,6 +151,7 @@ namespace peldador.Utils.Pause
 				mAnimatorEnabledCache.Clear();
 				mPausableBehaviours.Clear();
 				mPausedParticleSystems.Clear();
+				mParticleSystemPlayingCache.Clear();
 				mPausedGenericComponents.Clear();
 			}
 		}
@@ -279,11 +281,12 @@ namespace peldador.Utils.Pause
 			{
 				if (isPaused == true)
 				{
+					mParticleSystemPlayingCache.Add(particleSystem, particleSystem.isPlaying);
 					particleSystem.Pause();
 				}
-				else if (particleSystem != null)
+				else if (particleSystem != null && mParticleSystemPlayingCache[particleSystem])
 				{
-					// Play is called on resume even for a system that was stopped before the
+					// Play is called on resume only for a system that was playing before the
 					// pause.
 					particleSystem.Play();
 				}

@@ -39,6 +39,8 @@ namespace UnityEngine
         public void Stop(bool withChildren = true) { Each(withChildren, s => { s.m_Playing = false; s.m_Paused = false; }); }
         public void Clear(bool withChildren = true) { }
 
+        public bool isPlaying => m_Playing && (m_Looping || PlaybackTime < m_Duration + m_StartLifetime);
+
         public bool IsAlive(bool withChildren = true)
         {
             bool alive = false;
