@@ -133,8 +133,7 @@ namespace peldador.Utils.Persistence
 
 		public override void DeleteAll()
 		{
-			// Only set keys are dropped here. Read-only cached entries stay, so a later Get can
-			// still return a value that DeleteAll removed from the store.
+			// Set keys are dropped here, and read-only cached entries are cleared below.
 			string[] keys = mSettedKeysAndValues.Keys.ToArray();
 			
 			foreach (string key in keys)
@@ -143,6 +142,9 @@ namespace peldador.Utils.Persistence
 				mGotKeysAndValues.Remove(key);
 				mKeysAndTypes.Remove(key);
 			}
+
+			mGotKeysAndValues.Clear();
+			mKeysAndTypes.Clear();
 
 			base.DeleteAll();
 		}
