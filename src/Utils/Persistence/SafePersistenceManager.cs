@@ -76,9 +76,14 @@ namespace peldador.Utils.Persistence
 		/// </summary>
 		private string GetStringValue(string key, object defaultValue)
 		{
-			string defaultValueString = defaultValue.ToString();
-			string encryptedDefaultStringValue = EncryptValue(defaultValueString);
+			string defaultValueString = defaultValue != null ? defaultValue.ToString() : null;
+			string encryptedDefaultStringValue = defaultValueString != null ? EncryptValue(defaultValueString) : null;
 			string value = base.GetString(key, encryptedDefaultStringValue);
+
+			if (value == null)
+			{
+				return defaultValueString;
+			}
 
 			try
 			{
