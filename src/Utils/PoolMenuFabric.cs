@@ -40,6 +40,8 @@ namespace peldador.Utils
             Type type = typeof(T);
 
             PoolElement instantiatedGameObject = PoolManager.Instance.Pop<PoolElement>(this.mPaths[type]);
+            if (instantiatedGameObject == null)
+                return null;
             // The handler is added on every pop and removed when the element finishes, so it never
             // builds up across reuses.
             instantiatedGameObject.PoolElementActionFinished += this.poolElement_PoolElementActionFinished;
