@@ -91,11 +91,13 @@ namespace peldador.Utils.Probability
 				}
 			}
 
-			// A random comparer gives an uneven shuffle and may throw on an inconsistent
-			// comparison; it only scrambles order, it is not uniform.
-			sequences.Sort (delegate(object object1, object object2) {
-				return UnityEngine.Random.Range (-1, 2);
-			});
+			// A Fisher-Yates pass gives every order of the batch the same chance.
+			for (int i = sequences.Count - 1; i > 0; i--) {
+				int j = UnityEngine.Random.Range (0, i + 1);
+				object swap = sequences [i];
+				sequences [i] = sequences [j];
+				sequences [j] = swap;
+			}
 			foreach (var sequence in sequences) {
 				mCurrentSequenceBatch.Add (sequence);
 			}
