@@ -59,10 +59,14 @@ namespace peldador.Utils.Persistence
 
 		private string GetStringValue(string key, object defaultValue, IPersistenceFileInterface persistenceFileInterface)
 		{
-			// Throws if defaultValue is null, as a null string default would be.
-			string defaultValueString = defaultValue.ToString();
-			string encryptedDefaultStringValue = EncryptValue(defaultValueString);
+			string defaultValueString = defaultValue != null ? defaultValue.ToString() : null;
+			string encryptedDefaultStringValue = defaultValueString != null ? EncryptValue(defaultValueString) : null;
 			string value = persistenceFileInterface.GetString(key, encryptedDefaultStringValue);
+
+			if (value == null)
+			{
+				return defaultValueString;
+			}
 
 			try
 			{
