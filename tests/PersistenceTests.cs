@@ -24,6 +24,7 @@ namespace Tests
             Assert.Equal(42, safe.GetInt32("Coins", 0));
             Assert.Equal(0.5f, safe.GetFloat("Volume", 0f));
             Assert.Equal("hero", safe.GetString("Name", ""));
+            Assert.Null(safe.GetString("Missing", null));
             Assert.NotEqual("42", PlayerPrefs.GetString("Coins"));
             Assert.Equal("42", Crypto.Decrypt(PlayerPrefs.GetString("Coins")).Substring(4));
 
@@ -46,6 +47,11 @@ namespace Tests
             var reread = new BufferedPersistenceManager(new DefaultUnityPersistenceFileInterface(), new SafePersistenceManagerPostProcessor(Crypto, true));
             Assert.Equal(3, reread.GetInt32("Level", 0));
             Assert.Equal("none", reread.GetString("Missing", "none"));
+            Assert.Null(reread.GetString("Missing too", null));
+            // A value only read is forgotten with the rest when everything is deleted.
+            reread.DeleteAll();
+            Assert.False(reread.HasKey("Level"));
+            Assert.Equal(0, reread.GetInt32("Level", 0));
         }
     }
 }
