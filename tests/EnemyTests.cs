@@ -69,7 +69,7 @@ namespace Tests
 
         private void NoScriptThrew() => Assert.Equal(mExceptions, Debug.Exceptions.Count);
 
-        // Job 1: patrol while the hero is away (the enemy is placed 700 from him).
+        // Patrol while the hero is away (the enemy is placed 700 from him).
         private static readonly Vector3 AWAY = new Vector3(560f, 0f, -420f);
 
         [Fact]
@@ -127,7 +127,7 @@ namespace Tests
             NoScriptThrew();
         }
 
-        // Job 2: chase and attack.
+        // Chase and attack.
         [Theory]
         [InlineData(typeof(SimpleFishEnemy), 1)]
         [InlineData(typeof(PiranhaEnemy), 2)]
@@ -179,7 +179,7 @@ namespace Tests
             NoScriptThrew();
         }
 
-        // Job 3: each kind's own move.
+        // Each kind's own move.
         [Fact]
         public void AJellyfishPoisonsTheHeroThenFleesFromHim()
         {
@@ -297,7 +297,7 @@ namespace Tests
             NoScriptThrew();
         }
 
-        // Job 4: death.
+        // Death.
         [Fact]
         public void ASlashedFishLosesLifeIsKnockedBackAndStunnedThenDiesWithItsParticleAndTheKillIsCounted()
         {

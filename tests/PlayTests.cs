@@ -18,7 +18,7 @@ using Assert = Xunit.Assert;
 
 namespace Tests
 {
-    /// <summary>Playing a level (issue 6), driven with the Rewired stand-in and the engine's frames: one test per job, then the rules they rest on.</summary>
+    /// <summary>Playing a level, driven with the Rewired stand-in and the engine's frames: one test per job, then the rules they rest on.</summary>
     public class PlayTests
     {
         public PlayTests() => World.Boot();
@@ -81,7 +81,7 @@ namespace Tests
             Engine.Run(5);
         }
 
-        /// <summary>Job 2: the walk stick moves the hero at the configured speeds; the camera follows; the hero's sprites follow its depth.</summary>
+        /// <summary>The walk stick moves the hero at the configured speeds; the camera follows; the hero's sprites follow its depth.</summary>
         [Fact]
         public void TheWalkStickMovesTheHeroSlowerWhileAimingOrPoisonedAndTheCameraFollows()
         {
@@ -131,7 +131,7 @@ namespace Tests
             return farthest;
         }
 
-        /// <summary>Job 3: the fishing stick aims, its release casts the hook, which flies out and returns; CANCEL_CAST pulls it back; a Scene wall stops it.</summary>
+        /// <summary>The fishing stick aims, its release casts the hook, which flies out and returns; CANCEL_CAST pulls it back; a Scene wall stops it.</summary>
         [Fact]
         public void TheFishingStickAimsItsReleaseCastsTheHookWhichReturnsAndCancelOrAWallStopsIt()
         {
@@ -189,7 +189,7 @@ namespace Tests
             return pause;
         }
 
-        /// <summary>Job 11: PAUSE or Escape opens the pause view and the world stops; resume, restart and quit.</summary>
+        /// <summary>PAUSE or Escape opens the pause view and the world stops; resume, restart and quit.</summary>
         [Fact]
         public void PauseStopsTheWorldAndResumesRestartsOrQuitsToTheLevelSelect()
         {
@@ -248,7 +248,7 @@ namespace Tests
             Leave();
         }
 
-        /// <summary>Job 6: ATTACK slashes, and the slash damages what it hits once per slash: a totem a step, a chest and a fish a life.</summary>
+        /// <summary>ATTACK slashes, and the slash damages what it hits once per slash: a totem a step, a chest and a fish a life.</summary>
         [Fact]
         public void AttackSlashesAndTheSlashDamagesWhatItHitsOncePerSlash()
         {
@@ -328,7 +328,7 @@ namespace Tests
             Leave();
         }
 
-        /// <summary>Job 7: the last totem's break beats the level and unlocks the next; the scene goes through the white fade to the level select.</summary>
+        /// <summary>The last totem's break beats the level and unlocks the next; the scene goes through the white fade to the level select.</summary>
         [Fact]
         public void BreakingTheLastTotemBeatsTheLevelUnlocksTheNextAndGoesToTheLevelSelect()
         {
@@ -382,7 +382,7 @@ namespace Tests
         }
 
         /// <summary>
-        /// Job 8 (and the hit's shake and slow-down of job 11): a hit takes life, knocks the hero back, shakes the camera and
+        /// A hit takes life, knocks the hero back, shakes the camera and
         /// stops time a moment; invulnerability blinks for its time; at no life the end of the death animation reloads at the checkpoint.
         /// </summary>
         [Fact]
@@ -436,7 +436,7 @@ namespace Tests
             return heart.AddComponent<CollectableHeart>();
         }
 
-        /// <summary>Job 9: walking into a heart collects it and refills the hero's life.</summary>
+        /// <summary>Walking into a heart collects it and refills the hero's life.</summary>
         [Fact]
         public void CollectingAHeartRefillsLife()
         {
@@ -453,7 +453,7 @@ namespace Tests
             Leave();
         }
 
-        /// <summary>Job 10: walking out of an area moves hero and camera to its neighbour, sets its checkpoint and refills life.</summary>
+        /// <summary>Walking out of an area moves hero and camera to its neighbour, sets its checkpoint and refills life.</summary>
         [Fact]
         public void WalkingOutOfAnAreaMovesHeroAndCameraToTheNextSetsTheCheckpointAndRefillsLife()
         {
@@ -483,7 +483,7 @@ namespace Tests
             Engine.Step();
         }
 
-        /// <summary>Job 5: the hook on an anchor carries the hero to it, and the travel is counted.</summary>
+        /// <summary>The hook on an anchor carries the hero to it, and the travel is counted.</summary>
         [Fact]
         public void TheHookOnAnAnchorCarriesTheHeroToItAndCountsTheTravel()
         {
@@ -507,7 +507,7 @@ namespace Tests
             Leave();
         }
 
-        /// <summary>Job 4 (and the hook highlight of job 12): the hook pulls a character, a heart (collected on arrival) and a box back to the hero; pulling a character counts and reports; aiming at the box highlights it.</summary>
+        /// <summary>The hook pulls a character, a heart (collected on arrival) and a box back to the hero; pulling a character counts and reports; aiming at the box highlights it.</summary>
         [Fact]
         public void TheHookPullsACharacterAHeartAndABoxBackAndCountsThePulls()
         {
@@ -616,7 +616,7 @@ namespace Tests
             Object.Destroy(wall);
             Engine.Step();
         }
-        /// <summary>Job 12: drawing order, the hit tint, the waves and the very wide screen.</summary>
+        /// <summary>Drawing order, the hit tint, the waves and the very wide screen.</summary>
         [Fact]
         public void SortersOrderByDepthTheHitTintClearsWavesPlayAndAWideScreenScales()
         {

@@ -149,7 +149,7 @@ namespace Tests
             return At(moving, position);
         }
 
-        // Job 1: timed spikes rise and fall on their clock, and a chain of alternating spikes takes turns.
+        // Timed spikes rise and fall on their clock, and a chain of alternating spikes takes turns.
         [Fact]
         public void TimedSpikesRiseAndFallOnTheirClockAndAlternatingSpikesTakeTurns()
         {
@@ -192,7 +192,7 @@ namespace Tests
             AssertNoException();
         }
 
-        // Job 2: a timed turret's shot comes from its pool, flies, hurts the hero and goes back; a remote one fires once its switch is pressed.
+        // A timed turret's shot comes from its pool, flies, hurts the hero and goes back; a remote one fires once its switch is pressed.
         [Fact]
         public void ATurretsShotFliesHurtsTheHeroAndGoesBackAndARemoteTurretFiresOnItsSwitch()
         {
@@ -222,7 +222,7 @@ namespace Tests
             AssertNoException();
         }
 
-        // Job 3: a moving block walks its legs, on and back, and hurts the hero it runs into; a trap train's spikes rise one after another.
+        // A moving block walks its legs, on and back, and hurts the hero it runs into; a trap train's spikes rise one after another.
         [Fact]
         public void AMovingBlockWalksItsPathAndHurtsTheHeroAndATrapTrainRunsAlongItsSpikes()
         {
@@ -266,7 +266,7 @@ namespace Tests
             AssertNoException();
         }
 
-        // Job 4: an energy turret, a floor switch and a timed lever open their gates through Warner and Warnable; the red/yellow switch colours its gates.
+        // An energy turret, a floor switch and a timed lever open their gates through Warner and Warnable; the red/yellow switch colours its gates.
         [Fact]
         public void ABrokenEnergyTurretOrAFloorSwitchOpensItsGateForGoodAndATimedLeverForItsTime()
         {
@@ -353,7 +353,7 @@ namespace Tests
             AssertNoException();
         }
 
-        // Job 5: three slashes open a chest, unlock its skin and show the item-unlocked view; skipping it gives the controls back.
+        // Three slashes open a chest, unlock its skin and show the item-unlocked view; skipping it gives the controls back.
         [Fact]
         public void SlashingAChestOpensItUnlocksItsSkinAndShowsTheItemUnlockedView()
         {
@@ -393,7 +393,7 @@ namespace Tests
             AssertNoException();
         }
 
-        // Job 6 (with the tiny fish's box hint of job 8): the hook pulls a pushable box to the hero, who then pushes it.
+        // The hook pulls a pushable box to the hero, who then pushes it, as the tiny fish hints.
         [Fact]
         public void TheHookPullsAPushableBoxWhichTheHeroThenPushesAsTheTinyFishHints()
         {
@@ -466,7 +466,7 @@ namespace Tests
             return lever;
         }
 
-        // Job 8: the tiny fish follows the hero, flies to each kind of hint that the hero sets off (or the boss hands it), shows its icon, and comes back once its objective is done.
+        // The tiny fish follows the hero, flies to each kind of hint that the hero sets off (or the boss hands it), shows its icon, and comes back once its objective is done.
         [Fact]
         public void TheTinyFishHighlightsEachKindOfHintUntilItsObjectiveIsDone()
         {
@@ -562,7 +562,7 @@ namespace Tests
             AssertNoException();
         }
 
-        // Job 8: a secret area sets the tiny fish off while the hero is in it; the movement tutorial of the first level hides when its trigger is crossed.
+        // A secret area sets the tiny fish off while the hero is in it; the movement tutorial of the first level hides when its trigger is crossed.
         [Fact]
         public void ASecretAreaSetsTheTinyFishOffAndTheMovementTutorialHidesWhenItsTriggerIsCrossed()
         {
@@ -597,7 +597,7 @@ namespace Tests
             AssertNoException();
         }
 
-        // Job 7: one rise of spikes hits an enemy once; a trap that kills an enemy counts it; the thirtieth kill reports the achievement.
+        // One rise of spikes hits an enemy once; a trap that kills an enemy counts it; the thirtieth kill reports the achievement.
         [Fact]
         public void ATrapThatKillsAnEnemyCountsItAndTheThirtiethReportsTheAchievement()
         {
@@ -620,7 +620,7 @@ namespace Tests
             AssertNoException();
         }
 
-        // Job 9: the objects of an area sleep when the hero leaves it and wake, restored from their snapshot, when it returns.
+        // The objects of an area sleep when the hero leaves it and wake, restored from their snapshot, when it returns.
         [Fact]
         public void AnAreasObjectsSleepWhenTheHeroLeavesAndWakeRestoredWhenItReturns()
         {
