@@ -36,8 +36,8 @@ namespace Player
         {
             var enemy = (BaseEnemy)BuildCharacter(p, type, typeof(KnockbackReceiver));
             p.transform.Find("SceneCollider").gameObject.layer = LayerMask.NameToLayer("EnemiesScene");
-            foreach (string body in new[] { "SceneCollider", "CombatCollider" })
-                p.transform.Find(body).GetComponent<BoxCollider>().size = BODY;
+            foreach (string colliderName in new[] { "SceneCollider", "CombatCollider" })
+                p.transform.Find(colliderName).GetComponent<BoxCollider>().size = BODY;
             GameObject graphics = p.transform.Find("Body").gameObject;
             graphics.AddComponent(Bridge(type));
             if (typeof(PufferfishEnemy).IsAssignableFrom(type) || type == typeof(RangedShieldedEnemy)) p.AddComponent<HookEvaluator>();

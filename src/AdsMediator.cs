@@ -7,7 +7,7 @@ public class AdsMediator : MonoBehaviour
 {
 
     const float DEFAULT_INTERSTITIAL_SHOW_COOLDOWN = 30f;
-    const float RESORT_TIMER = 60f;
+    const float SECONDS_PER_MINUTE = 60f;
     const float CACHE_INTERSTITIAL_INTERVAL = 25f;
     const float CACHE_VIDEO_INTERVAL = 17f;
     const float BANNER_CHECK_INTERVAL = 30f;
@@ -205,7 +205,7 @@ public class AdsMediator : MonoBehaviour
             PlayerPrefs.SetString(PREFS_KEY_STRING_LAST_VIDEO_WATCHED_TIMESTAMP_IN_MINUTES, (timestampInMinutesNow - minutesElapsed).ToString());
             // Remaining minutes times 60 gives seconds. With 50 minutes left over, (300 - 50) * 60
             // = 15000 seconds until the next video.
-            VideoRechargeRemainingTimeInSeconds = (VIDEO_RECHARGING_TIME_MINUTES - minutesElapsed) * RESORT_TIMER;
+            VideoRechargeRemainingTimeInSeconds = (VIDEO_RECHARGING_TIME_MINUTES - minutesElapsed) * SECONDS_PER_MINUTE;
         }
     }
 
@@ -236,9 +236,9 @@ public class AdsMediator : MonoBehaviour
             // Shows the head of the list, then rotates it to the back, so each check while no
             // banner is visible tries the next provider.
             mBannerProvidersArray[0].ShowBanner();
-            var x = mBannerProvidersArray[0];
+            var shownProvider = mBannerProvidersArray[0];
             mBannerProvidersArray.RemoveAt(0);
-            mBannerProvidersArray.Add(x);
+            mBannerProvidersArray.Add(shownProvider);
         }
     }
 
@@ -340,9 +340,9 @@ public class AdsMediator : MonoBehaviour
                 // before caching, so a provider that failed to fill does not keep the turn.
                 if (mCacheInterstitialCount != 0)
                 {
-                    IInterstitialProvider i = mInterstitialProviderArray[0];
+                    IInterstitialProvider previousHead = mInterstitialProviderArray[0];
                     mInterstitialProviderArray.RemoveAt(0);
-                    mInterstitialProviderArray.Add(i);
+                    mInterstitialProviderArray.Add(previousHead);
                 }
 
                 mInterstitialProviderArray[0].CacheInterstitial();
@@ -361,9 +361,9 @@ public class AdsMediator : MonoBehaviour
             {
                 if (mCacheVideoCount != 0)
                 {
-                    IVideoProvider i = mVideoProvidersArray[0];
+                    IVideoProvider previousHead = mVideoProvidersArray[0];
                     mVideoProvidersArray.RemoveAt(0);
-                    mVideoProvidersArray.Add(i);
+                    mVideoProvidersArray.Add(previousHead);
                 }
 
                 mVideoProvidersArray[0].CacheVideo();

@@ -43,10 +43,10 @@ public class CustomCurve
     {
         for (int i = 1; i < _curve.keys.Length; i++)
         {
-            var iKeyframe = _curve.keys[i - 1];
-            var iKeyframePlus1 = _curve.keys[i];
+            var previousKeyframe = _curve.keys[i - 1];
+            var currentKeyframe = _curve.keys[i];
 
-            if (iKeyframe.value > iKeyframePlus1.value)
+            if (previousKeyframe.value > currentKeyframe.value)
             {
                 return false;
             }

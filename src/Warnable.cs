@@ -234,7 +234,7 @@ public class Warnable : MonoBehaviour
 
 	protected void ValidateElementsArray()
 	{
-		if (!this._elementsNeededToClear.TrueForAll(enemy => enemy.GetComponentInChildren<Warner>() != null))
+		if (!this._elementsNeededToClear.TrueForAll(element => element.GetComponentInChildren<Warner>() != null))
 		{
 			// Any element without a Warner empties both lists, leaving the gate with nothing to
 			// wait for.

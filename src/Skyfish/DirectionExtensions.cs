@@ -204,16 +204,16 @@ namespace peldador.Skyfish
 
         public static Direction GetDirectionToFace(this Direction facingDirections)
         {
-            // Despite the variable names, the test returns the direction whose flag is set. West
+            // The test returns the direction whose flag is set. West
             // has priority when both are set.
-            bool cannotFaceToWest = (facingDirections & Direction.West) == Direction.West;
-            if (cannotFaceToWest)
+            bool hasWestFlag = (facingDirections & Direction.West) == Direction.West;
+            if (hasWestFlag)
             {
                 return Direction.West;
             }
 
-            bool cannotFaceToEast = (facingDirections & Direction.East) == Direction.East;
-            if (cannotFaceToEast)
+            bool hasEastFlag = (facingDirections & Direction.East) == Direction.East;
+            if (hasEastFlag)
             {
                 return Direction.East;
             }

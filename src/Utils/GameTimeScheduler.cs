@@ -160,7 +160,7 @@ namespace peldador.Utils
         private static void MarkToDelete(ScheduleType scheduleType, System.Action action)
         {
             var lPayload = GetPayload(scheduleType);
-            var lSearchResult = lPayload.FindAll(lPayload => lPayload.Action.Equals(action));
+            var lSearchResult = lPayload.FindAll(payload => payload.Action.Equals(action));
             foreach (var lItem in lSearchResult)
             {
                 lItem.Stop();

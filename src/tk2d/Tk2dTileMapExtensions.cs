@@ -23,14 +23,14 @@ namespace peldador.tk2d
         /// <param name="tileMap">Tile map.</param>
         public static Bounds GetBounds(this tk2dTileMap tileMap)
         {
-            var bounds = GetSize(tileMap);
+            var size = GetSize(tileMap);
             
             var tileSize = GetScaledTileSize(tileMap);
             var position = new Vector3((tileMap.transform.position.x - tileSize.x / 2), (tileMap.transform.position.y - tileSize.y / 2), tileMap.transform.position.z);
 
              // The bounds are centred on the corner plus half the size, with the z extent equal to
              // the size's z.
-             return new Bounds((position + bounds / 2), bounds);
+             return new Bounds((position + size / 2), size);
         }
 
         /// <summary>

@@ -107,7 +107,7 @@ namespace  peldador.Skyfish.Characters{
 		// Flags
 		private bool mIsInStun;
 
-		private bool _mDetectCollisionsMoving = true;
+		private bool _mDetectCollisions = true;
 		
 		private bool _mIsMovingToPosition;
 		
@@ -171,10 +171,10 @@ namespace  peldador.Skyfish.Characters{
 		/// </summary>
 		public bool DetectCollisions {
 			get {
-				return _mDetectCollisionsMoving;
+				return _mDetectCollisions;
 			}
 			set {
-				_mDetectCollisionsMoving = value;
+				_mDetectCollisions = value;
 				
 				var boxCollider = _mSceneColliderContainer.Collider;
 				var isActive = value;
@@ -484,24 +484,24 @@ namespace  peldador.Skyfish.Characters{
 						// With DRAG_PER_SECOND at 0 this decay leaves x and z unchanged; each axis
 						// is decayed toward zero without crossing it, and y is never touched.
 						var distortedDrag = DRAG_PER_SECOND * Time.fixedDeltaTime;
-						float drag = velocity.x;
-						float drag2 = velocity.z;
+						float velocityX = velocity.x;
+						float velocityZ = velocity.z;
 						
-						if (drag > 0f) {
-							drag = Mathf.Max (drag - distortedDrag, 0f);
+						if (velocityX > 0f) {
+							velocityX = Mathf.Max (velocityX - distortedDrag, 0f);
 						}
-						else if (drag < 0f) {
-							drag = Math.Min (drag + distortedDrag, 0f);
-						}
-						
-						if (drag2 > 0f) {
-							drag2 = Mathf.Max (drag2 - distortedDrag, 0f);
-						}
-						else if (drag2 < 0f) {
-							drag2 = Math.Min (drag2 + distortedDrag, 0f);
+						else if (velocityX < 0f) {
+							velocityX = Math.Min (velocityX + distortedDrag, 0f);
 						}
 						
-						velocity = new Vector3(drag, velocity.y, drag2);
+						if (velocityZ > 0f) {
+							velocityZ = Mathf.Max (velocityZ - distortedDrag, 0f);
+						}
+						else if (velocityZ < 0f) {
+							velocityZ = Math.Min (velocityZ + distortedDrag, 0f);
+						}
+						
+						velocity = new Vector3(velocityX, velocity.y, velocityZ);
 					}
 					
 					Velocity = velocity;

@@ -67,7 +67,7 @@ namespace peldador.Skyfish.Characters
 				new ActionModule(() => { IsDead = false; }),
 				new CacheModule<Direction>(CurrentLookingDirection, (Direction direction) => { CurrentLookingDirection = direction; }),
 				new CacheModule<bool>(CanUpdateInternally, (bool lCanUpdateInternally) => { CanUpdateInternally = lCanUpdateInternally; }),
-				new CacheModule<bool>(DetectCollisions, (bool lDetectCollisionsMoving) => { DetectCollisions = lDetectCollisionsMoving; }),
+				new CacheModule<bool>(DetectCollisions, (bool lDetectCollisions) => { DetectCollisions = lDetectCollisions; }),
 				new CacheModule<bool>(IsTravellingWithHook, (bool lIsTravellingWithHook) => { IsTravellingWithHook = lIsTravellingWithHook; }),
                 new ActionModule(() => { TryEndPoisonEffect(false); }),
                 new RestoreObjectStatesModule(Animator),

@@ -105,9 +105,9 @@ namespace peldador.Skyfish.Projectiles {
         protected void OnCollisionEnter(Collision collision) {
             // Ignores hits on the creator and on other projectiles, so a shot neither hits its
             // shooter at spawn nor cancels against other shots.
-            bool shouldRemovePegasus = mIsAlive && collision.gameObject != mCreator && collision.gameObject.GetComponent<BaseProjectile>() == null;
+            bool shouldHandleCollision = mIsAlive && collision.gameObject != mCreator && collision.gameObject.GetComponent<BaseProjectile>() == null;
 
-            if (shouldRemovePegasus) {
+            if (shouldHandleCollision) {
                 OnCollisionEnterInternally(collision);
                 Remove();
             }
@@ -147,8 +147,8 @@ namespace peldador.Skyfish.Projectiles {
                         // edge; a partial overlap keeps it alive.
                         bool leftBounds = bounds.max.x < areaBounds.min.x;
                         bool rightBounds = bounds.min.x > areaBounds.max.x;
-                        bool aboveBounds = bounds.max.z < areaBounds.min.z;
-                        bool belowBounds = bounds.min.z > areaBounds.max.z;
+                        bool belowBounds = bounds.max.z < areaBounds.min.z;
+                        bool aboveBounds = bounds.min.z > areaBounds.max.z;
                         bool leftFromArea = leftBounds || rightBounds || aboveBounds || belowBounds;
 
                         if (leftFromArea) {

@@ -40,7 +40,7 @@ namespace peldador.Utils.Animations
             this.mGameobjects = objs.Select(obj => obj as GameObject).ToArray();
             // Base scales are captured at activation; keyframe values are multipliers of these,
             // e.g. base (2,2,2) and key (1.5,1,1) gives (3,2,2).
-            this.mBaseScales = this.mGameobjects.Select(text => text.transform.localScale).ToArray();
+            this.mBaseScales = this.mGameobjects.Select(gameObj => gameObj.transform.localScale).ToArray();
         }
 
     }

@@ -261,69 +261,37 @@ namespace peldador.Utils.LayerSystem
                 // up over a long drag.
                 Vector3 newPosition = this.mTransfLocalPositionOnTouchBegan + deltaDistance;
 
-                float overflowVertical = 0.0f;
-                float atenuatorVertical = 0.0f;
-                float atenuatedOverflowVertical = 0.0f;
+                float overflowHorizontal = 0.0f;
+                float atenuatorHorizontal = 0.0f;
+                float atenuatedOverflowHorizontal = 0.0f;
 
-                // Despite the "Vertical" names, this block handles the x axis and the next one
-                // handles y. The overflow past a limit is damped by a factor that shrinks as the
+                // The overflow past a limit is damped by a factor that shrinks as the
                 // overflow grows. For example, an overflow of 0.2 gives 0.8 - 0.1 = 0.7, so the
                 // list shows 0.14 past the limit.
                 if (newPosition.x.Compare(this.mMaxPosition.x, 0.001f) > 0)
                 {
-                    overflowVertical = newPosition.x - this.mMaxPosition.x; // overflow
-                    newPosition.x = newPosition.x - overflowVertical;
+                    overflowHorizontal = newPosition.x - this.mMaxPosition.x; // overflow
+                    newPosition.x = newPosition.x - overflowHorizontal;
 
-                    atenuatorVertical = ATENUATOR_BEGINNING_VALUE - (overflowVertical / OVERFLOW_DIVISOR); // atenuator
-                    atenuatedOverflowVertical = overflowVertical * atenuatorVertical; // atenuated overflow
+                    atenuatorHorizontal = ATENUATOR_BEGINNING_VALUE - (overflowHorizontal / OVERFLOW_DIVISOR); // atenuator
+                    atenuatedOverflowHorizontal = overflowHorizontal * atenuatorHorizontal; // atenuated overflow
 
                     // Once the factor falls to ATENUATOR_MIN_VALUE, which happens at an overflow
                     // of 0.8 (0.8 - 0.8/2 = 0.4), the shown overflow is pinned at
                     // GetAbsMaxAtenuatedOverflow. That value is 0.8 * 0.4 = 0.32, which matches
                     // the curve at that point, so the pull does not jump.
-                    if (atenuatorVertical <= ATENUATOR_MIN_VALUE)
-                    {
-                        atenuatedOverflowVertical = this.GetAbsMaxAtenuatedOverflow();
-                    }
-                }
-                else if (newPosition.x.Compare(this.mMinPosition.x, 0.001f) < 0)
-                {
-                    overflowVertical = newPosition.x - this.mMinPosition.x; // overflow
-                    newPosition.x = newPosition.x - overflowVertical;
-
-                    // Here the overflow is negative, so it is added rather than subtracted, giving
-                    // the same damping curve mirrored below the minimum.
-                    atenuatorVertical = ATENUATOR_BEGINNING_VALUE + (overflowVertical / OVERFLOW_DIVISOR); // atenuator
-                    atenuatedOverflowVertical = overflowVertical * atenuatorVertical; // atenuated overflow
-
-                    if (atenuatorVertical <= ATENUATOR_MIN_VALUE)
-                    {
-                        atenuatedOverflowVertical = -GetAbsMaxAtenuatedOverflow();
-                    }
-                }
-
-                float overflowHorizontal = 0.0f;
-                float atenuatorHorizontal = 0.0f;
-                float atenuatedOverflowHorizontal = 0.0f;
-
-                if (newPosition.y.Compare(this.mMaxPosition.y, 0.001f) > 0)
-                {
-                    overflowHorizontal = newPosition.y - this.mMaxPosition.y; // overflow
-                    newPosition.y = newPosition.y - overflowHorizontal;
-
-                    atenuatorHorizontal = ATENUATOR_BEGINNING_VALUE - (overflowHorizontal / OVERFLOW_DIVISOR); // atenuator
-                    atenuatedOverflowHorizontal = overflowHorizontal * atenuatorHorizontal; // atenuated overflow
-
                     if (atenuatorHorizontal <= ATENUATOR_MIN_VALUE)
                     {
                         atenuatedOverflowHorizontal = this.GetAbsMaxAtenuatedOverflow();
                     }
                 }
-                else if (newPosition.y.Compare(this.mMinPosition.y, 0.001f) < 0)
+                else if (newPosition.x.Compare(this.mMinPosition.x, 0.001f) < 0)
                 {
-                    overflowHorizontal = newPosition.y - this.mMinPosition.y; // overflow
-                    newPosition.y = newPosition.y - overflowHorizontal;
+                    overflowHorizontal = newPosition.x - this.mMinPosition.x; // overflow
+                    newPosition.x = newPosition.x - overflowHorizontal;
 
+                    // Here the overflow is negative, so it is added rather than subtracted, giving
+                    // the same damping curve mirrored below the minimum.
                     atenuatorHorizontal = ATENUATOR_BEGINNING_VALUE + (overflowHorizontal / OVERFLOW_DIVISOR); // atenuator
                     atenuatedOverflowHorizontal = overflowHorizontal * atenuatorHorizontal; // atenuated overflow
 
@@ -333,12 +301,43 @@ namespace peldador.Utils.LayerSystem
                     }
                 }
 
-                if (SpringEffectEnabled == false)
+                float overflowVertical = 0.0f;
+                float atenuatorVertical = 0.0f;
+                float atenuatedOverflowVertical = 0.0f;
+
+                if (newPosition.y.Compare(this.mMaxPosition.y, 0.001f) > 0)
                 {
-                    atenuatedOverflowVertical = atenuatedOverflowHorizontal = 0;
+                    overflowVertical = newPosition.y - this.mMaxPosition.y; // overflow
+                    newPosition.y = newPosition.y - overflowVertical;
+
+                    atenuatorVertical = ATENUATOR_BEGINNING_VALUE - (overflowVertical / OVERFLOW_DIVISOR); // atenuator
+                    atenuatedOverflowVertical = overflowVertical * atenuatorVertical; // atenuated overflow
+
+                    if (atenuatorVertical <= ATENUATOR_MIN_VALUE)
+                    {
+                        atenuatedOverflowVertical = this.GetAbsMaxAtenuatedOverflow();
+                    }
+                }
+                else if (newPosition.y.Compare(this.mMinPosition.y, 0.001f) < 0)
+                {
+                    overflowVertical = newPosition.y - this.mMinPosition.y; // overflow
+                    newPosition.y = newPosition.y - overflowVertical;
+
+                    atenuatorVertical = ATENUATOR_BEGINNING_VALUE + (overflowVertical / OVERFLOW_DIVISOR); // atenuator
+                    atenuatedOverflowVertical = overflowVertical * atenuatorVertical; // atenuated overflow
+
+                    if (atenuatorVertical <= ATENUATOR_MIN_VALUE)
+                    {
+                        atenuatedOverflowVertical = -GetAbsMaxAtenuatedOverflow();
+                    }
                 }
 
-                this.transform.localPosition = new Vector3() { x = (HorizontalScrollEnabled) ? newPosition.x + atenuatedOverflowVertical : this.transform.localPosition.x, y = (VerticalScrollEnabled) ? newPosition.y + atenuatedOverflowHorizontal : this.transform.localPosition.y, z = this.transform.localPosition.z };
+                if (SpringEffectEnabled == false)
+                {
+                    atenuatedOverflowHorizontal = atenuatedOverflowVertical = 0;
+                }
+
+                this.transform.localPosition = new Vector3() { x = (HorizontalScrollEnabled) ? newPosition.x + atenuatedOverflowHorizontal : this.transform.localPosition.x, y = (VerticalScrollEnabled) ? newPosition.y + atenuatedOverflowVertical : this.transform.localPosition.y, z = this.transform.localPosition.z };
             }
 
             if (this.mTimePositionArray.Count > 0)

@@ -1035,9 +1035,9 @@ namespace peldador.Skyfish.Characters.Bosses
                     // below puts the target on the negative-x side.
                     if (UsedAllConsecutiveChargeAttacks || ((distanceBetween < ChargedAttackConfiguration.MinRange || distanceZ < distanceX) && !UsedAllConsecutiveMeleeAttacks))
                     {
-                        float getOffsetSignX = Mathf.Sign(mainCharacterDifferenceVector.x);
+                        float offsetSignX = Mathf.Sign(mainCharacterDifferenceVector.x);
                         Vector3 newTarget = mainCharacterTargetPosition;
-                        newTarget.x = mainCharacterTargetPosition.x - MeleeAttackConfiguration.MeleeTargetOffsetX * getOffsetSignX;
+                        newTarget.x = mainCharacterTargetPosition.x - MeleeAttackConfiguration.MeleeTargetOffsetX * offsetSignX;
                         return newTarget;
                     }
                     return mainCharacterTargetPosition;

@@ -706,13 +706,13 @@ namespace peldador.Skyfish.Characters.Bosses
 			}
 
 			//Define new places
-			List<int> lPlacesInHowManyQuadrants = new List<int>(IEnumerableExtensions.Range(0, PlacesInRadians.Length));
+			List<int> lFreePlaceIndices = new List<int>(IEnumerableExtensions.Range(0, PlacesInRadians.Length));
 			foreach (ShamanBoss lShaman in mActiveBosses)
 			{
 				//Find place
-				int lRandomFreePlaceIndex = Random.Range(0, lPlacesInHowManyQuadrants.Count);
-				int lPlaceIndex = lPlacesInHowManyQuadrants[lRandomFreePlaceIndex];
-				lPlacesInHowManyQuadrants.RemoveAt(lRandomFreePlaceIndex);
+				int lRandomFreePlaceIndex = Random.Range(0, lFreePlaceIndices.Count);
+				int lPlaceIndex = lFreePlaceIndices[lRandomFreePlaceIndex];
+				lFreePlaceIndices.RemoveAt(lRandomFreePlaceIndex);
 
 				SetShamanPlaceIndex(lShaman, lPlaceIndex);
 

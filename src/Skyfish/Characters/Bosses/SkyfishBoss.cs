@@ -430,8 +430,8 @@ namespace peldador.Skyfish.Characters.Bosses
                 // The clamp keeps the last frame on the destination even when the accumulated time
                 // overshoots the total.
                 float normalizedTime = Mathf.Clamp01(mCurrentYAnimationTime / mTotalYAnimationTime);
-                float secondStep = mCurrentYAnimationCurve.GetSpace(normalizedTime);
-                float resultValue = mYAnimationInitialValue + scaledDifference * sign * secondStep;
+                float curveProgress = mCurrentYAnimationCurve.GetSpace(normalizedTime);
+                float resultValue = mYAnimationInitialValue + scaledDifference * sign * curveProgress;
 
                 _emptyFix.transform.localPosition = new Vector3(_emptyFix.transform.localPosition.x, resultValue, _emptyFix.transform.localPosition.z);
 
@@ -465,8 +465,8 @@ namespace peldador.Skyfish.Characters.Bosses
 
                 float scaledDifference = Mathf.Abs(difference);
                 float normalizedTime = Mathf.Clamp01(mCurrentZAnimationTime / mTotalZAnimationTime);
-                float secondStep = mCurrentZAnimationCurve.GetSpace(normalizedTime);
-                float resultValue = mZAnimationInitialValue + scaledDifference * sign * secondStep;
+                float curveProgress = mCurrentZAnimationCurve.GetSpace(normalizedTime);
+                float resultValue = mZAnimationInitialValue + scaledDifference * sign * curveProgress;
 
                 _emptyFix.transform.localPosition = new Vector3(_emptyFix.transform.localPosition.x, _emptyFix.transform.localPosition.y, resultValue);
 
@@ -664,9 +664,9 @@ namespace peldador.Skyfish.Characters.Bosses
 
             DoYAnimation(time, Configuration.FlyingYPosition, Configuration.GroundYPosition, _fallCurve, delegate ()
             {
-                ParticleSystem mParticle = ParticleRetriever.GetParticle(ParticleAlias.SkyfishBossFall);
-                mParticle.transform.position = _fallParticleExit.position;
-                mParticle.Restart();
+                ParticleSystem particle = ParticleRetriever.GetParticle(ParticleAlias.SkyfishBossFall);
+                particle.transform.position = _fallParticleExit.position;
+                particle.Restart();
             });
         }
         void OnPingPongStunnedStart()
@@ -685,9 +685,9 @@ namespace peldador.Skyfish.Characters.Bosses
             mScaleUpAnimation = new GameobjectAbsoluteScaleAnimation(new float[] { time }, new ValueType[] { mOriginalEmptyScale }, _emptyFix.transform.localScale);
             CodeAnimationManager.Instance.ActivateAnimation(mScaleUpAnimation, new object[] { _emptyFix.gameObject }, false, 1f);
 
-            ParticleSystem mParticle = ParticleRetriever.GetParticle(ParticleAlias.SkyfishBossRise);
-            mParticle.transform.position = _riseParticleExit.position;
-            mParticle.Restart();
+            ParticleSystem particle = ParticleRetriever.GetParticle(ParticleAlias.SkyfishBossRise);
+            particle.transform.position = _riseParticleExit.position;
+            particle.Restart();
 
             DoYAnimation(time, Configuration.GroundYPosition, Configuration.FlyingYPosition, _riseCurve, delegate ()
             {
@@ -1063,8 +1063,8 @@ namespace peldador.Skyfish.Characters.Bosses
             Vector3 recoveringPosition = new Vector3(mCentralPosition.x, Position.y, mCentralPosition.z);
 
             {
-                FixedFollowerVelocityProvider mProvider = new FixedFollowerVelocityProvider(DeathRayAttackConfiguration.ReturnVelocity, Position, recoveringPosition);
-                MoveToPosition(mProvider, OnDeathRayRecoveryArrive);
+                FixedFollowerVelocityProvider provider = new FixedFollowerVelocityProvider(DeathRayAttackConfiguration.ReturnVelocity, Position, recoveringPosition);
+                MoveToPosition(provider, OnDeathRayRecoveryArrive);
             }
         }
         void OnDeathRayRecoveryArrive()

@@ -133,11 +133,11 @@ namespace peldador.Skyfish.Characters.Enemies
                     if (squaredAggressiveActivationRange.HasValue)
                     {
                         // Four times the squared range equals twice the linear range.
-                        var threeTimesMaxVelocityRange = squaredAggressiveActivationRange * 4;
+                        var squaredDoubleActivationRange = squaredAggressiveActivationRange * 4;
                         // Far enemies skip checks for a while. For example, with a range of 10
                         // (squared 100) and a distance of 30 (squared 900), 900 is greater than
                         // 400, so the next check waits round(900/100)/6 = 1.5 seconds.
-                        if (threeTimesMaxVelocityRange.HasValue && squaredLocalDistanceFromMainCharacter > threeTimesMaxVelocityRange.Value)
+                        if (squaredDoubleActivationRange.HasValue && squaredLocalDistanceFromMainCharacter > squaredDoubleActivationRange.Value)
                         {
                             mCurrentRemainingWaitingSecondsUntilDistanceCheck = Mathf.Round(squaredLocalDistanceFromMainCharacter / squaredAggressiveActivationRange.Value) / 6;
                         }
