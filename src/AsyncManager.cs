@@ -165,8 +165,7 @@ public static class AsyncManager
 		{
 			throw new ArgumentOutOfRangeException("delay", "delay must be non-negative");
 		}
-		MonoBehaviour target = behaviour;
-		return Execute(target, new Func<float, Func<IEnumerator>, IEnumerator>(ExecuteDelayed), delay, function);
+		return Execute(behaviour, new Func<float, Func<IEnumerator>, IEnumerator>(ExecuteDelayed), delay, function);
 	}
 
 	public static Coroutine ExecuteAction(this MonoBehaviour behaviour, float delay, Action action)
@@ -179,8 +178,7 @@ public static class AsyncManager
 		{
 			throw new ArgumentOutOfRangeException("delay", "delay must be non-negative");
 		}
-		MonoBehaviour target = behaviour;
-		return Execute(target, new Func<float, Action, IEnumerator>(ExecuteDelayed), delay, action);
+		return Execute(behaviour, new Func<float, Action, IEnumerator>(ExecuteDelayed), delay, action);
 	}
 
 	public static void Stop(this Coroutine routine)

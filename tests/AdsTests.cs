@@ -22,7 +22,7 @@ namespace Tests
         /// <summary>Opens the watch-video view for a level as its opener does, and lets it start; the closed view is destroyed.</summary>
         private WatchVideoView Open(int level, int world)
         {
-            var view = ((GameObject)UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/Views/WatchVideoView"))).GetComponent<WatchVideoView>();
+            var view = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/Views/WatchVideoView")).GetComponent<WatchVideoView>();
             view.ClosedAnimationEnded += (closed, watched, purchased) => { mClosed = (watched, purchased); UnityEngine.Object.Destroy(closed.gameObject); };
             LayerManager.Instance.AddLayerOnTop(view.gameObject, true, new WatchVideoViewDatapack(level, world));
             Engine.Run(5);

@@ -640,7 +640,7 @@ namespace Tests
             // Out to the next area; the camera and the hero take their time to get there.
             Walk(1f, 120);
             Engine.Run(40);
-            Assert.Equal("CHECKPOINT1", ((peldador.Skyfish.AreaManagement.SimpleSpawnPoint)level.AreaManager.CurrentArea.SpawnPoints[0]).Alias);
+            Assert.Equal("CHECKPOINT1", level.AreaManager.CurrentArea.SpawnPoints[0].Alias);
             Assert.True(spikesSprite.enabled);
             Assert.True(IsSpiked(spikes));
             Assert.False(turretSprite.enabled);

@@ -209,10 +209,9 @@ namespace peldador.Skyfish
                     get { return _mCurrentClockAngleInRadians; }
                     set
                     {
-                        float conformedAngle = value;
-                        _mCurrentClockAngleInRadians = conformedAngle;
+                        _mCurrentClockAngleInRadians = value;
 
-                        Vector3 direction = conformedAngle.Build3DDirection();
+                        Vector3 direction = value.Build3DDirection();
                         // For example, with a radius of 3 and an angle of 0, the boss lands at
                         // CentralPosition plus 3 times the direction built from 0 radians.
                         Position = CentralPosition + direction * Configuration.Radius;

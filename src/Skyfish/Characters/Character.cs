@@ -176,11 +176,8 @@ namespace  peldador.Skyfish.Characters{
 			set {
 				_mDetectCollisions = value;
 				
-				var boxCollider = _mSceneColliderContainer.Collider;
-				var isActive = value;
-				
-				_mCombatColliderContainer.Collider.enabled = isActive;
-				boxCollider.enabled = isActive;
+				_mCombatColliderContainer.Collider.enabled = value;
+				_mSceneColliderContainer.Collider.enabled = value;
 			}
 		}
 

@@ -161,7 +161,7 @@ namespace peldador.Utils.LayerSystem
             dynamicBoxCollider.size = new Vector3(restrictedMovementArea.x, restrictedMovementArea.y, 1);
             dynamicBoxCollider.center = new Vector3(GetTopRightAreaBorder().x - restrictedMovementArea.x / 2, GetTopRightAreaBorder().y - restrictedMovementArea.y / 2, 0);
 
-            this._mBounds = new Bounds((Vector2)new Vector2() { x = dynamicBoxCollider.center.x, y = dynamicBoxCollider.center.y }, new Vector2() { x = dynamicBoxCollider.size.x, y = dynamicBoxCollider.size.y });
+            this._mBounds = new Bounds(new Vector2() { x = dynamicBoxCollider.center.x, y = dynamicBoxCollider.center.y }, new Vector2() { x = dynamicBoxCollider.size.x, y = dynamicBoxCollider.size.y });
             this._mViewBounds = new Bounds(new Vector2() { x = ScrollAreaBottomLeft.transform.localPosition.x + scrollList.x / 2.0f, y = ScrollAreaBottomLeft.transform.localPosition.y + scrollList.y / 2.0f }, scrollList);
 
             this.mIsInitialized = true;

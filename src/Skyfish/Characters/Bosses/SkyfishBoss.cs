@@ -991,8 +991,7 @@ namespace peldador.Skyfish.Characters.Bosses
         }
         SkyfishBossAttackType SortNextAttack()
         {
-            SkyfishBossAttackType configuration = (SkyfishBossAttackType)mTankSequenceManager.SortSequence();
-            return configuration;
+            return (SkyfishBossAttackType)mTankSequenceManager.SortSequence();
         }
         void DeactivateAllTrapGroups()
         {

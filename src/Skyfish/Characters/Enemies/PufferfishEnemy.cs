@@ -427,9 +427,7 @@ namespace peldador.Skyfish.Characters.Enemies
 		public override bool OnHookAttach(Hook hook)
 		{
 			// A hook on an inflated puffer is refused with a deflect sound and sparks.
-			var lSnapshot = IsVulnerable;
-			
-			if (lSnapshot)
+			if (IsVulnerable)
 			{
 				SoundManager.PlayBlowfishPull(this.transform.position);
 				

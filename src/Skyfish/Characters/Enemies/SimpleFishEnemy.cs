@@ -171,13 +171,10 @@ namespace peldador.Skyfish.Characters.Enemies
             this.mWalkingEffect = ParticleRetriever.GetParticle(ParticleAlias.WalkingDustMainCharacter);
             this.mFootstepsEffect = ParticleRetriever.GetParticle(ParticleAlias.FootprintsMainCharacter);
 
-            Transform walkingTransform = this.mWalkingEffect.transform;
-            Transform transform = this.transform;
-
             // Parenting both pooled particles to this enemy makes them follow it; they are
             // released again only through RemoveWalkingEffects on sleep.
-            this.mFootstepsEffect.transform.parent = transform;
-            walkingTransform.parent = transform;
+            this.mFootstepsEffect.transform.parent = this.transform;
+            this.mWalkingEffect.transform.parent = this.transform;
 
             this.mWalkingEffect.transform.localPosition = Vector3.zero;
 

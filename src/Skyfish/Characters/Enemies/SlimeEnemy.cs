@@ -79,10 +79,7 @@ namespace peldador.Skyfish.Characters.Enemies
             currentSnapshot.RemoveFirstModule<peldador.Skyfish.Snapshots.RestoreLifeModule>();
             currentSnapshot.AddModules(new peldador.Skyfish.Snapshots.PlayAnimationSnapshot(Animator, Animations.Idle.ToString()),
                                        new peldador.Skyfish.Snapshots.CacheModule<bool>(mIsMovingToPlayer, x => mIsMovingToPlayer = x),
-                                       new peldador.Skyfish.Snapshots.CustomRestoreLifeModule(this, () => {
-                                           int slimeSize = (int)Size + 1;
-                                           return slimeSize;
-                                       }));
+                                       new peldador.Skyfish.Snapshots.CustomRestoreLifeModule(this, () => (int)Size + 1));
 
             // Stored squared so InternalUpdate can compare against sqrMagnitude without a square
             // root.

@@ -238,7 +238,7 @@ namespace peldador.Skyfish.Views.LayerSystemViews
             // matches slot i.
             for (int i = 0; i < AdsMediator.VIDEO_LIMIT_QTT; ++i)
             {
-                GameObject videoCooldownIndicator = (GameObject)GameObject.Instantiate(_videoIndicatorTemplate);
+                GameObject videoCooldownIndicator = GameObject.Instantiate(_videoIndicatorTemplate);
                 videoCooldownIndicator.transform.parent = _videoIndicatorTemplate.transform.parent;
                 videoCooldownIndicator.transform.position = new Vector3(_videoIndicatorTemplate.transform.position.x + (videoIndicatorsWidth + VIDEO_INDICATORS_SPACING) * i,
                                                                         _videoIndicatorTemplate.transform.position.y,
