@@ -157,7 +157,7 @@ public class AdsMediator : MonoBehaviour
         BufferedNumberOfAvailableVideos = PlayerPrefs.GetInt(PREFS_KEY_INT_NUMBER_OF_AVAILABLE_VIDEOS, 0);
 
         // On the very first run no count is stored, so the player starts with the full cap and a
-        // stamp of "0". The buffer read above was 0, and line 143 reloads it after this block.
+        // stamp of "0". The buffer read above was 0, and the reread after this block reloads it.
         if (!PlayerPrefs.HasKey(PREFS_KEY_INT_NUMBER_OF_AVAILABLE_VIDEOS))
         {
             PlayerPrefs.SetInt(PREFS_KEY_INT_NUMBER_OF_AVAILABLE_VIDEOS, VIDEO_LIMIT_QTT);

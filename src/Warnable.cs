@@ -248,7 +248,7 @@ public class Warnable : MonoBehaviour
 			Debug.LogError("There are repeated elements in the 'ElementsNeededToClear' array. Clearing elements list for safety.");
 		}
 
-		//! Don't use the mRemainingElementsArray here, always use the _elements array.
+		//! Don't use the mRemainingElements here, always use the _elementsNeededToClear array.
 		//! Lever switches can't be used with others, as per design decision.
 		if (this._elementsNeededToClear.Any(element => (null != element.GetComponentInChildren<LeverSwitch>())) && this._elementsNeededToClear.Count != 1)
 		{

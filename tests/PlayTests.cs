@@ -18,7 +18,7 @@ using Assert = Xunit.Assert;
 
 namespace Tests
 {
-    /// <summary>Playing a level, driven with the Rewired stand-in and the engine's frames: one test per job, then the rules they rest on.</summary>
+    /// <summary>Playing a level, driven with the Rewired stand-in and the engine's frames: one test for each thing the hero does, then the rules they rest on.</summary>
     public class PlayTests
     {
         public PlayTests() => World.Boot();

@@ -178,7 +178,6 @@ namespace peldador.Skyfish
             // o al morir (con el Retry) la música siga, pero perderíamos la radio de los coches tuneados)
             SoundManager.StopAllMusic(FMOD.Studio.STOP_MODE.IMMEDIATE);
             
-            // AWP-6921
             // destruimos los loopings, si no, al terminar un round, si saliamos al menu de seleccion de 
             // mapas (no de personajes), el loop se habia quedado sonando
             SoundManager.StopAllLoopingSounds();
