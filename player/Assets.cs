@@ -210,7 +210,7 @@ namespace Player
             Prefab("Prefabs/Views/WhaleDialogView", p => {
                 Camera camera = p.AddComponent<Camera>();
                 camera.orthographic = true;
-                camera.orthographicSize = 540f;
+                camera.orthographicSize = Constants.GAME_ORTOGRAPHIC_SIZE;
                 var view = p.AddComponent<WhaleDialogView>();
                 GameObject slice = Child(p, "Slice", typeof(LayerSlice));
                 Wire(view, "_text", Text(slice, "Text"));

@@ -382,7 +382,7 @@ namespace Tests
                 configuration.AreaAttackChance = 0f;
                 configuration.MaxAttacksBeforeMultiply = 2;
                 for (int i = 0; i < 900 && State(boss) != "Attacking"; i++) Engine.Step();
-                Assert.Equal(550f, GameCamera.Instance.OrtographicSize);
+                Assert.Equal(peldador.Skyfish.Constants.SHAMAN_BOSS_FIGHT_CAMERA_ORTOGRAPHIC_SIZE, GameCamera.Instance.OrtographicSize);
                 Assert.True(OnAPlace((ShamanBoss)boss));
                 Event<ShamanBossAnimationBridge>(boss, "OnFireProjectile");
                 Assert.NotNull(Object.FindObjectOfType<peldador.Skyfish.Projectiles.ShamanBossProjectile>());

@@ -534,7 +534,7 @@ namespace Tests
                 box = boxObject.AddComponent<ScriptedBox>();
                 Player.Prefabs.Wire(box, "_intermediatePosition", LevelScene.MainSpawn + new Vector3(0f, 0f, -100f));
             });
-            SaveManager.SetNumberOfHookPulls(99);
+            SaveManager.SetNumberOfHookPulls(Constants.ACHIEVEMENT_HOOK_PULL_QUANTITY - 1);
             using (RecordingPlatform platform = RecordingPlatform.SignIn())
             {
                 // Hooked 300 units west, the fish comes all the way in.
@@ -543,7 +543,7 @@ namespace Tests
                 float nearest = 300f;
                 for (int frame = 0; frame < 60; frame++, Engine.Step()) nearest = Mathf.Min(nearest, (fish.transform.position - level.Hero.transform.position).magnitude);
                 Assert.InRange(nearest, 0f, 40f);
-                Assert.Equal(100, SaveManager.GetNumberOfHookPulls());
+                Assert.Equal(Constants.ACHIEVEMENT_HOOK_PULL_QUANTITY, SaveManager.GetNumberOfHookPulls());
                 Assert.Equal(new[] { "Achievement12", "Achievement13" }, platform.Reported);
                 Object.Destroy(wall);
             }
@@ -562,7 +562,7 @@ namespace Tests
             Assert.Same(plain, boxSprite.sharedMaterial);
             Engine.Run(40);
             Assert.Equal(LevelScene.MainSpawn.z - 100f, box.transform.position.z, 1);
-            Assert.Equal(100, SaveManager.GetNumberOfHookPulls());
+            Assert.Equal(Constants.ACHIEVEMENT_HOOK_PULL_QUANTITY, SaveManager.GetNumberOfHookPulls());
             Leave();
         }
 
@@ -602,17 +602,17 @@ namespace Tests
             wallCollider.size = new Vector3(20, 100, 400);
             var body = new Bounds(Vector3.zero, new Vector3(40, 40, 40));
 
-            CollisionTestResult toWall = CollisionTester.TestParallelCollisionWithLayer(Vector3.zero, Vector3.right, 450, 18, body, area);
+            CollisionTestResult toWall = CollisionTester.TestParallelCollisionWithLayer(Vector3.zero, Vector3.right, 450, Constants.LayerNumbers.MAIN_CHAR_SCENE, body, area);
             Assert.True(toWall.Hit);
             Assert.Same(wallCollider, toWall.Collider);
             Assert.Equal(190f, toWall.Point.x, 3);
 
-            CollisionTestResult toEdge = CollisionTester.TestCollisionWithLayer(Vector3.zero, Vector3.forward, 800, 18, body, area);
+            CollisionTestResult toEdge = CollisionTester.TestCollisionWithLayer(Vector3.zero, Vector3.forward, 800, Constants.LayerNumbers.MAIN_CHAR_SCENE, body, area);
             Assert.True(toEdge.Hit);
             Assert.Null(toEdge.Collider);
             Assert.Equal(500f, toEdge.Distance, 3);
 
-            Assert.False(CollisionTester.TestCollisionWithLayer(Vector3.zero, Vector3.forward, 300, 18, body, area).Hit);
+            Assert.False(CollisionTester.TestCollisionWithLayer(Vector3.zero, Vector3.forward, 300, Constants.LayerNumbers.MAIN_CHAR_SCENE, body, area).Hit);
             Object.Destroy(wall);
             Engine.Step();
         }

@@ -601,7 +601,7 @@ namespace Tests
         [Fact]
         public void ATrapThatKillsAnEnemyCountsItAndTheThirtiethReportsTheAchievement()
         {
-            SaveManager.SetNumberOfTrapKills(29);
+            SaveManager.SetNumberOfTrapKills(Constants.ACHIEVEMENT_TRAP_KILLS_QUANTITY - 1);
             SimpleFishEnemy enemy = null;
             TimedSpikedTrap trap = null;
             mLevel = LevelScene.Load("1_2", scene => {
@@ -615,7 +615,7 @@ namespace Tests
             Assert.Equal(life - trap.Damage, enemy.CurrentLife);
             Engine.Run(150);
             Assert.Equal(0, enemy.CurrentLife);
-            Assert.Equal(30, SaveManager.GetNumberOfTrapKills());
+            Assert.Equal(Constants.ACHIEVEMENT_TRAP_KILLS_QUANTITY, SaveManager.GetNumberOfTrapKills());
             Assert.Contains("Achievement20", mPlatform.Reported);
             AssertNoException();
         }

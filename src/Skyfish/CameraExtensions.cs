@@ -9,8 +9,7 @@ namespace peldador.Skyfish {
             Vector2 camSize = camera.GetOrtographicDrawingSize();
             // Stretches the visible height by about the square root of 2, so the view extends
             // farther along the ground depth than its drawn size.
-            Vector2 val = new Vector2(camSize.x, camSize.y * 1.414f);
-            return val;
+            return new Vector2(camSize.x, camSize.y * Constants.CAMERA_Y_DISTORTION);
         }
     }
 }

@@ -53,8 +53,7 @@ namespace peldador.Skyfish {
 
                 ControllerManager.AddController(new RewiredController());
 
-                // Layout is set at 1920 by 1080, with 540 as the third argument.
-                LayerManager.Initialize(1920, 1080, 540, false);
+                LayerManager.Initialize(Constants.GAME_WIDTH, Constants.GAME_HEIGHT, Constants.GAME_ORTOGRAPHIC_SIZE, false);
                 LayerManager.Instance.YOffset = 40000;
                 LayerManager.Instance.ZOffset = 20000;
 
@@ -71,7 +70,7 @@ namespace peldador.Skyfish {
                         return vLoadingView;
                     }
                     return null;
-                }, 2);
+                }, Constants.LOADING_FORCED_TIME);
                 LoadingManagerAdditions.Initialize();
 
                 // A loading screen may only be released once the sound manager has no bank loads

@@ -50,9 +50,9 @@ namespace peldador.Utils
 
         public static float NormalizeAngleInRadians(this float angle) 
         {
-            angle %= (2*Mathf.PI);
+            angle %= CustomMath.TWO_PI_IN_RADIANS;
             if (angle < 0f) 
-                angle += (2*Mathf.PI);
+                angle += CustomMath.TWO_PI_IN_RADIANS;
             return angle;
         }
     }

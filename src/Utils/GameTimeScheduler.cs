@@ -89,7 +89,7 @@ namespace peldador.Utils
         /// </summary>
         public static SchedulePayload Schedule(ScheduleType scheduleType, System.Action action, float interval)
         {
-            return Schedule(scheduleType, action, 0, interval);
+            return Schedule(scheduleType, action, Constants.INFINITY_NUMBER_OF_TIMES_TO_CALL, interval);
         }
         
         public static SchedulePayload Schedule(ScheduleType scheduleType, System.Action action, uint numberOfTimesToCall, float interval)

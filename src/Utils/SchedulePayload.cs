@@ -36,7 +36,7 @@ namespace peldador.Utils
 
         bool IsInfinity
         {
-            get { return mNumberOfTimesToCall == 0; }
+            get { return mNumberOfTimesToCall == Constants.INFINITY_NUMBER_OF_TIMES_TO_CALL; }
         }
 
         internal void Reset()

@@ -50,7 +50,7 @@ namespace peldador.Skyfish.AreaManagement
         {
             // The configured height is scaled by 1.414 before use, so every Y grid step is 720 *
             // 1.414 = 1018.08 units with the defaults.
-            get { return _minimumAreaHeight * 1.414f; }
+            get { return _minimumAreaHeight * Constants.CAMERA_Y_DISTORTION; }
         }
         
         public IEnumerable<Area> Areas

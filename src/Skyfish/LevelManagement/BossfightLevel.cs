@@ -26,7 +26,7 @@ namespace peldador.Skyfish.LevelManagement
         [SerializeField]
         private BossTrigger _startTrigger;
         [SerializeField]
-        private float _finalOrtographicSize = 500f;
+        private float _finalOrtographicSize = Constants.GENERIC_BOSS_FIGHT_CAMERA_ORTOGRAPHIC_SIZE;
         [SerializeField]
         private CustomCurve _cameraFocusCurve;
 
@@ -60,7 +60,7 @@ namespace peldador.Skyfish.LevelManagement
             base.Start();
             // Starting zoom; the zoom-out animation after the first presentation later moves away
             // from this size.
-            GameCamera.Instance.OrtographicSize = 400f;
+            GameCamera.Instance.OrtographicSize = Constants.NORMAL_CAMERA_ORTOGRAPHIC_SIZE;
             // The boss stays frozen until the trigger and the presentations have run.
             _boss.Freeze();
         }
@@ -89,7 +89,7 @@ namespace peldador.Skyfish.LevelManagement
             mSecondPresentationEnded = false;
             mIntroViewEnded = false;
 
-            BossFightIntroViewDatapack datapack = BossFightIntroViewDatapack.Create(_boss, 3f);
+            BossFightIntroViewDatapack datapack = BossFightIntroViewDatapack.Create(_boss, BOSS_NAME_VIEW_APPEARANCE_TIME);
             BossFightIntroView introView = ViewLoader.Instance.LoadView(ViewsNames.BossFightIntroView).GetComponent<BossFightIntroView>();
             introView.Closed += OnBossFightIntroViewClosed;
             LayerManager.Instance.AddLayerOnTop(introView.gameObject, false, datapack, false, false);
@@ -97,7 +97,7 @@ namespace peldador.Skyfish.LevelManagement
             _boss.PlaySecondPresentation();
             // Animates from the level's target size (550 for the shaman) with 400 as the last
             // argument, over CAMERA_ZOOM_OUT_TIME.
-            CameraOrtographicSizeAnimation zoomOutAnimation = new CameraOrtographicSizeAnimation(new float[] { CAMERA_ZOOM_OUT_TIME }, new ValueType[] { GetCameraOrthoSize() }, 400f);
+            CameraOrtographicSizeAnimation zoomOutAnimation = new CameraOrtographicSizeAnimation(new float[] { CAMERA_ZOOM_OUT_TIME }, new ValueType[] { GetCameraOrthoSize() }, Constants.NORMAL_CAMERA_ORTOGRAPHIC_SIZE);
             zoomOutAnimation.AnimationEnded += OnZoomOutAnimationEnded;
             CodeAnimationManager.Instance.ActivateAnimation(zoomOutAnimation, new object[] { GameCamera.Instance.CameraBehaviour }, false, CAMERA_ZOOM_OUT_TIME);
         }
@@ -164,7 +164,7 @@ namespace peldador.Skyfish.LevelManagement
         {
             // Campaigns 1 and 2 unlock level 1 of the next campaign; campaign 3 and above unlock
             // nothing.
-            if (LevelIdentification.CampaignId < 3)
+            if (LevelIdentification.CampaignId < Constants.LAST_CAMPAIGN_INDEX)
             {
                 return new LevelIdentification(LevelIdentification.CampaignId + 1, 1);
             }

@@ -7,7 +7,7 @@ namespace peldador.Skyfish.LevelManagement
         /// </summary>
         protected override float GetCameraOrthoSize()
         {
-            return 550f;
+            return Constants.SHAMAN_BOSS_FIGHT_CAMERA_ORTOGRAPHIC_SIZE;
         }
     }
 }

@@ -116,15 +116,15 @@ namespace peldador.Skyfish.Objects
             if ((this.mCurrentState == eColoredLeverStates.Yellow) && (newState == eColoredLeverStates.GoingToRed))
             {
                 this.mCurrentState = newState;
-                this.mCurrentTargetTime = 0.15f;
+                this.mCurrentTargetTime = ACTIVATING_TIME;
                 // Rotates -120 degrees, from +60 (yellow) down to -60 (red), over 0.15 s.
-                this.mCurrentAngleDisplacement = -120f;
+                this.mCurrentAngleDisplacement = RED_ANGLE - YELLOW_ANGLE;
                 this.mElapsed = 0f;
             }
             else if ((this.mCurrentState == eColoredLeverStates.GoingToRed) && (newState == eColoredLeverStates.WaitingPostGoingToRedGap))
             {
                 this.mCurrentState = newState;
-                this.mCurrentTargetTime = 0.15f;
+                this.mCurrentTargetTime = POST_ACTIVATION_GAP_TIME;
                 this.mElapsed = 0f;
             }
             else if ((this.mCurrentState == eColoredLeverStates.WaitingPostGoingToRedGap) && (newState == eColoredLeverStates.Red))
@@ -137,15 +137,15 @@ namespace peldador.Skyfish.Objects
             else if ((this.mCurrentState == eColoredLeverStates.Red) && (newState == eColoredLeverStates.GoingToYellow))
             {
                 this.mCurrentState = newState;
-                this.mCurrentTargetTime = 0.15f;
+                this.mCurrentTargetTime = ACTIVATING_TIME;
                 // Rotates +120 degrees, from -60 (red) back up to +60 (yellow).
-                this.mCurrentAngleDisplacement = 120f;
+                this.mCurrentAngleDisplacement = YELLOW_ANGLE - RED_ANGLE;
                 this.mElapsed = 0f;
             }
             else if ((this.mCurrentState == eColoredLeverStates.GoingToYellow) && (newState == eColoredLeverStates.WaitingPostGoingToYellowGap))
             {
                 this.mCurrentState = newState;
-                this.mCurrentTargetTime = 0.15f;
+                this.mCurrentTargetTime = POST_ACTIVATION_GAP_TIME;
                 this.mElapsed = 0f;
             }
             else if ((this.mCurrentState == eColoredLeverStates.WaitingPostGoingToYellowGap) && (newState == eColoredLeverStates.Yellow))
@@ -176,7 +176,7 @@ namespace peldador.Skyfish.Objects
                     {
                         // Snaps to the exact end angle, because per-frame rotation overshoots or
                         // undershoots by part of a frame.
-                        this._rotatableLever.transform.rotation = Quaternion.Euler(0f, 0f, -60f);
+                        this._rotatableLever.transform.rotation = Quaternion.Euler(0f, 0f, RED_ANGLE);
                         this.SwitchState(eColoredLeverStates.WaitingPostGoingToRedGap, true);
                     }
                     break;
@@ -194,7 +194,7 @@ namespace peldador.Skyfish.Objects
                     this.mElapsed += Time.deltaTime;
                     if (this.mElapsed.Compare(this.mCurrentTargetTime, 0.001f) >= 0)
                     {
-                        this._rotatableLever.transform.rotation = Quaternion.Euler(0f, 0f, 60f);
+                        this._rotatableLever.transform.rotation = Quaternion.Euler(0f, 0f, YELLOW_ANGLE);
                         this.SwitchState(eColoredLeverStates.WaitingPostGoingToYellowGap, true);
                     }
                     break;

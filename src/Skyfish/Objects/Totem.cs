@@ -42,8 +42,8 @@ namespace peldador.Skyfish.Objects
                 ContactPoint point = collision.contacts.First<ContactPoint>();
                 PropParticleEffectMaker.Emit(PropEffectType.Totem, point.point, point.normal);
             }
-            // Hits from layers 24 and 20 damage the totem.
-            if ((collision.collider.gameObject.layer == 0x18) || (collision.collider.gameObject.layer == 20))
+            // Hits from the projectile scene and trap projectile layers damage the totem.
+            if ((collision.collider.gameObject.layer == peldador.Skyfish.Constants.LayerNumbers.PROJECTILE_SCENE) || (collision.collider.gameObject.layer == peldador.Skyfish.Constants.LayerNumbers.TRAP_PROJECTILE))
             {
                 this.TryHitTotem();
             }

@@ -112,7 +112,7 @@ namespace peldador.Skyfish.Traps
                     var contactPoint = collision.contacts.First();
                     PropParticleEffectMaker.Emit(PropEffectType.Stone, contactPoint.point, contactPoint.normal);
                     var layer = collision.collider.gameObject.layer;
-                    if (layer == 10 || layer == 13 || layer == 20 || layer == 24)
+                    if (layer == Constants.LayerNumbers.ALLIED_WEAPON || layer == Constants.LayerNumbers.ALLIED_WEAPON_SCENE || layer == Constants.LayerNumbers.TRAP_PROJECTILE || layer == Constants.LayerNumbers.PROJECTILE_SCENE)
                         SoundManager.PlayStoneHit(transform.position);
                 }
             }

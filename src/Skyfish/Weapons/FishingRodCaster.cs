@@ -142,8 +142,8 @@ namespace peldador.Skyfish.Weapons
 
 			mRigidbody = GetComponent<Rigidbody>();
 			
-			// Pull tests only look at layers 17 and 31.
-			mPullTestMask = (1 << 17) | (1 << 31);
+			// Pull tests only look at the tilemap and scene layers.
+			mPullTestMask = (1 << Constants.LayerNumbers.TILEMAP) | (1 << Constants.LayerNumbers.SCENE);
 		}
 
 		private void Update()

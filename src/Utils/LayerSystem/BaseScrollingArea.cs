@@ -459,7 +459,7 @@ namespace peldador.Utils.LayerSystem
                 // rather than resetting to zero, which keeps any overshoot.
                 if (this.mAuxiliarElapsed.Compare(UPDATE_ARRAY_TIME, 0.001f) >= 0)
                 {
-                    this.mAuxiliarElapsed -= 1;
+                    this.mAuxiliarElapsed -= UPDATE_ARRAY_TIME;
                     this.UpdateTimePositionsArray();
                 }
             }

@@ -162,7 +162,7 @@ namespace peldador.Utils.LayerSystem
 
                 // SKIP_FRAME_COUNT is 0 and mSkippedFrames never goes below 0, so this branch
                 // never runs and the position is set every frame.
-                if (mSkippedFrames < 0)
+                if (mSkippedFrames < SKIP_FRAME_COUNT)
                 {
                     mSkippedFrames += 1;
                 }

@@ -29,7 +29,7 @@ namespace peldador.Utils.Pause
 			{
 				// Armazena o valor anterior do Time.Scale.
 				sOriginalTimeScale = Time.timeScale;
-				Time.timeScale = 0f;
+				Time.timeScale = Constants.PAUSED_TIME_SCALE;
 			}
 			else
 			{

@@ -179,7 +179,7 @@ public class LevelSelectHUDView : IInputReceivable
             mIsBackButtonVisible = campaignId > 1;
 
             // Needs mLastLevelIdentification, which is only set in OnDataPackReceived.
-            mIsAdvanceButtonVisible = campaignId < 3
+            mIsAdvanceButtonVisible = campaignId < Constants.LAST_CAMPAIGN_INDEX
                 && SaveManager.IsLevelBeaten(mLastLevelIdentification);
 
             _backButton.SetActive(mIsBackButtonVisible);
