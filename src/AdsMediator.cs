@@ -116,21 +116,9 @@ public class AdsMediator : MonoBehaviour
     {
         // Interstitial and video providers get a random order on each Init. Banners are ordered by
         // ascending priority value, so the lowest value is tried first.
-        Shuffle(mInterstitialProviderArray);
-        Shuffle(mVideoProvidersArray);
+        mInterstitialProviderArray.Shuffle();
+        mVideoProvidersArray.Shuffle();
         mBannerProvidersArray.Sort((a, b) => a.GetBannerPriority() - b.GetBannerPriority());
-    }
-
-    // A Fisher-Yates pass gives every order the same chance; a random comparer may make Sort throw.
-    private static void Shuffle<T>(List<T> list)
-    {
-        for (int i = list.Count - 1; i > 0; i--)
-        {
-            int j = UnityEngine.Random.Range(0, i + 1);
-            T swap = list[i];
-            list[i] = list[j];
-            list[j] = swap;
-        }
     }
 
     public void Init(List<IAdProvider> adsProviderArray, bool bannerEnabled, float interstitialShowCooldown = DEFAULT_INTERSTITIAL_SHOW_COOLDOWN)

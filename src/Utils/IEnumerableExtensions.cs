@@ -300,6 +300,21 @@ namespace peldador.Utils
             }
         }
 
+        /// <summary>
+        /// A Fisher-Yates pass in place: every order has the same chance, where a random comparer
+        /// gives an uneven order and may make Sort throw.
+        /// </summary>
+        public static void Shuffle<T>(this IList<T> list)
+        {
+            for (int i = list.Count - 1; i > 0; i--)
+            {
+                int j = UnityEngine.Random.Range(0, i + 1);
+                T swap = list[i];
+                list[i] = list[j];
+                list[j] = swap;
+            }
+        }
+
         public static IEnumerable<T> Reverse<T>(this IEnumerable<T> source)
         {
             List<T> elements = new List<T>(source);

@@ -91,13 +91,7 @@ namespace peldador.Utils.Probability
 				}
 			}
 
-			// A Fisher-Yates pass gives every order of the batch the same chance.
-			for (int i = sequences.Count - 1; i > 0; i--) {
-				int j = UnityEngine.Random.Range (0, i + 1);
-				object swap = sequences [i];
-				sequences [i] = sequences [j];
-				sequences [j] = swap;
-			}
+			sequences.Shuffle ();
 			foreach (var sequence in sequences) {
 				mCurrentSequenceBatch.Add (sequence);
 			}
