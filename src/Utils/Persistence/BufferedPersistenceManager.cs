@@ -133,16 +133,9 @@ namespace peldador.Utils.Persistence
 
 		public override void DeleteAll()
 		{
-			// Set keys are dropped here, and read-only cached entries are cleared below.
-			string[] keys = mSettedKeysAndValues.Keys.ToArray();
-			
-			foreach (string key in keys)
-			{
-				mSettedKeysAndValues.Remove(key);
-				mGotKeysAndValues.Remove(key);
-				mKeysAndTypes.Remove(key);
-			}
-
+			// Set keys and read-only cached entries are all dropped, so no later Get returns a
+			// value that DeleteAll removed from the store.
+			mSettedKeysAndValues.Clear();
 			mGotKeysAndValues.Clear();
 			mKeysAndTypes.Clear();
 
