@@ -25,6 +25,13 @@ namespace Tests
             Engine.Run(30);
             Assert.Equal(10f, moved.transform.position.x, 3);
             Assert.False(CodeAnimationManager.Instance.IsPlaying(animation));
+
+            // An offset animation that steps back to zero ends where the object began, even when its end falls between two frames.
+            moved.transform.position = new Vector3(1, 2, 3);
+            var bounce = new GameobjectPositionIncrementAnimation(new[] { 1f, 2.01f }, new ValueType[] { new Vector3(0, 5, 0), Vector3.zero }, Vector3.zero, false);
+            CodeAnimationManager.Instance.ActivateAnimation(bounce, new object[] { moved });
+            Engine.Run(110);
+            Assert.Equal(2f, moved.transform.position.y, 3);
             UnityEngine.Object.Destroy(moved);
         }
 

@@ -32,14 +32,14 @@ namespace peldador.Utils.Animations
                     float yPosition = this.mGameobjects[i].transform.position.y;
                     float zPosition = this.mGameobjects[i].transform.position.z;
 
-                    // A zero component leaves that axis at its current value, so an axis can be
-                    // animated by another script meanwhile; an offset that passes exactly through
-                    // zero keeps the previous frame's value for that frame.
-                    if(interpolatedVector.x != 0) 
+                    // An axis that is zero at both ends of the step keeps its current value, so it
+                    // can be animated by another script meanwhile; a step to or from zero returns
+                    // that axis to its original position.
+                    if(fromVector.x != 0 || toVector.x != 0) 
                         xPosition = this.mOriginalPositions[i].x + interpolatedVector.x;
-                    if(interpolatedVector.y != 0) 
+                    if(fromVector.y != 0 || toVector.y != 0) 
                         yPosition = this.mOriginalPositions[i].y + interpolatedVector.y;
-                    if(interpolatedVector.z != 0) 
+                    if(fromVector.z != 0 || toVector.z != 0) 
                         zPosition = this.mOriginalPositions[i].z + interpolatedVector.z;
 
                     this.mGameobjects[i].transform.position = new Vector3(xPosition, yPosition, zPosition);
