@@ -247,7 +247,7 @@ public class AdsMediator : MonoBehaviour
         if (ReadyToShowInterstitial && mInitialized)
         {
             // Background caching pauses while an interstitial is being shown. Every path that ends
-            // the attempt turns it back on, except a failed provider return.
+            // the attempt turns it back on.
             mCaching = false;
             IsShowingInterstitial = true;
             InternalShowInterstitial(0, callback);
@@ -314,7 +314,11 @@ public class AdsMediator : MonoBehaviour
                 callback(true, interstitialProvider.GetType());
             }
             else
+            {
+                mCaching = true;
+                IsShowingInterstitial = false;
                 callback(false, null);
+            }
         }
     }
 

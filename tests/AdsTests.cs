@@ -112,6 +112,21 @@ namespace Tests
             Engine.Run(150);
             AdsMediator.Instance.ShowInterstitial((shown, provider) => results.Add((shown, provider)));
             Assert.Equal((true, typeof(AppLovinAdProvider)), results[3]);
+
+            // A provider that never answers: the timeout reports failure and background caching goes on.
+            GameObject listener = UnityEngine.Object.FindObjectOfType<AppLovinEventListener>().gameObject;
+            listener.SetActive(false);
+            try {
+                Engine.Run(1600);
+                AdsMediator.Instance.ShowInterstitial((shown, provider) => results.Add((shown, provider)));
+                Engine.Run(160);
+                Assert.Equal((false, (Type)null), results[4]);
+                Assert.False(AdsMediator.Instance.IsShowingInterstitial);
+            } finally {
+                listener.SetActive(true);
+            }
+            Engine.Run(1300);
+            Assert.True(AdsMediator.Instance.IsInterstitialAvailable());
         }
 
         [Fact]
