@@ -295,6 +295,9 @@ public class AdsMediator : MonoBehaviour
                 mProviderReturnTimeOutRoutine = null;
             }
 
+            mCaching = true;
+            IsShowingInterstitial = false;
+
             if (result)
             {
                 IInterstitialProvider interstitialProvider = mInterstitialProviderArray[index];
@@ -309,16 +312,10 @@ public class AdsMediator : MonoBehaviour
 
                 mShowInterstitialElapsed = 0f;
                 mCacheInterstitialElapsed = 0f;
-                mCaching = true;
-                IsShowingInterstitial = false;
                 callback(true, interstitialProvider.GetType());
             }
             else
-            {
-                mCaching = true;
-                IsShowingInterstitial = false;
                 callback(false, null);
-            }
         }
     }
 
